@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CharacterWordCollider : MonoBehaviour
+{
+    public CharacterHUD parentCharHUD;
+    public bool isAdjective;
+}

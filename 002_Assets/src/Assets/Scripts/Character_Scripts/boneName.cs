@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class boneName : MonoBehaviour
+{
+    public string textName = "bits";
+}

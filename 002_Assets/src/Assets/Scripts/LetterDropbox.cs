@@ -1,0 +1,8 @@
+using UnityEngine;
+using AG.World;
+using AG;
+
+public class LetterDropbox : MonoBehaviour
+{
+    
+}

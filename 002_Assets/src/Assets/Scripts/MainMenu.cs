@@ -1,0 +1,8 @@
+using AG.Audio;
+using AG.World;
+using Steamworks;
+using UnityEngine;
+
+public class MainMenu : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OverworldConnector : MonoBehaviour
+{
+    public GameObject leftNode;
+    public GameObject rightNode;
+    public GameObject myMesh;
+    public OverworldNode myTargNode;
+    public OverworldNode myStartNode;
+
+}

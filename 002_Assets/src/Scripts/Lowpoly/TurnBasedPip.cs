@@ -1,0 +1,9 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+
+public class TurnBasedPip : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Steamworks_Utility : MonoBehaviour {
+
+	public static string GetSteamworksVersion() {
+		return "1.57";
+	}
+}
