@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AngryKoala.Audio;
 
 public class CoverDoor : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AngryKoala.Audio;
 using UnityEngine;
 
 public class CrabLanguage : MonoBehaviour

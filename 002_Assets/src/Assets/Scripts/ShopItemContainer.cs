@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using TMPro;
-using Inventory;
+using static Inventory;
 
 public class ShopItemContainer : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.UI;
-using Beautify.Universal;
 using System.IO;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
@@ -12,8 +11,6 @@ using System;
 
 using static MenuManager;
 using static CombatManager;
-using static ShipManager;
-using static SpellCache;
 
 using Rewired;
 using Whisper;
@@ -21,7 +18,6 @@ using Whisper;
 using UnityEngine.UIElements;
 
 using JetBrains.Annotations;
-using TwitchChat;
 
 public partial class SaveManager : MonoBehaviour
 {

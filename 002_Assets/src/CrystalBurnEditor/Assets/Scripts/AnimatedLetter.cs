@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using HighlightingSystem;
-using AmplifyColor;
 
 public class AnimatedLetter : MonoBehaviour
 {

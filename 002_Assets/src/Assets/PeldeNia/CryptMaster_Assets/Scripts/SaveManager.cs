@@ -3,8 +3,6 @@ using System.IO;
 using UnityEngine;
 public partial class SaveManager : MonoBehaviour
 {
-    public List<QuestList> engQuestLists;
-    public List<QuestList> spaQuestLists;
 
 
 

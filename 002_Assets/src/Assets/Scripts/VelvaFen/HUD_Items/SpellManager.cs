@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using Rewired;
-using DG.Tweening;
 using static Rewired.UI.ControlMapper.ControlMapper;
 using System.Linq;
 

@@ -12,12 +12,9 @@ using Steamworks;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.SceneManagement;
-using static MonsterHealthBar;
 using UnityEngine.Rendering.PostProcessing;
 using Valve.VR;
 using static UnityEngine.ParticleSystem;
-using Config;
-using Boxophobic.StyledGUI;
 using static SaveManager;
 
 public partial class GameManager : MonoBehaviour
