@@ -64,8 +64,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public class PostProcessLayer : Behaviour { public enum Antialiasing { None, FastApproximateAntialiasing, SubpixelMorphologicalAntialiasing, TemporalAntialiasing } }
     public class PostProcessEffectSettings : Object { }
 }
-namespace UnityEngine.XR { public struct InputDevice { } }
-namespace UnityEngine.XR.Management { public class Dummy_XRManagement { } }
 namespace UnityEngine.AI { public class Dummy_AI { } }
 namespace UnityEngine.Events { public class Dummy_Events { } }
 namespace UnityEngine.Scripting { public class Dummy_Scripting { } }
@@ -73,13 +71,6 @@ namespace UnityEngine.PlayerLoop { public class Dummy_PlayerLoop { } }
 namespace UnityEngine.Pool { public class Dummy_Pool { } }
 namespace UnityEngine.Networking { public class Dummy_Networking { } }
 namespace UnityEngine.UIElements { public class Dummy_UIElements { } }
-namespace UnityEngine.Windows.Speech
-{
-    public class KeywordRecognizer { }
-    public class DictationRecognizer { }
-    public enum ConfidenceLevel { High, Medium, Low, Rejected }
-    public enum DictationCompletionCause { Complete, AudioQualityFailure, Canceled, TimeoutExceeded, PauseLimitExceeded, NetworkFailure, MicrophoneUnavailable, UnknownError }
-}
 
 namespace TMPro
 {
