@@ -2410,7 +2410,7 @@ public class Enemy : MonoBehaviour
         yield return new WaitForSeconds(0.05f);
     }
 
-    public void RecieveDamage(int _damage, float damageDelaySpeed, float _knockdownLength, float _knockdownStrength, bool _isRanged, string _hitEffect, string _element, bool _ragdollAll)
+    public void RecieveDamage(int _damage, float damageDelaySpeed, float _knockdownLength, float _knockdownStrength, bool _isRanged = true, string _hitEffect = "", string _element = "", bool _ragdollAll = false)
     {
         if (isDead == false)
         {

@@ -168,7 +168,7 @@ public partial class SaveManager : MonoBehaviour
 					{
 						if (myGameManager.mySaveManager.myTwitchChat)
 						{
-							myGameManager.mySaveManager.myTwitchChat.Process(forceStart: true);
+							myGameManager.mySaveManager.myTwitchChat.Process(_isActiveOnLoad: true);
 						}
 					}
 					else
@@ -203,11 +203,11 @@ public partial class SaveManager : MonoBehaviour
 				case "[SKILL]":
 					if (myGameManager.IntTryParse(array[2], "SKILL") == 0)
 					{
-						AddLoadedSkill(array[1], valueBool: true);
+						AddLoadedSkill(array[1], _doesFollowUp: true);
 					}
 					else
 					{
-						AddLoadedSkill(array[1], valueBool: false);
+						AddLoadedSkill(array[1], _doesFollowUp: false);
 					}
 					break;
 				case "[REVEALED]":

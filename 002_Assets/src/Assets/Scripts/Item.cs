@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AG.World;
 using TMPro;
 using UnityEngine.Pool;
 using UnityEngine.UI;
-using AG;
 
 public class Item : MonoBehaviour
 {

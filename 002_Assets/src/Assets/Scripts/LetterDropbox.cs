@@ -1,6 +1,4 @@
 using UnityEngine;
-using AG.World;
-using AG;
 
 public class LetterDropbox : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AG.World;
-using AG;
 
 public class LevelFile : MonoBehaviour
 {

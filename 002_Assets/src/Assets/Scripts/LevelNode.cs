@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AG.World;
 
 /**
  * Represents a single coordinate within a LevelFile indcluding any Words, Behaviors, or encounters

@@ -8,8 +8,6 @@ using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using System.Diagnostics;
-using AG;
-using AG.Audio;
 using UnityEngine.UI;
 
 public class LoadManager : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AG;
 
 public class LockLocalTransform : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using AG.World;
 using UnityEngine.UI;
-using AG;
 
 public class LogoMover : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using AG.Audio;
-using AG.World;
 using Steamworks;
 using UnityEngine;
 

@@ -291,6 +291,136 @@ public partial class SaveManager : MonoBehaviour
 		public int numberOfTimesRun;
 	}
 
+	public GameManager myGameManager;
+	public TwitchChat myTwitchChat;
+	public TwitchIRC myTwitchIRC;
+	public DictationRecognizer dictationRecognizer;
+
+	[Header("Options")]
+	public string language = "ENG";
+	public int quality;
+	public int drawDistance;
+	public int resolution;
+	public int xRes;
+	public int yRes;
+	public bool fullscreen;
+	public int FOVLevel;
+	public float FOVLevelActual;
+	public int colorProfile;
+	public int cards;
+	public int fingerCount;
+	public float speechVolume;
+	public float ambientVolume;
+	public float musicVolume;
+	public float minimapFade;
+	public float joypadSensitivity;
+	public float importMoveSpeed;
+	public float actualMoveSpeed;
+	public float rotationalSpeed;
+	public float instantRotateSpeed;
+	public bool subtitles;
+	public bool hints;
+	public bool skullHints;
+	public bool turnBased;
+	public bool predictive;
+	public bool headBob;
+	public bool screenShake;
+	public bool mapRotation;
+	public bool instantSnapRotate;
+	public bool enableBlurEffects;
+	public bool enableFoodSounds;
+	public bool hideCanvas;
+	public bool useMiniMap;
+	public bool minimapToggle;
+	public bool enterToCollect;
+	public bool skipDialog;
+	public bool tutorialOn;
+	public bool tutorialControlOn;
+	public bool isPointerOn;
+	public bool autoStartKeyboard;
+	public bool autoStartJoypad;
+	public bool isShowingEndCredits;
+	public bool twitchOn;
+	public string twitchOAuth = "";
+	public string twitchRoom = "";
+	public float twitchSpeed;
+	public bool twitchSameVote;
+	public bool twitchAutoVote;
+
+	[Header("Speech")]
+	public bool doesUseSpeech;
+	public bool requiresSpeechButton;
+	public bool autoSpeechWorld;
+	public bool autoSpeechCombat;
+	public bool autoSpeechTalk;
+	public bool doesSystemSupportSpeech;
+	public bool isSystemBlockingSpeech;
+	public bool isDictationActive;
+	public bool isHighlightingEar;
+	public string prevBaseSpeechGuess = "";
+	public string prevPrelimSpeechGuess = "";
+	public float startCurrTimeBegin;
+	public float speechLastEndTime;
+	public float speechCurrTime;
+	public float speechBarScaler;
+
+	[Header("Load State")]
+	public bool isFirstLoad;
+	public bool isFirstLoadSavePoint;
+	public bool canLoadGameplay;
+	public bool hasLoadedGameplay;
+	public bool hasLoadedLang;
+	public bool hasUNILoaded;
+	public bool hasLoadedPersistentFood;
+	public bool blockLangSwapping;
+	public bool blockVRLoad;
+	public bool doesUseVR;
+	public bool currentlySaving;
+	public bool isClearingInProgress;
+	public bool hasCreatedTwitchController;
+	public bool hasDisplayedCredits;
+	public int currSaveFileID;
+	public string storefrontName = "";
+	public string currentGameModeName = "";
+	public int editorTileDisplayGroup;
+	public int editorWallDisplayGroup;
+
+	[Header("Gameplay State")]
+	public SavePoint currentSavePoint;
+	public bool hasSavePoint;
+	public int ingameTime = 100;
+	public int activeSoulCount;
+	public int lastSaveSoulCount;
+	public int swearJarCount;
+	public int swearJarMinShow;
+	public int bonusCards;
+	public string companionName = "";
+	public bool doesHaveFishingRod;
+	public bool doesHaveBugCatcher;
+	public bool doesHavePoliceBook;
+	public bool doesHaveCardsUnlocked;
+	public bool hasPortableCauldron;
+	public bool isManaOrbVisible;
+	public bool isCollectableIconVisible;
+	public bool doesAutoLootAll;
+	public string lastRapperName = "";
+	public List<string> lastSavedRapLines = new List<string>();
+	public List<string> lastSavedRapWords = new List<string>();
+	public ExternalLevelLookup defaultExternalLookup;
+
+	[Header("Audio")]
+	public AudioClip noClipFound;
+	public List<VoiceProfile> allVoiceProfiles = new List<VoiceProfile>();
+	public List<AudioClip> allSpeachAudio = new List<AudioClip>();
+	public List<AudioClip> engSpeachAudio = new List<AudioClip>();
+	public List<AudioClip> spaSpeachAudio = new List<AudioClip>();
+	public List<AudioClip> allGenericAudio = new List<AudioClip>();
+	public List<AudioClip> engGenericAudio = new List<AudioClip>();
+	public List<AudioClip> spaGenericAudio = new List<AudioClip>();
+	public List<AudioClip> allPlayerSpeachAudio = new List<AudioClip>();
+	public List<AudioClip> engPlayerSpeachAudio = new List<AudioClip>();
+	public List<AudioClip> spaPlayerSpeachAudio = new List<AudioClip>();
+
 	public List<string> langExtentions = new List<string>();
 
 	public List<string> blockedKeywords = new List<string>();

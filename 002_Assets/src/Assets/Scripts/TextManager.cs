@@ -1538,7 +1538,7 @@ public class TextManager : MonoBehaviour
 		}
 	}
 
-	public void AddWorldText(string _fulltext, GameObject _spawnObject, string _spawnType, MapWall _currWall, BugCollectionContainer.WallTextNodes _currWallText, MapPiece _currMapPiece, CharacterHUD _optionalChar, Vector3 _posOffset,FishController _optionalFishController, FoodObject _optionalFoodObject)
+	public void AddWorldText(string _fulltext, GameObject _spawnObject, string _spawnType, MapWall _currWall, BugCollectionContainer.WallTextNodes _currWallText = null, MapPiece _currMapPiece = null, CharacterHUD _optionalChar = null, Vector3 _posOffset = default,FishController _optionalFishController = null, FoodObject _optionalFoodObject = null)
 	{
 		int storedValue = 0;
 		int spacer = _fulltext.Length;
@@ -1881,7 +1881,7 @@ public class TextManager : MonoBehaviour
 	}
 	public string savedCurrLootNameBase = "";
 	public string savedCurrLootName = "";
-	public void StartHover(string _enemyName, bool _isLoot, CharacterHUD _character, bool _isPostBattle, bool _doesAllowLooting)
+	public void StartHover(string _enemyName, bool _isLoot = true, CharacterHUD _character = null, bool _isPostBattle = false, bool _doesAllowLooting = true)
 	{
 		string otherString = "";
 		bool isInvalidParams = false;
@@ -2102,7 +2102,7 @@ public class TextManager : MonoBehaviour
 	/// Method to update your ABCs, this is the primary text logic
 	/// </summary>
 	/// <param name="reduceString"></param>
-	public void UpdateAZText(string reduceString, bool isReset, bool isCast, float _caratDelay)
+	public void UpdateAZText(string reduceString, bool isReset, bool isCast, float _caratDelay = 0)
 	{
 		float spacer = 0.075f;
 		int storedVal = 0;

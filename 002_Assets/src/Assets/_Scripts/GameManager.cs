@@ -49,7 +49,7 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
-    public bool SetEnemy(MapPiece _currentMapPiece, bool _forceEnemy, bool _doesAutoRotate, Enemy _targEnemy, bool _ignoreBlocking)
+    public bool SetEnemy(MapPiece _currentMapPiece, bool _forceEnemy, bool _doesAutoRotate, Enemy _targEnemy, bool _ignoreBlocking = false)
     {
         bool returnBlock = false;
         Enemy loadEnemy = null;
@@ -562,7 +562,7 @@ public partial class GameManager : MonoBehaviour
     }
 
 
-    public void LoadSpecificMap(string _mapName, bool doesFade, float _fadeSpeed, bool _doesReloadAtSave, bool _isFromDeath)
+    public void LoadSpecificMap(string _mapName, bool doesFade, float _fadeSpeed, bool _doesReloadAtSave = false, bool _isFromDeath = false)
     {
         isRespawnLoading = false;
         FadeandLoadMap(_mapName, _fadeSpeed, doesFade, _doesReloadAtSave, _isFromDeath);

@@ -1,7 +1,3 @@
-using AG.AI;
-using AG.AI.Behaviours;
-using AG.Conversations;
-using AG.DataPersistence;
 using Rewired;
 using System;
 using System.Collections.Generic;

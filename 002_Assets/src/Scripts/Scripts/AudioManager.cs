@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
-using AG;
 using System;
 
 public class AudioManager : MonoBehaviour
@@ -471,7 +470,7 @@ public class AudioManager : MonoBehaviour
         audioMixer.SetFloat( "sfxreverb_LFReference" , v.sfxreverb_LFReference );
     }
 
-    public void SetVoiceProfile( string _voiceProfileName , VoiceProfile _forceProfile )
+    public void SetVoiceProfile( string _voiceProfileName , VoiceProfile _forceProfile = null )
     {
         bool foundProfile = false;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using AG.World;
 
 /**
  * The MacroMapContainer objects represent a map matrix for different character sprites of a Macro Map

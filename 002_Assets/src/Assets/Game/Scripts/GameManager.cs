@@ -459,7 +459,7 @@ public partial class GameManager : MonoBehaviour
 
     }
 
-    public void ClearAllWarps(WarpObject _optionalWarpKeep)
+    public void ClearAllWarps(WarpObject _optionalWarpKeep = null)
     {
         if (_optionalWarpKeep)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Rewired;
@@ -21,6 +22,7 @@ public partial class GameManager : MonoBehaviour {
 
     #region Managers
     bool hasLoadedLoadables = false;
+    public List<Loadables> allLoadables = new List<Loadables>();
     [Header("Managers")]
     public ControlManager myControlManager;
     public CombatManager myCombatManager;
@@ -42,6 +44,7 @@ public partial class GameManager : MonoBehaviour {
     public GameObject saveManagerPrefab;
     public GameObject spellManagerPrefab;
     public GameObject twitchManagerPrefab;
+    public List<GameObject> allStoreManagerPrefabs = new List<GameObject>();
     public BrainController myBrainController;
     public VirtualKeyboard myVirtualKeyboard;
     public CompileLanguages myCompLanguage;
@@ -109,6 +112,10 @@ public partial class GameManager : MonoBehaviour {
     public GameObject coverDoorMountExit;
     public string savedTextEntry;
     public ColorProfile currProfile;
+    public List<ColorProfile> allColorProfiles = new List<ColorProfile>();
+    public List<CryptmasterScript> allDeadScripts = new List<CryptmasterScript>();
+    public List<EmoteEvent> allEmoteEvents = new List<EmoteEvent>();
+    public List<EmoteEvent> allStaticEmoteEvents = new List<EmoteEvent>();
     #region Fog Controls
     [Header("Fog")]
     public Renderer fogRend;
@@ -120,6 +127,7 @@ public partial class GameManager : MonoBehaviour {
     #endregion
 
     public NPC currentlyLoadedNPC;
+    public List<NPC> allNPCs = new List<NPC>();
 
     #endregion
 
@@ -133,6 +141,10 @@ public partial class GameManager : MonoBehaviour {
     public int maxSeekRange;
     public GameObject footEffectsPrefab;
     public GameObject enemyLetterContainer;
+    public List<Enemy> allEnemies = new List<Enemy>();
+    public List<NameDefinition> allEnemyLetters = new List<NameDefinition>();
+    public List<NameDefinition> allEnemyLettersActive = new List<NameDefinition>();
+    public List<string> allRagdollObjectNames = new List<string>();
 
     //World Map Stuff
     public bool canTargetEnemy;
@@ -173,6 +185,7 @@ public partial class GameManager : MonoBehaviour {
     public GameObject orbSpiritPrefab;
     public Vector3 lastEnemyPos;
     public ManaContainer myManaContainer;
+    public List<OrbSpirit> allOrbSpirits = new List<OrbSpirit>();
 
 
     public ManaContainer myManaCostContainer;
@@ -205,6 +218,7 @@ public partial class GameManager : MonoBehaviour {
     public float camPanOffsetLerp;
 
     public bool isCameraBlurring;
+    public float cameraBlurSpeed;
     public CameraFilterPack_Distortion_FishEye myFisheye;
     public CameraFilterPack_Blur_Radial_Fast myRadial;
 
@@ -245,6 +259,7 @@ public partial class GameManager : MonoBehaviour {
     public float camFOV;
     public float camFOVTarget;
     public Vector3 baseCamPosition;
+    public List<CameraSetups> allCameraSetups = new List<CameraSetups>();
     public float cameraShaker;
 
 
@@ -298,6 +313,13 @@ public partial class GameManager : MonoBehaviour {
     public int lookDirection;
     public bool blockTextSave;
     public bool isLevelReloadingFirst = true;
+    public List<Vector3> allExitPoints = new List<Vector3>();
+    public List<Blockers> allActiveBlockers = new List<Blockers>();
+    public List<CollectionContainer> allActiveContainers = new List<CollectionContainer>();
+    public List<CollectionContainer> allDeactivatedContainers = new List<CollectionContainer>();
+    public List<Trap> allTraps = new List<Trap>();
+    public List<Trap> allPotionTraps = new List<Trap>();
+    public float setHeightObjectHeight;
     #endregion
 
     [Header("Letter Collection")]
@@ -305,6 +327,10 @@ public partial class GameManager : MonoBehaviour {
     #region Letter Collection
     public GameObject collectLetterContainer;
     public GameObject collectLetterPrefab;
+    public List<CollectedLetter> allCollectLetters = new List<CollectedLetter>();
+    public List<SpellLetter> allItemLetters = new List<SpellLetter>();
+    public List<SpellLetter> allMovementLetters = new List<SpellLetter>();
+    public List<WorldLetter> allWorldLetters = new List<WorldLetter>();
 
 
     public bool blockFoodSpawn;
@@ -351,6 +377,8 @@ public partial class GameManager : MonoBehaviour {
     public string currentTypedSpell;
     public bool isInSpellMode;
     public float blockSpellStart;
+    public List<string> allTypedSpellChars = new List<string>();
+    public List<RaycastClickUpdate> allRaycastClickUpdates = new List<RaycastClickUpdate>();
 
 
     //CREATOR STUFF
@@ -358,6 +386,7 @@ public partial class GameManager : MonoBehaviour {
     public GameObject spellTextContainer;
     public int totalSpellText;
     public float spellTextSpacer;
+    public List<SpellLetterDisplay> allSpellLetterDisplays = new List<SpellLetterDisplay>();
 
     public bool isInSpellCreationMode;
 
@@ -380,6 +409,10 @@ public partial class GameManager : MonoBehaviour {
     //PARTY ACTIONS
     public int partySkillLevel;
     public GameObject PartyControllerObj;
+    public List<CharacterHUD> allCharacterUI = new List<CharacterHUD>();
+    public List<CharacterHUD> allAliveCharacterUI = new List<CharacterHUD>();
+    public List<Thrown> allThrown = new List<Thrown>();
+    public List<GameObject> allThrownPrefabs = new List<GameObject>();
     public GameObject partySubController;
     public GameObject cameraFootMount;
     public Rigidbody partyRigid;
@@ -427,6 +460,7 @@ public partial class GameManager : MonoBehaviour {
     public float partyAdditionalHeightMoveTarg;
 
     public int partyMoveType;
+    public List<moveType> allMoveTypes = new List<moveType>();
 
     public GameObject partyRaycatcher;
 
@@ -471,6 +505,7 @@ public partial class GameManager : MonoBehaviour {
     public bool hasSelectedHover;
     public GameObject lootPrompt;
     public TextMeshProUGUI lootPromptText;
+    public List<Fingers> allFingers = new List<Fingers>();
 
     #endregion
 
@@ -547,6 +582,10 @@ public partial class GameManager : MonoBehaviour {
     public float textWhitener = 0.0f;
     public bool block1234;
     public bool canShow1234;
+    public List<GameObject> allDoNotTint = new List<GameObject>();
+    public List<Image> allTintableImages = new List<Image>();
+    public List<TextMeshProUGUI> allTintableTMP = new List<TextMeshProUGUI>();
+    public List<GameObject> gameplayHideList = new List<GameObject>();
     #endregion
     #region Compass
 
@@ -558,6 +597,7 @@ public partial class GameManager : MonoBehaviour {
     public float compassOffsetLerp;
 
     public GameObject compassParent;
+    public List<GameObject> allCompassPieces = new List<GameObject>();
     #endregion
 
     [Header("MenuWorld")]
@@ -727,5 +767,81 @@ public partial class GameManager : MonoBehaviour {
         }
 
         isClearingSaves = false;
+    }
+    [Serializable]
+    public class Loadables
+    {
+        public string fileName;
+        public string fileNameEnd;
+        public string actualFileLocation;
+        public TextAsset targetFile;
+        public bool isEditor;
+        public bool isDynamic;
+        public bool doesBackup;
+        public bool doesBackupOnClearSave;
+    }
+
+    [Serializable]
+    public class ColorProfile
+    {
+        public string profileName;
+        public Color uiBaseColor;
+        public Color shadowColor;
+        public Color floorFogColor;
+        public Color enviroColor;
+        public Color distanceFogColor;
+        public Color activeObjectColor;
+    }
+
+    [Serializable]
+    public class EmoteEvent
+    {
+        public string eventName;
+        public int percentChance;
+        public List<string> allEventSteps = new List<string>();
+    }
+
+    [Serializable]
+    public class Fingers
+    {
+        public GameObject lootWorldObj;
+        public Animator myAnimator;
+        public bool isActive;
+        public AnimatedLetter myLetter;
+        public int myHover;
+        public float fingerHeightAdder;
+        public Vector3 fingerRot;
+        public Vector3 fingerBaseRot;
+    }
+
+    [Serializable]
+    public class moveType
+    {
+        public string movementName;
+        public float movementSpeed;
+        public float heightOffset;
+        public bool doesUseSinkSpeed;
+        public bool isJump;
+        public bool doesUseAudioPool;
+        public string movementAudioPool;
+        public bool doesUseSingularFootsteps;
+        public string footStepType;
+    }
+
+    [Serializable]
+    public class CameraSetups
+    {
+        public Camera myCamera;
+        public float baseFieldOfView;
+        public bool isMainRend;
+    }
+
+    public class RaycastClickUpdate
+    {
+        public string raycastDetectName;
+        public string raycastAdditionalString;
+        public float activeTimer;
+        public RaycastMouse targetRC;
+        public int varID;
     }
 }

@@ -992,7 +992,7 @@ public partial class SaveManager : MonoBehaviour
         }
     }
 
-    public void AddExternalFlags(string _flagname, float _storedval, bool _storedbool, string _storedstring, bool _doesOverwrite)
+    public void AddExternalFlags(string _flagname, float _storedval, bool _storedbool, string _storedstring, bool _doesOverwrite = false)
     {
         SmplFlag sFlg = new SmplFlag();
         sFlg.storedName = _flagname;
@@ -1054,5 +1054,185 @@ public partial class SaveManager : MonoBehaviour
                 sFlg.storedString = _storedstring;
             }
         }
+    }
+
+    //LOADS OPTIONS, LANGUAGE AND PREDICTIONS ON FIRST BOOT, THEN LETS GAMEPLAY LOAD
+    public void Process(bool _isFirstSaveWrite)
+    {
+        SetupSaveCardLookup();
+        LoadExternalLang("UNI", true, "/Language_", "options");
+        if (File.Exists(Application.dataPath + "/LocalSettings.txt"))
+        {
+            CheckLocalSettings();
+        }
+        if (_isFirstSaveWrite)
+        {
+            SetSteamDeckResolution();
+        }
+        SaveOptions();
+        SetLanguageLists(language.ToUpper());
+        LoadExternalLang(language.ToUpper(), false, "/Language_", "core");
+        LoadExternalLang("UNI", true, "/Predictive_", "predictive");
+        myGameManager.myMiniGameManager.Process();
+        isFirstLoad = false;
+        canLoadGameplay = true;
+    }
+
+    public string ReturnLookup(string _type, string _word)
+    {
+        if (string.IsNullOrEmpty(_word))
+        {
+            return _word;
+        }
+        string lowWord = _word.ToLower();
+        List<WordLookup> targLookups = allWordLookup;
+        switch (_type.ToLower())
+        {
+            case "sentence":
+            case "setence":
+                targLookups = allSentenceLookup;
+                break;
+            case "name":
+            case "murdername":
+                targLookups = allNameLookup;
+                break;
+            case "quote":
+                targLookups = allQuoteLookups;
+                break;
+            case "rhyme":
+                targLookups = allRhymingLookup;
+                break;
+            case "tooltip":
+            case "minijoy":
+                targLookups = allWordTooltipLookup;
+                break;
+            case "worldtext":
+                targLookups = allWorldTextLookup;
+                break;
+            case "scriptword": //typed native word back to the script's english word
+                foreach (WordLookup currLookup in allScriptWordLookup)
+                {
+                    if (currLookup.allNativeWords.Exists(n => n.ToLower() == lowWord))
+                    {
+                        return currLookup.ENGWord.ToLower();
+                    }
+                }
+                foreach (WordLookup currLookup in allWordLookup)
+                {
+                    if (currLookup.nativeWord.ToLower() == lowWord)
+                    {
+                        return currLookup.ENGWord.ToLower();
+                    }
+                }
+                return _word;
+        }
+        foreach (WordLookup currLookup in targLookups)
+        {
+            if (currLookup.ENGWord.ToLower() == lowWord)
+            {
+                return currLookup.nativeWord;
+            }
+        }
+        return _word;
+    }
+
+    public AudioClip ReturnSpeachAudio(string _clipName)
+    {
+        foreach (AudioClip currClip in allSpeachAudio.Concat(allGenericAudio))
+        {
+            if (currClip != null && currClip.name.ToLower() == _clipName.ToLower())
+            {
+                return currClip;
+            }
+        }
+        return noClipFound;
+    }
+
+    public string RemovedNonUsed(string _text)
+    {
+        return _text.ToLower() == "null" ? "" : _text;
+    }
+
+    //"LEVELNAME-X-Y" TO {LEVELNAME, X, Y}
+    public List<string> DeconstructLevelString(string _levelString)
+    {
+        string[] parts = _levelString.Split('-');
+        int count = parts.Length;
+        return new List<string> { string.Join("-", parts, 0, count - 2), parts[count - 2], parts[count - 1] };
+    }
+
+    public void SetupFoodSupply()
+    {
+        foreach (LevelFile currLevel in myGameManager.myCryptMaster.allLoadableLevels)
+        {
+            if (!allFoodSupply.Exists(f => f.mapName == currLevel.name.ToLower()))
+            {
+                FoodSupply newSupply = new FoodSupply();
+                newSupply.mapName = currLevel.name.ToLower();
+                newSupply.currentFoodCount = myGameManager.myWorldManager.maxFoodSpawns;
+                newSupply.currentFishCount = myGameManager.myWorldManager.maxFishSpawns;
+                allFoodSupply.Add(newSupply);
+            }
+        }
+    }
+
+    public void UpdateFoodSupply(bool _isFish)
+    {
+        foreach (FoodSupply currSupply in allFoodSupply)
+        {
+            if (myGameManager.currentLevelFile && currSupply.mapName == myGameManager.currentLevelFile.name.ToLower())
+            {
+                if (_isFish)
+                {
+                    currSupply.currentFishCount = Mathf.Max(0, currSupply.currentFishCount - 1);
+                }
+                else
+                {
+                    currSupply.currentFoodCount = Mathf.Max(0, currSupply.currentFoodCount - 1);
+                }
+                break;
+            }
+        }
+    }
+
+    public void LoadPersistantFoodAndChestValues()
+    {
+        LoadExternalLang("UNI", true, "/Persistent_", "persistent");
+    }
+
+    public void WritePredictiveText(string _text)
+    {
+        string filePath = Application.persistentDataPath + "/Predictive_UNI.txt";
+        if (File.Exists(filePath))
+        {
+            using (StreamWriter sWriter = File.CreateText(filePath))
+            {
+                foreach (string currText in allPredictiveText)
+                {
+                    sWriter.WriteLine("[PREDICTIVE_ENT]/" + currText);
+                }
+            }
+        }
+    }
+
+    public void OpenWebsite(string _websiteName)
+    {
+        foreach (ExternalWeb currWeb in allExtexternalWebsites)
+        {
+            if (currWeb.websiteBaseName.ToLower() == _websiteName.ToLower())
+            {
+                Application.OpenURL(currWeb.websiteURL);
+                break;
+            }
+        }
+    }
+
+    //SWEARING COSTS SOULS, WHICH GO IN THE JAR
+    public void AddToSwearJar(int _amount)
+    {
+        int paid = Mathf.Min(_amount, myGameManager.myManaContainer.myCount);
+        myGameManager.myManaContainer.SubtractCount(paid);
+        swearJarCount += paid;
+        myGameManager.myMenuManager.PulseJar();
     }
 }

@@ -544,7 +544,7 @@ public partial class SaveManager : MonoBehaviour
         isClearingInProgress = false;
     }
 
-    public void SaveGameplay(bool _doesBackup, bool async = false)
+    public void SaveGameplay(bool _doesBackup = false, bool async = false)
     {
         if (canLoadGameplay == true && currentlySaving == false)
         {

@@ -810,7 +810,7 @@ public partial class GameManager : MonoBehaviour
         return _isPaused;
     }
 
-    public bool IsBlockedCheck(bool isCheckingBattle, bool isCheckingEditor) //checks if standard inputs should be valid, like spell typing and other things
+    public bool IsBlockedCheck(bool isCheckingBattle = true, bool isCheckingEditor = false) //checks if standard inputs should be valid, like spell typing and other things
     {
         bool _isBlocked = false;
 

@@ -280,7 +280,7 @@ public class ManaContainer : MonoBehaviour {
         }
     }
 
-    public void UpdateCounter(int counterGain) {
+    public void UpdateCounter(int counterGain = 0) {
 
         if (myCount > 999) {
 

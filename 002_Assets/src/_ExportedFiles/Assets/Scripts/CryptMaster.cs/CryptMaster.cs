@@ -1687,7 +1687,7 @@ hideRigOnStart = _script.doesHideRigOnStart;
   }
  }
 
- public bool ProcessScript(CryptmasterScript _script, bool isFirstStep, bool isWaitingScript) {
+ public bool ProcessScript(CryptmasterScript _script, bool isFirstStep = true, bool isWaitingScript = false) {
   bool doesRun = true;
 
   if (isFirstStep) {//ONLY WANT TO MAKE ALT LANGUAGE SCRIPTS AT THE START

@@ -1,0 +1,4 @@
+// The makers' per-class logger: each class keeps one; the game writes nothing through it.
+public class AGLog<T>
+{
+}

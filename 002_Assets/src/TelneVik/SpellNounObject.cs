@@ -1,0 +1,6 @@
+// The spell node shown on a party member's HUD.
+using UnityEngine;
+
+public class SpellNounObject : MonoBehaviour
+{
+}

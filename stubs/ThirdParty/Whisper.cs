@@ -1,0 +1,7 @@
+// Stand-in for whisper.unity's WhisperManager: no model here, so it transcribes nothing.
+using UnityEngine;
+
+namespace Whisper
+{
+    public class WhisperManager : MonoBehaviour { }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the TextMeshPro package (TMPro): text components store their text; layout is a plain row of characters.
+using UnityEngine;
+
+namespace TMPro
+{
+    public struct TMP_CharacterInfo
+    {
+        public char character;
+        public Vector3 bottomLeft;
+        public Vector3 bottomRight;
+    }
+
+    public class TMP_TextInfo
+    {
+        public int characterCount;
+        public TMP_CharacterInfo[] characterInfo;
+    }
+
+    public class TMP_Text : UnityEngine.UI.Graphic
+    {
+        public string text = "";
+        public float fontSize = 36f;
+        public bool enableAutoSizing;
+        public Vector4 margin;
+
+        // Each character is laid out half a font size wide, left to right from the local origin.
+        public TMP_TextInfo textInfo
+        {
+            get
+            {
+                string s = text ?? "";
+                TMP_TextInfo info = new TMP_TextInfo { characterCount = s.Length, characterInfo = new TMP_CharacterInfo[s.Length] };
+                float w = fontSize * 0.5f;
+                for (int i = 0; i < s.Length; i++)
+                {
+                    info.characterInfo[i] = new TMP_CharacterInfo { character = s[i], bottomLeft = new Vector3 { x = i * w }, bottomRight = new Vector3 { x = (i + 1) * w } };
+                }
+                return info;
+            }
+        }
+    }
+    public class TextMeshPro : TMP_Text { }
+    public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : UnityEngine.UI.Selectable
+    {
+        public string text = "";
+        public void ActivateInputField() { }
+    }
+    public class TMP_Dropdown : UnityEngine.UI.Selectable { }
+}
