@@ -34,8 +34,10 @@ namespace UnityEngine
         static Dictionary<Type, List<FieldInfo>> allFields = new Dictionary<Type, List<FieldInfo>>();
         static double myTime, myUnscaledTime;
         static int myBuilding;
+        static bool hasQuit;
 
         // HOST API
+        // Application.Quit() sets IsQuitting; the frame then ends with OnApplicationQuit sent to all.
         public static bool IsQuitting { get { return Application.isQuitting; } }
         public static List<GameObject> GameObjects { get { return allGameObjects.FindAll(_g => !_g.isDestroyed); } }
         public static List<Component> Components { get { return allComponents.FindAll(_c => !_c.isDestroyed); } }
@@ -60,7 +62,7 @@ namespace UnityEngine
             Time.frameCount = 0;
             Input.Reset();
             Random.InitState(0);
-            Application.isQuitting = false;
+            Application.isQuitting = hasQuit = false;
             SceneManager.Reset();
         }
 
@@ -90,6 +92,11 @@ namespace UnityEngine
             }
             allGameObjects.RemoveAll(_g => _g.isDestroyed);
             allComponents.RemoveAll(_c => _c.isDestroyed);
+            if (Application.isQuitting && !hasQuit)
+            {
+                hasQuit = true;
+                foreach (Component c in allComponents.ToArray()) Call(c, "OnApplicationQuit");
+            }
         }
 
         // Calls a method by name (as Unity sends messages); an exception is logged, as Unity does, and not thrown.
@@ -328,6 +335,7 @@ namespace UnityEngine
             if (root == null)
             {
                 Object o = _original.ShallowCopy();
+                foreach (FieldInfo f in SerializedFields(o.GetType())) if (TryCopy(f.GetValue(o), new Dictionary<object, object>(), 0, out object v)) f.SetValue(o, v);
                 o.name = _original.name + "(Clone)";
                 return o;
             }
@@ -435,7 +443,8 @@ namespace UnityEngine
             try { build?.Invoke(); }
             finally { myBuilding--; }
             ActivateNew(first);
-            SceneManager.RaiseLoaded(new Scene { name = _name }, _mode);
+            try { SceneManager.RaiseLoaded(new Scene { name = _name }, _mode); }
+            catch (Exception e) { Debug.LogException(e); }
         }
     }
 }

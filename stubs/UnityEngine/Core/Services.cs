@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -93,7 +94,7 @@ namespace UnityEngine
         public static void LogError(object _message) { Log(_message); }
         public static void LogException(Exception _exception)
         {
-            string at = _exception.StackTrace?.Split('\n')[0].Trim();
+            string at = _exception.StackTrace?.Split('\n').Select(_l => _l.Trim()).FirstOrDefault(_l => !_l.StartsWith("at System."));
             Log(_exception.GetType().Name + ": " + _exception.Message + (at == null ? "" : " " + at));
         }
         public static void Break() { }

@@ -7,12 +7,7 @@ namespace UnityEngine
 {
     public class AnimationCurve { }
 
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public class AnimatorControllerParameter
-    {
-        public string name;
-        public AnimatorControllerParameterType type;
-    }
+    public class AnimatorControllerParameter { public string name; }
 
     public struct AnimatorStateInfo
     {
@@ -27,20 +22,11 @@ namespace UnityEngine
         public Dictionary<string, object> allParameters = new Dictionary<string, object>();
         public Dictionary<int, AnimatorStateInfo> allLayerStates = new Dictionary<int, AnimatorStateInfo>();
         public Dictionary<int, float> allLayerWeights = new Dictionary<int, float>();
-        public List<string> allLayerNames = new List<string>();
 
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                return allParameters.Select(p => new AnimatorControllerParameter { name = p.Key, type = p.Value is bool ? AnimatorControllerParameterType.Bool : p.Value is float ? AnimatorControllerParameterType.Float : AnimatorControllerParameterType.Trigger }).ToArray();
-            }
-        }
+        public AnimatorControllerParameter[] parameters { get { return allParameters.Keys.Select(k => new AnimatorControllerParameter { name = k }).ToArray(); } }
 
         public void SetBool(string _name, bool _value) { allParameters[_name] = _value; }
-        public bool GetBool(string _name) { return allParameters.TryGetValue(_name, out object v) && v is bool b && b; }
         public void SetFloat(string _name, float _value) { allParameters[_name] = _value; }
-        public float GetFloat(string _name) { return allParameters.TryGetValue(_name, out object v) && v is float f ? f : 0f; }
         public void SetTrigger(string _name) { allParameters[_name] = "trigger"; }
         public void ResetTrigger(string _name) { allParameters.Remove(_name); }
         public void Play(string _stateName, int _layer = -1, float _normalizedTime = 0f)
@@ -48,7 +34,7 @@ namespace UnityEngine
             allLayerStates[Math.Max(_layer, 0)] = new AnimatorStateInfo { stateName = _stateName, normalizedTime = _normalizedTime };
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int _layer) { return allLayerStates.TryGetValue(_layer, out AnimatorStateInfo s) ? s : default; }
-        public int GetLayerIndex(string _layerName) { return allLayerNames.IndexOf(_layerName); }
+        public int GetLayerIndex(string _layerName) { return -1; }
         public void SetLayerWeight(int _layer, float _weight) { allLayerWeights[_layer] = _weight; }
     }
 }

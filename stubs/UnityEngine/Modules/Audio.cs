@@ -24,7 +24,6 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         public Dictionary<AudioSourceCurveType, AnimationCurve> allCustomCurves = new Dictionary<AudioSourceCurveType, AnimationCurve>();
-        public AudioClip lastOneShot;
         public bool isStarted;
         public bool isPaused;
         public float myPosition;
@@ -67,7 +66,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip _clip, float _volumeScale = 1f)
         {
             if (!_clip) return;
-            lastOneShot = _clip;
             myOneShotEnd = Math.Max(myOneShotEnd, Time.unscaledTime + _clip.length);
         }
         public void SetCustomCurve(AudioSourceCurveType _type, AnimationCurve _curve) { allCustomCurves[_type] = _curve; }
@@ -96,7 +94,6 @@ namespace UnityEngine.Audio
     {
         public Dictionary<string, float> allFloats = new Dictionary<string, float>();
         public bool SetFloat(string _name, float _value) { allFloats[_name] = _value; return true; }
-        public bool GetFloat(string _name, out float _value) { return allFloats.TryGetValue(_name, out _value); }
     }
     public class AudioMixerGroup : Object { }
 }

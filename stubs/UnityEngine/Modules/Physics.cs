@@ -9,19 +9,16 @@ namespace UnityEngine
         public bool isKinematic;
         public bool useGravity = true;
         public bool freezeRotation;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
         public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force) { }
         public void AddTorque(Vector3 _torque, ForceMode _mode = ForceMode.Force) { }
     }
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
         public void AddForce(Vector2 _force, ForceMode2D _mode = ForceMode2D.Force) { }
     }
 
-    public class Collider : Component { public bool enabled = true; }
+    public class Collider : Component { }
     public class BoxCollider : Collider { public Vector3 size; }
     public class FixedJoint : Component { }
 

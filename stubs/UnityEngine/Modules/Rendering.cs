@@ -25,8 +25,6 @@ namespace UnityEngine
         public void SetColor(string _name, Color _value) { allProperties[_name] = _value; }
         public void SetVector(string _name, Vector4 _value) { allProperties[_name] = _value; }
         public void SetTexture(string _name, Texture _value) { allProperties[_name] = _value; }
-        public float GetFloat(string _name) { return allProperties.TryGetValue(_name, out object v) ? (float)v : 0f; }
-        public Color GetColor(string _name) { return allProperties.TryGetValue(_name, out object v) ? (Color)v : default; }
     }
 
     public class Shader : Object
@@ -41,10 +39,10 @@ namespace UnityEngine
         public int width;
         public int height;
     }
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
     public class Texture2D : Texture
     {
-        public Texture2D(int _width, int _height, TextureFormat _format = TextureFormat.RGBA32, bool _mipChain = true) { width = _width; height = _height; }
+        public Texture2D(int _width, int _height, TextureFormat _format, bool _mipChain) { width = _width; height = _height; }
         public Color GetPixel(int _x, int _y) { return default; }
         public void ReadPixels(Rect _source, int _destX, int _destY) { }
         public void Apply() { }
@@ -104,7 +102,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point, Area, Rectangle = 3, Disc }
+    public enum LightType { Spot, Directional, Point }
     public enum LightShadows { None, Hard, Soft }
     public class Light : Behaviour
     {

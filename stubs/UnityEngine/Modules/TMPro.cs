@@ -5,7 +5,6 @@ namespace TMPro
 {
     public struct TMP_CharacterInfo
     {
-        public char character;
         public Vector3 bottomLeft;
         public Vector3 bottomRight;
     }
@@ -33,7 +32,7 @@ namespace TMPro
                 float w = fontSize * 0.5f;
                 for (int i = 0; i < s.Length; i++)
                 {
-                    info.characterInfo[i] = new TMP_CharacterInfo { character = s[i], bottomLeft = new Vector3 { x = i * w }, bottomRight = new Vector3 { x = (i + 1) * w } };
+                    info.characterInfo[i] = new TMP_CharacterInfo { bottomLeft = new Vector3(i * w, 0f, 0f), bottomRight = new Vector3((i + 1) * w, 0f, 0f) };
                 }
                 return info;
             }

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
     {
         public List<UnityAction> allListeners = new List<UnityAction>();
         public void AddListener(UnityAction _call) { allListeners.Add(_call); }
-        public void RemoveListener(UnityAction _call) { allListeners.Remove(_call); }
         public void Invoke() { foreach (UnityAction a in allListeners.ToArray()) a(); }
     }
 }
@@ -18,7 +17,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        public Color color = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
+        public Color color = Color.white;
     }
     public class Image : Graphic
     {
@@ -31,12 +30,12 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-        public virtual void Select() { }
+        public void Select() { }
     }
     public class Button : Selectable { public Events.UnityEvent onClick = new Events.UnityEvent(); }
     public class Toggle : Selectable { public bool isOn; }
     public class Slider : Selectable { public float value; }
-    public class InputField : Selectable { public string text = ""; }
+    public class InputField : Selectable { }
 
     public class HorizontalLayoutGroup : Behaviour { public float spacing; }
     public class GridLayoutGroup : Behaviour { public Vector2 cellSize; }

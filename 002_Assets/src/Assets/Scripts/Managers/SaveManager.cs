@@ -1065,11 +1065,16 @@ public partial class SaveManager : MonoBehaviour
         {
             CheckLocalSettings();
         }
+        int loadedResolution = resolution;
         if (_isFirstSaveWrite)
         {
             SetSteamDeckResolution();
         }
-        SaveOptions();
+        if (resolution != loadedResolution)
+        {
+            SaveOptions();
+        }
+        ExternallySaveOptions();
         SetLanguageLists(language.ToUpper());
         LoadExternalLang(language.ToUpper(), false, "/Language_", "core");
         LoadExternalLang("UNI", true, "/Predictive_", "predictive");

@@ -1,0 +1,82 @@
+// The start: plays Unity's part for the game's scripts (boot, scenes, frames, keyboard, the visible texts).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+
+public static class GameStart
+{
+    public static readonly Dictionary<string, KeyCode> allKeys = new Dictionary<string, KeyCode>
+    {
+        { "enter", KeyCode.Return }, { "backspace", KeyCode.Backspace }, { "esc", KeyCode.Escape }, { "tab", KeyCode.Tab },
+        { "space", KeyCode.Space }, { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow },
+        { "right", KeyCode.RightArrow }, { "ctrl", KeyCode.LeftControl }, { "delete", KeyCode.Delete }
+    };
+
+    // Boots the game as Unity does: the game's [RuntimeInitializeOnLoadMethod] methods, with its scenes registered.
+    public static void Boot(string _dataFolder)
+    {
+        UnityHost.Reset();
+        Application.persistentDataPath = _dataFolder;
+        Application.dataPath = Path.Combine(_dataFolder, "Data");
+        Directory.CreateDirectory(Application.dataPath);
+        UnityHost.resourcesPath = Scenes.dataFolder;
+        Scenes.Register();
+        foreach (MethodInfo m in typeof(GameManager).Assembly.GetTypes().SelectMany(_t => _t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+        {
+            if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))) m.Invoke(null, null);
+        }
+    }
+
+    public static void Frames(int _count)
+    {
+        for (int i = 0; i < _count && !UnityHost.IsQuitting; i++) UnityHost.Step();
+    }
+
+    // One line of input: typed text, with keys and commands in angle brackets. Returns false on <quit>.
+    public static bool Run(string _line, TextWriter _out)
+    {
+        foreach (string token in System.Text.RegularExpressions.Regex.Split(_line, "(<[^>]*>)"))
+        {
+            if (token.StartsWith("<") && token.EndsWith(">"))
+            {
+                string[] words = token.Trim('<', '>').Split(' ');
+                if (words[0] == "quit") return false;
+                if (words[0] == "wait") Frames(int.Parse(words[1]));
+                else if (words[0] == "screen") foreach (string l in Screen()) _out.WriteLine(l);
+                else
+                {
+                    Input.Press(allKeys.TryGetValue(words[0], out KeyCode k) ? k : Enum.Parse<KeyCode>(words[0], true));
+                    Frames(1);
+                }
+            }
+            else
+            {
+                foreach (char c in token)
+                {
+                    Input.Type(c.ToString());
+                    Frames(1);
+                }
+            }
+            if (UnityHost.IsQuitting) return false;
+        }
+        return true;
+    }
+
+    // The stand-in renderer: every active, non-empty text.
+    public static List<string> Screen()
+    {
+        List<string> all = new List<string>();
+        foreach (Component c in UnityHost.Components)
+        {
+            if (!c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled) continue;
+            string text = c is TMP_Text t ? t.text : c is UnityEngine.UI.Text u ? u.text : null;
+            if (!string.IsNullOrWhiteSpace(text)) all.Add(c.name + ": " + text.Replace("\n", " / "));
+        }
+        return all;
+    }
+}
