@@ -105,7 +105,7 @@ namespace UnityEngine
             MethodInfo m = FindMethod(_target.GetType(), _name, _args.Length);
             if (m == null) return null;
             try { return m.Invoke(_target, _args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); return null; }
         }
 
         static MethodInfo FindMethod(Type _type, string _name, int _argCount)
