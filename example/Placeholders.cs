@@ -1,5 +1,6 @@
 // The one generic pass over a built scene: inspector references that the builder left empty get what Unity's serializer would hold.
-// A `my…` reference to a game component points at the scene's one active instance of it; any other engine object is a blank placeholder;
+// A `my…` reference to a game component points at the scene's one active instance of it; other game components are blank, inactive
+// placeholders, except references to runtime state (current…, last…) and those of placeholders; engine objects are blank placeholders;
 // a [Serializable] class is an instance, as Unity makes it.
 using System;
 using System.Collections;
@@ -11,24 +12,28 @@ using UnityEngine;
 public static class Placeholders
 {
     static readonly Assembly STUBS = typeof(UnityEngine.Object).Assembly;
+    static readonly string[] STATE = { "current", "curr", "prev", "last", "old", "potential", "targ", "stored", "caught", "selected", "active" };
 
     public static void Fill()
     {
         GameObject root = GameObject.Find("PLACEHOLDERS") ?? new GameObject("PLACEHOLDERS");
-        HashSet<Component> done = new HashSet<Component>();
+        GameObject inactive = new GameObject("INACTIVE");
+        inactive.transform.SetParent(root.transform);
+        inactive.SetActive(false);
+        HashSet<Component> done = new HashSet<Component>(), blanks = new HashSet<Component>();
         for (bool more = true; more;)
         {
             more = false;
             foreach (Component c in UnityHost.Components.ToArray())
             {
                 if (c.GetType().Assembly == STUBS || !done.Add(c)) continue;
-                FillFields(c, root, 0);
+                FillFields(c, blanks.Contains(c) ? null : root, inactive, blanks, 0);
                 more = true;
             }
         }
     }
 
-    static void FillFields(object _target, GameObject _root, int _depth)
+    static void FillFields(object _target, GameObject _root, GameObject _inactive, HashSet<Component> _blanks, int _depth)
     {
         foreach (FieldInfo f in UnityHost.SerializedFields(_target.GetType()))
         {
@@ -36,10 +41,10 @@ public static class Placeholders
             Type type = f.FieldType;
             if (value is UnityEngine.Object o ? !o : value == null)
             {
-                value = typeof(UnityEngine.Object).IsAssignableFrom(type) ? (f.IsDefined(typeof(HideInInspectorAttribute)) ? null : Make(type, f.Name, _root)) : Serializable(type);
+                value = typeof(UnityEngine.Object).IsAssignableFrom(type) ? (f.IsDefined(typeof(HideInInspectorAttribute)) ? null : Make(type, f.Name, _root, _inactive, _blanks)) : Serializable(type);
                 if (value != null) f.SetValue(_target, value);
             }
-            if (_depth < 3 && value != null && !(value is UnityEngine.Object) && Serializable(value.GetType()) != null) FillFields(value, _root, _depth + 1);
+            if (_depth < 3 && value != null && !(value is UnityEngine.Object) && Serializable(value.GetType()) != null) FillFields(value, _root, _inactive, _blanks, _depth + 1);
         }
     }
 
@@ -49,20 +54,24 @@ public static class Placeholders
         return Activator.CreateInstance(_type);
     }
 
-    static UnityEngine.Object Make(Type _type, string _name, GameObject _root)
+    static UnityEngine.Object Make(Type _type, string _name, GameObject _root, GameObject _inactive, HashSet<Component> _blanks)
     {
         if (_type.Assembly != STUBS)
         {
-            if (!_name.StartsWith("my")) return null;
             Component[] all = UnityHost.Components.Where(_c => _type.IsInstanceOfType(_c) && _c.gameObject.activeInHierarchy).ToArray();
-            return all.Length == 1 ? all[0] : null;
+            if (_name.StartsWith("my") && all.Length == 1) return all[0];
+            if (_root == null || _type.IsAbstract || STATE.Any(_s => _name.StartsWith(_s))) return null;
+            _root = _inactive;
         }
         if (_type.IsAbstract || _type == typeof(Component) || _type == typeof(Behaviour) || _type == typeof(MonoBehaviour)) return null;
         if (_type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type))
         {
             GameObject g = new GameObject(_name);
-            g.transform.SetParent(_root.transform);
-            return _type == typeof(GameObject) ? g : _type == typeof(Transform) ? g.transform : g.AddComponent(_type);
+            g.transform.SetParent((_root ?? _inactive).transform);
+            if (_type == typeof(GameObject)) return g;
+            Component c = _type == typeof(Transform) ? g.transform : g.AddComponent(_type);
+            _blanks.Add(c);
+            return c;
         }
         try
         {

@@ -65,7 +65,55 @@ public static class Scenes
         {
             gm.allLoadables.Add(Loadable(file, true));
         }
+        BuildMenu(gm, gm.GetComponentInChildren<MenuManager>());
         Placeholders.Fill();
+    }
+
+    // THE MENUS: the start screen (keyboard / joypad), the game menu (back, options, real-time, turn-based), the exit menu, the options and the credits.
+    static void BuildMenu(GameManager _gm, MenuManager _menu)
+    {
+        GameObject canvas = new GameObject("MENU_CANVAS");
+        _menu.mainMenuContainer = canvas;
+        _menu.allPlatforms.Add(new MenuManager.GamePlatforms { platformName = "PC", allControlTypes = { "keyboard", "joypad" }, doesAllowTwitch = false });
+        string[][] selectors = { new[] { "Back", "Options", "Real-time", "Turn-based" }, new[] { "Keyboard", "Joypad" }, new[] { "Resume", "Options", "Menu", "Debug", "Quit" }, new string[0], new string[0] };
+        foreach (string[] names in selectors)
+        {
+            GameObject container = Child(canvas, "MENU_" + _menu.allJoySelectors.Count, typeof(RectTransform)).gameObject;
+            JoypadSelector selector = container.AddComponent<JoypadSelector>();
+            foreach (string name in names)
+            {
+                MenuBacker backer = (MenuBacker)Child(Child(container, name.ToUpper(), typeof(RectTransform)).gameObject, "BACKER", typeof(MenuBacker));
+                backer.baseName = name;
+                backer.parentContainer = backer.transform.parent.gameObject;
+                backer.myText = (TextMeshProUGUI)Child(backer.gameObject, "letter", typeof(TextMeshProUGUI));
+                backer.outerText = (TextMeshProUGUI)Child(backer.gameObject, "entry", typeof(TextMeshProUGUI));
+                backer.myTopText = (TextMeshProUGUI)Child(backer.gameObject, "top", typeof(TextMeshProUGUI));
+                selector.allBackers.Add(backer);
+            }
+            _menu.allJoySelectors.Add(selector);
+            _menu.mainMenuContainers.Add(container);
+        }
+        _menu.mainMenuContainers.RemoveRange(2, 3);
+        _menu.allGameModeBackers.AddRange(_menu.allJoySelectors[1].allBackers);
+        _menu.allExitMenuBackers.AddRange(_menu.allJoySelectors[2].allBackers);
+        MenuManager.OptionsList options = new MenuManager.OptionsList { optionListName = "Options" };
+        foreach (string name in new[] { "[LANGUAGE]", "[TURNBASED]", "[SUBTITLES]", "[HINTS]", "[SKULLHINTS]", "[TUTORIAL]", "[TUTORIALCONTROL]", "[SKIPDIALOG]", "[SPEECHVOLUME]",
+            "[AMBIENTVOLUME]", "[MUSICVOLUME]", "[QUALITY]", "[DRAWDISTANCE]", "[RESOLUTION]", "[FULLSCREEN]", "[FOV]", "[COLOR]", "[BLUR]", "[HEADBOB]", "[SCREENSHAKE]", "[MAPROTATION]",
+            "[MINIMAP]", "[MINIMAPFADE]", "[INSTANTSNAP]", "[MISCSOUNDS]", "[MOVESPEED]", "[JOYSENSITIVITY]", "[ENTERTOCOLLECT]", "[CARDS]", "[FINGERS]", "[SPEECHON]", "[SPEECHAUTO]" })
+        {
+            GameOption option = (GameOption)Child(_gm.optionsContainer ?? (_gm.optionsContainer = new GameObject("OPTIONS")), name, typeof(GameOption));
+            option.optionName = name;
+            option.myMenuManager = _menu;
+            option.myOptionText = (TextMeshProUGUI)Child(option.gameObject, "optionText", typeof(TextMeshProUGUI));
+            options.allMenuOptions.Add(option);
+        }
+        _menu.allOptionsLists.Add(options);
+        foreach (string credit in new[] { "PRESENTS", "CRYPTMASTER" })
+        {
+            GameObject logo = new GameObject("CREDITS_" + _menu.allCreditLogos.Count);
+            ((TextMeshProUGUI)Child(logo, "creditText", typeof(TextMeshProUGUI))).text = credit;
+            _menu.allCreditLogos.Add(new MenuManager.CreditLogos { creditsName = credit, logoParentContainer = logo, totalFadeInTime = 1f, endWaitTime = 2f, doesEndShortCredits = _menu.allCreditLogos.Count == 1 });
+        }
     }
 
     static LoadManager.LanguageTooltips Tips(string _language, string _text, params string[] _highlighted)

@@ -24,6 +24,7 @@ public static class GameStart
         Application.persistentDataPath = _dataFolder;
         Application.dataPath = Path.Combine(_dataFolder, "Data");
         Directory.CreateDirectory(Application.dataPath);
+        if (!File.Exists(Path.Combine(Application.dataPath, "BuildSettings.txt"))) File.Copy(Path.Combine(Scenes.dataFolder, "BuildSettings.txt"), Path.Combine(Application.dataPath, "BuildSettings.txt"));
         UnityHost.resourcesPath = Scenes.dataFolder;
         Scenes.Register();
         foreach (MethodInfo m in typeof(GameManager).Assembly.GetTypes().SelectMany(_t => _t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
