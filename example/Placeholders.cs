@@ -44,7 +44,11 @@ public static class Placeholders
                 value = typeof(UnityEngine.Object).IsAssignableFrom(type) ? (f.IsDefined(typeof(HideInInspectorAttribute)) ? null : Make(type, f.Name, _root, _inactive, _blanks)) : Serializable(type);
                 if (value != null) f.SetValue(_target, value);
             }
-            if (_depth < 3 && value != null && !(value is UnityEngine.Object) && Serializable(value.GetType()) != null) FillFields(value, _root, _inactive, _blanks, _depth + 1);
+            if (_depth >= 3 || value == null || value is UnityEngine.Object || value is string) continue;
+            foreach (object element in value is IList list ? list : new[] { value })
+            {
+                if (element != null && Serializable(element.GetType()) != null) FillFields(element, _root, _inactive, _blanks, _depth + 1);
+            }
         }
     }
 

@@ -54,9 +54,20 @@ public static class Scenes
         gm.saveManagerPrefab = Prefab("SAVEMANAGER", typeof(SaveManager));
         gm.spellManagerPrefab = Prefab("SPELLMANAGER", typeof(SpellManager));
         gm.myAudioManagerPrefab = Prefab("AUDIOMANAGER", typeof(AudioManager));
+        AudioManager audio = gm.myAudioManagerPrefab.GetComponent<AudioManager>();
+        foreach (List<AudioSource> layers in new[] { audio.allOrchestralMusic, audio.allVOLayers, audio.effectsLayers })
+        {
+            while (layers.Count < 5) layers.Add(audio.gameObject.AddComponent<AudioSource>());
+        }
+        foreach (string scroll in new[] { "potions", "ingredients", "cards", "quests", "hints" })
+        {
+            gm.GetComponentInChildren<Inventory>().allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = scroll, inventoryDisplayName = scroll.ToUpper() });
+        }
         gm.myCryptmasterPrefab = Prefab("CRYPTMASTER", typeof(CryptMaster));
         TestBot bot = gm.GetComponentInChildren<TestBot>();
         bot.allLanguages = new List<string> { "ENG", "SPA" };
+        bot.releaseMode = true;
+        gm.versionText = Text("versionText").gameObject;
         foreach (string file in new[] { "Language_ENG", "Language_SPA", "Dictionary_ENG", "VO_ENG" })
         {
             gm.allLoadables.Add(Loadable(file, false));
@@ -74,6 +85,7 @@ public static class Scenes
     {
         GameObject canvas = new GameObject("MENU_CANVAS");
         _menu.mainMenuContainer = canvas;
+        _menu.allGameModes.Add(new MenuManager.MenuModes { modeName = "keyboard" });
         _menu.allPlatforms.Add(new MenuManager.GamePlatforms { platformName = "PC", allControlTypes = { "keyboard", "joypad" }, doesAllowTwitch = false });
         string[][] selectors = { new[] { "Back", "Options", "Real-time", "Turn-based" }, new[] { "Keyboard", "Joypad" }, new[] { "Resume", "Options", "Menu", "Debug", "Quit" }, new string[0], new string[0] };
         foreach (string[] names in selectors)
