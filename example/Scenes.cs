@@ -64,6 +64,8 @@ public static class Scenes
             gm.GetComponentInChildren<Inventory>().allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = scroll, inventoryDisplayName = scroll.ToUpper() });
         }
         gm.myCryptmasterPrefab = Prefab("CRYPTMASTER", typeof(CryptMaster));
+        gm.spellLetterDisplayPrefab = Prefab("SPELLLETTERDISPLAY", typeof(SpellLetterDisplay));
+        gm.totalSpellText = 20;
         TestBot bot = gm.GetComponentInChildren<TestBot>();
         bot.allLanguages = new List<string> { "ENG", "SPA" };
         bot.releaseMode = true;
@@ -75,6 +77,20 @@ public static class Scenes
         foreach (string file in new[] { "Language_UNI", "Language_Gameplay", "Predictive_UNI", "Persistent_UNI" })
         {
             gm.allLoadables.Add(Loadable(file, true));
+        }
+        foreach (string name in new[] { "GRIM", "JOAN", "GELDA", "MORDRED" })
+        {
+            CharacterHUD member = (CharacterHUD)Child(root, "PARTY_" + name, typeof(CharacterHUD));
+            member.myName = member.myBaseName = name;
+            member.allSpellContainers.Add(new CharacterHUD.SpellSubContainer());
+            gm.allCharacterUI.Add(member);
+        }
+        Overworld overworld = gm.GetComponentInChildren<Overworld>();
+        foreach (string disc in new[] { "Surface", "Underworld" })
+        {
+            OverworldDisc d = (OverworldDisc)Child(overworld.gameObject, disc.ToUpper(), typeof(OverworldDisc));
+            d.discName = d.baseName = disc;
+            overworld.allDiscs.Add(d);
         }
         BuildMenu(gm, gm.GetComponentInChildren<MenuManager>());
         Placeholders.Fill();
@@ -120,11 +136,11 @@ public static class Scenes
             options.allMenuOptions.Add(option);
         }
         _menu.allOptionsLists.Add(options);
-        foreach (string credit in new[] { "PRESENTS", "CRYPTMASTER" })
+        foreach (string credit in new[] { "CREDITS", "PRESENTS", "CRYPTMASTER" })
         {
             GameObject logo = new GameObject("CREDITS_" + _menu.allCreditLogos.Count);
             ((TextMeshProUGUI)Child(logo, "creditText", typeof(TextMeshProUGUI))).text = credit;
-            _menu.allCreditLogos.Add(new MenuManager.CreditLogos { creditsName = credit, logoParentContainer = logo, totalFadeInTime = 1f, endWaitTime = 2f, doesEndShortCredits = _menu.allCreditLogos.Count == 1 });
+            _menu.allCreditLogos.Add(new MenuManager.CreditLogos { creditsName = credit, logoParentContainer = logo, totalFadeInTime = 0.5f, endWaitTime = 1f, doesEndShortCredits = _menu.allCreditLogos.Count == 2 });
         }
     }
 
