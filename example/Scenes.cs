@@ -122,6 +122,7 @@ public static class Scenes
             _menu.mainMenuContainers.Add(container);
         }
         _menu.mainMenuContainers.RemoveRange(2, 3);
+        _menu.mainMenuContainers.Reverse();
         _menu.allGameModeBackers.AddRange(_menu.allJoySelectors[1].allBackers);
         _menu.allExitMenuBackers.AddRange(_menu.allJoySelectors[2].allBackers);
         MenuManager.OptionsList options = new MenuManager.OptionsList { optionListName = "Options" };

@@ -68,13 +68,14 @@ public static class GameStart
         return true;
     }
 
-    // The stand-in renderer: every active, non-empty text.
+    // The stand-in renderer: every active, non-empty text that is not scaled away.
     public static List<string> Screen()
     {
         List<string> all = new List<string>();
         foreach (Component c in UnityHost.Components)
         {
-            if (!c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled) continue;
+            Vector3 scale = c.transform.lossyScale;
+            if (!c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled || Math.Abs(scale.x * scale.y) < 0.01f) continue;
             string text = c is TMP_Text t ? t.text : c is UnityEngine.UI.Text u ? u.text : null;
             if (!string.IsNullOrWhiteSpace(text)) all.Add(c.name + ": " + text.Replace("\n", " / "));
         }

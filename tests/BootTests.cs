@@ -26,12 +26,29 @@ public class BootTests : IDisposable
     }
 
     [Fact]
-    public void BootLoadsTheLanguageAndWritesTheLoadables()
+    public void BootShowsTheCreditsThenTheMainMenu()
     {
         GameStart.Frames(300);
         Assert.Contains("LOADING IN: ENG", allLog);
         Assert.Contains(allLog, _l => _l.StartsWith("RUNNING CRYPTMASTER! VERSION: "));
-        Assert.True(File.Exists(Path.Combine(myData, "Language_UNI.txt")));
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameManager>());
+        Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("creditText: "));
+        GameStart.Frames(600);
+        List<string> screen = GameStart.Screen();
+        Assert.Contains("entry: eyboard", screen);
+        Assert.Contains("entry: oypad", screen);
+        Assert.DoesNotContain(screen, _l => _l.StartsWith("creditText: "));
+    }
+
+    [Fact]
+    public void SecondBootKeepsTheDynamicLoadablesAndRewritesADeletedOne()
+    {
+        GameStart.Frames(120);
+        Assert.Contains(allLog, _l => _l.StartsWith("Cannot find dynamic loadable, writing new one: Language_UNI.txt"));
+        File.Delete(Path.Combine(myData, "Predictive_UNI.txt"));
+        GameStart.Boot(myData);
+        GameStart.Frames(120);
+        Assert.Contains("Found loadable: Language_UNI.txt skipping!", allLog);
+        Assert.Contains(allLog, _l => _l.StartsWith("Cannot find dynamic loadable, writing new one: Predictive_UNI.txt"));
+        Assert.True(File.Exists(Path.Combine(myData, "Predictive_UNI.txt")));
     }
 }
