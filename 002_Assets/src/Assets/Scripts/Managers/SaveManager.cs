@@ -1210,13 +1210,7 @@ public partial class SaveManager : MonoBehaviour
         string filePath = Application.persistentDataPath + "/Predictive_UNI.txt";
         if (File.Exists(filePath))
         {
-            using (StreamWriter sWriter = File.CreateText(filePath))
-            {
-                foreach (string currText in allPredictiveText)
-                {
-                    sWriter.WriteLine("[PREDICTIVE_ENT]/" + currText);
-                }
-            }
+            File.AppendAllText(filePath, "[PREDICTIVE_ENT]/" + _text + Environment.NewLine);
         }
     }
 
