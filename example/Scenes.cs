@@ -1,10 +1,8 @@
 // The game's scenes, built in code (Unity scene files are not here): root objects with the game's real components and the inspector values its code needs.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 

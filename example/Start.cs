@@ -1,6 +1,5 @@
 // The start: plays Unity's part for the game's scripts (boot, scenes, frames, keyboard, the visible texts).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
