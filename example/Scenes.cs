@@ -36,6 +36,15 @@ public static class Scenes
     // MAIN SCENE: GAME_MANAGER with the managers it names, the prefabs it instantiates and the loadables.
     static void BuildMain()
     {
+        Rewired.ReInput.keyboardMap = new Dictionary<string, KeyCode[]>
+        {
+            { "moveUp", new[] { KeyCode.UpArrow } }, { "moveDown", new[] { KeyCode.DownArrow } }, { "moveLeft", new[] { KeyCode.LeftArrow } },
+            { "moveRight", new[] { KeyCode.RightArrow } }, { "enter", new[] { KeyCode.Return, KeyCode.KeypadEnter } }, { "enterSingle", new[] { KeyCode.Return } },
+            { "startkeyboard", new[] { KeyCode.Return } }, { "escape", new[] { KeyCode.Escape } }, { "backspace", new[] { KeyCode.Backspace } },
+            { "mapScreen", new[] { KeyCode.Tab } }, { "macroMapScreen", new[] { KeyCode.Alpha5 } }, { "hear", new[] { KeyCode.LeftControl } },
+            { "brainScreenJoro", new[] { KeyCode.Alpha1 } }, { "brainScreenSyn", new[] { KeyCode.Alpha2 } }, { "brainScreenMaz", new[] { KeyCode.Alpha3 } },
+            { "brainScreenNix", new[] { KeyCode.Alpha4 } }
+        };
         myPrefabs = new GameObject("PREFABS");
         myPrefabs.SetActive(false);
         GameObject root = new GameObject("GAME_MANAGER");
@@ -101,7 +110,7 @@ public static class Scenes
         _menu.mainMenuContainer = canvas;
         _menu.allGameModes.Add(new MenuManager.MenuModes { modeName = "keyboard" });
         _menu.allPlatforms.Add(new MenuManager.GamePlatforms { platformName = "PC", allControlTypes = { "keyboard", "joypad" }, doesAllowTwitch = false });
-        string[][] selectors = { new[] { "Back", "Options", "Real-time", "Turn-based" }, new[] { "Keyboard", "Joypad" }, new[] { "Resume", "Options", "Menu", "Debug", "Quit" }, new string[0], new string[0] };
+        string[][] selectors = { new[] { "Back", "Options", "Real-time", "Turn-based" }, new[] { "keyboard", "joypad" }, new[] { "Resume", "Options", "Menu", "Debug", "Quit" }, new string[0], new string[0] };
         foreach (string[] names in selectors)
         {
             GameObject container = Child(canvas, "MENU_" + _menu.allJoySelectors.Count, typeof(RectTransform)).gameObject;
@@ -121,8 +130,14 @@ public static class Scenes
         }
         _menu.mainMenuContainers.RemoveRange(2, 3);
         _menu.mainMenuContainers.Reverse();
-        _menu.allGameModeBackers.AddRange(_menu.allJoySelectors[1].allBackers);
+        _menu.allGameModeBackers.AddRange(_menu.allJoySelectors[0].allBackers.GetRange(2, 2));
+        _menu.allModeBackers.AddRange(_menu.allJoySelectors[1].allBackers);
         _menu.allExitMenuBackers.AddRange(_menu.allJoySelectors[2].allBackers);
+        _gm.exitMenu = _menu.allJoySelectors[2].gameObject;
+        _menu.swearJar = new GameObject("SWEARJAR");
+        _menu.swearJarText = (TextMeshPro)Child(_menu.swearJar, "swearJarText", typeof(TextMeshPro));
+        _menu.creditsSkipObject = new GameObject("CREDITSSKIP");
+        _menu.creditsSkipText = (TextMeshProUGUI)Child(_menu.creditsSkipObject, "creditsSkipText", typeof(TextMeshProUGUI));
         MenuManager.OptionsList options = new MenuManager.OptionsList { optionListName = "Options" };
         foreach (string name in new[] { "[LANGUAGE]", "[TURNBASED]", "[SUBTITLES]", "[HINTS]", "[SKULLHINTS]", "[TUTORIAL]", "[TUTORIALCONTROL]", "[SKIPDIALOG]", "[SPEECHVOLUME]",
             "[AMBIENTVOLUME]", "[MUSICVOLUME]", "[QUALITY]", "[DRAWDISTANCE]", "[RESOLUTION]", "[FULLSCREEN]", "[FOV]", "[COLOR]", "[BLUR]", "[HEADBOB]", "[SCREENSHAKE]", "[MAPROTATION]",

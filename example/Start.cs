@@ -20,6 +20,7 @@ public static class GameStart
     public static void Boot(string _dataFolder)
     {
         UnityHost.Reset();
+        Rewired.ReInput.players.allPlayers.Clear();
         Application.persistentDataPath = _dataFolder;
         Application.dataPath = Path.Combine(_dataFolder, "Data");
         Directory.CreateDirectory(Application.dataPath);
@@ -67,16 +68,19 @@ public static class GameStart
         return true;
     }
 
-    // The stand-in renderer: every active, non-empty text that is not scaled away.
+    // The stand-in renderer: every active, non-empty text that is not scaled away, transparent or (on a canvas) moved off the screen;
+    // a greyed-out text is marked "(dim)".
     public static List<string> Screen()
     {
         List<string> all = new List<string>();
         foreach (Component c in UnityHost.Components)
         {
-            Vector3 scale = c.transform.lossyScale;
-            if (!c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled || Math.Abs(scale.x * scale.y) < 0.01f) continue;
+            if (!(c is UnityEngine.UI.Graphic g) || !c.gameObject.activeInHierarchy || !g.enabled) continue;
             string text = c is TMP_Text t ? t.text : c is UnityEngine.UI.Text u ? u.text : null;
-            if (!string.IsNullOrWhiteSpace(text)) all.Add(c.name + ": " + text.Replace("\n", " / "));
+            Vector3 scale = c.transform.lossyScale, offset = c.transform.position - c.transform.root.position;
+            bool isOffScreen = !(c is TextMeshPro) && (Math.Abs(offset.x) > UnityEngine.Screen.width || Math.Abs(offset.y) > UnityEngine.Screen.height);
+            if (string.IsNullOrWhiteSpace(text) || Math.Abs(scale.x * scale.y) < 0.01f || g.color.a < 0.05f || isOffScreen) continue;
+            all.Add(c.name + ": " + text.Replace("\n", " / ") + (Math.Max(g.color.r, Math.Max(g.color.g, g.color.b)) < 0.75f ? " (dim)" : ""));
         }
         return all;
     }

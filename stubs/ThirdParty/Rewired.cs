@@ -32,12 +32,18 @@ namespace Rewired
 
         public bool GetButton(string _action)
         {
-            return GetAxis(_action) != 0f;
+            return GetAxis(_action) != 0f || IsKeyed(_action, Input.GetKey);
         }
 
         public bool GetButtonDown(string _action)
         {
-            return GetButton(_action) && allChangeFrames.TryGetValue(_action, out int frame) && frame == Time.frameCount;
+            return GetAxis(_action) != 0f && allChangeFrames.TryGetValue(_action, out int frame) && frame == Time.frameCount || IsKeyed(_action, Input.GetKeyDown);
+        }
+
+        // The keyboard, through the input manager's keyboard map.
+        static bool IsKeyed(string _action, Func<KeyCode, bool> _isDown)
+        {
+            return ReInput.keyboardMap.TryGetValue(_action, out KeyCode[] keys) && Array.Exists(keys, _k => _isDown(_k));
         }
     }
 
@@ -48,6 +54,8 @@ namespace Rewired
     {
         public static PlayerHelper players = new PlayerHelper();
         public static ControllerHelper controllers = new ControllerHelper();
+        // Host: the keyboard map that Rewired's editor data holds (action -> keys).
+        public static Dictionary<string, KeyCode[]> keyboardMap = new Dictionary<string, KeyCode[]>();
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
 
