@@ -1,30 +1,11 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Boots the game's scenes through the start's builders, as `dotnet run --project example` does.
-public class BootTests : IDisposable
+public class BootTests : GameTest
 {
-    readonly string myData = Path.Combine(Path.GetTempPath(), "cryptmaster-test-" + Guid.NewGuid().ToString("N"));
-    readonly List<string> allLog = new List<string>();
-
-    public BootTests()
-    {
-        Directory.CreateDirectory(myData);
-        GameStart.Boot(myData);
-        UnityHost.log = allLog.Add;
-    }
-
-    public void Dispose()
-    {
-        UnityHost.log = Console.WriteLine;
-        Directory.Delete(myData, true);
-    }
-
     [Fact]
     public void BootShowsTheCreditsThenTheMainMenu()
     {
@@ -34,8 +15,8 @@ public class BootTests : IDisposable
         Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("creditText: "));
         GameStart.Frames(600);
         List<string> screen = GameStart.Screen();
-        Assert.Contains("entry: eyboard", screen);
-        Assert.Contains("entry: oypad", screen);
+        Assert.Contains(screen, _l => _l.StartsWith("entry: eyboard"));
+        Assert.Contains(screen, _l => _l.StartsWith("entry: oypad"));
         Assert.DoesNotContain(screen, _l => _l.StartsWith("creditText: "));
     }
 

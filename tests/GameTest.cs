@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+// Boots the game's scenes through the start's builders into a fresh data folder, as `dotnet run --project example` does.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string myData = Path.Combine(Path.GetTempPath(), "cryptmaster-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly List<string> allLog = new List<string>();
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(myData);
+        GameStart.Boot(myData);
+        UnityHost.log = allLog.Add;
+    }
+
+    public void Dispose()
+    {
+        UnityHost.log = Console.WriteLine;
+        Directory.Delete(myData, true);
+    }
+
+    // Types the lines as the start reads them from stdin; false once the game has quit.
+    protected bool Type(params string[] _lines)
+    {
+        foreach (string line in _lines)
+        {
+            if (!GameStart.Run(line, TextWriter.Null)) return false;
+        }
+        return true;
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using Xunit;
+
+// The main menu (MenuManager, JoypadSelector, MenuBacker) as the player drives it from the keyboard.
+public class MenuTests : GameTest
+{
+    public MenuTests()
+    {
+        GameStart.Frames(900);
+    }
+
+    [Fact]
+    public void EnterChoosesTheKeyboardAndArrowsMoveTheSelection()
+    {
+        Type("<enter>", "<wait 60>");
+        List<string> screen = GameStart.Screen();
+        Assert.Contains("entry: ptions", screen);
+        Assert.Contains("entry: eal-time (dim)", screen);
+        Type("<right>", "<wait 40>");
+        screen = GameStart.Screen();
+        Assert.Contains("entry: ptions (dim)", screen);
+        Assert.Contains("entry: eal-time", screen);
+        Type("<right>", "<wait 40>", "<right>", "<wait 40>");
+        Assert.Contains("entry: urn-based", GameStart.Screen());
+    }
+
+    [Fact]
+    public void BackReturnsToTheStartAndTheGameStartsFromTheMenu()
+    {
+        Type("<enter>", "<wait 60>", "<left>", "<wait 40>", "<enter>", "<wait 60>");
+        Assert.Contains("WARNING: SETTING CONTROLS TO: reset", allLog);
+        Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("entry: eyboard"));
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 120>");
+        Assert.Contains(allLog, _l => _l.StartsWith("STARTED GAME PROCESS!"));
+    }
+
+    [Fact]
+    public void EscapeOnTheStartScreenQuits()
+    {
+        Assert.False(Type("<esc>", "<wait 10>"));
+    }
+}
