@@ -1,6 +1,7 @@
 // The one generic pass over a built scene: inspector references that the builder left empty get what Unity's serializer would hold.
-// A `my…` reference to a game component points at the scene's one active instance of it; other game components are blank, inactive
-// placeholders, except references to runtime state (current…, last…) and those of placeholders; engine objects are blank placeholders;
+// Placeholders are children of the object that references them, so they show, hide and are copied with it.
+// A `my…` reference to a game component points at the scene's one active instance of it (other game references stay as the builder
+// set them: an empty one is a choice of the scene, as an option without a slider); engine objects are blank placeholders;
 // a [Serializable] class is an instance, as Unity makes it.
 using System;
 using System.Collections;
@@ -12,28 +13,23 @@ using UnityEngine;
 public static class Placeholders
 {
     static readonly Assembly STUBS = typeof(UnityEngine.Object).Assembly;
-    static readonly string[] STATE = { "current", "curr", "prev", "last", "old", "potential", "targ", "stored", "caught", "selected", "active" };
 
     public static void Fill()
     {
-        GameObject root = GameObject.Find("PLACEHOLDERS") ?? new GameObject("PLACEHOLDERS");
-        GameObject inactive = new GameObject("INACTIVE");
-        inactive.transform.SetParent(root.transform);
-        inactive.SetActive(false);
-        HashSet<Component> done = new HashSet<Component>(), blanks = new HashSet<Component>();
+        HashSet<Component> done = new HashSet<Component>();
         for (bool more = true; more;)
         {
             more = false;
             foreach (Component c in UnityHost.Components.ToArray())
             {
                 if (c.GetType().Assembly == STUBS || !done.Add(c)) continue;
-                FillFields(c, blanks.Contains(c) ? null : root, inactive, blanks, 0);
+                FillFields(c, c.gameObject, 0);
                 more = true;
             }
         }
     }
 
-    static void FillFields(object _target, GameObject _root, GameObject _inactive, HashSet<Component> _blanks, int _depth)
+    static void FillFields(object _target, GameObject _owner, int _depth)
     {
         foreach (FieldInfo f in UnityHost.SerializedFields(_target.GetType()))
         {
@@ -41,13 +37,13 @@ public static class Placeholders
             Type type = f.FieldType;
             if (value is UnityEngine.Object o ? !o : value == null)
             {
-                value = typeof(UnityEngine.Object).IsAssignableFrom(type) ? (f.IsDefined(typeof(HideInInspectorAttribute)) ? null : Make(type, f.Name, _root, _inactive, _blanks)) : Serializable(type);
+                value = typeof(UnityEngine.Object).IsAssignableFrom(type) ? (f.IsDefined(typeof(HideInInspectorAttribute)) ? null : Make(type, f.Name, _owner)) : Serializable(type);
                 if (value != null) f.SetValue(_target, value);
             }
             if (_depth >= 3 || value == null || value is UnityEngine.Object || value is string) continue;
             foreach (object element in value is IList list ? list : new[] { value })
             {
-                if (element != null && Serializable(element.GetType()) != null) FillFields(element, _root, _inactive, _blanks, _depth + 1);
+                if (element != null && Serializable(element.GetType()) != null) FillFields(element, _owner, _depth + 1);
             }
         }
     }
@@ -58,24 +54,19 @@ public static class Placeholders
         return Activator.CreateInstance(_type);
     }
 
-    static UnityEngine.Object Make(Type _type, string _name, GameObject _root, GameObject _inactive, HashSet<Component> _blanks)
+    static UnityEngine.Object Make(Type _type, string _name, GameObject _owner)
     {
         if (_type.Assembly != STUBS)
         {
             Component[] all = UnityHost.Components.Where(_c => _type.IsInstanceOfType(_c) && _c.gameObject.activeInHierarchy).ToArray();
-            if (_name.StartsWith("my") && all.Length == 1) return all[0];
-            if (_root == null || _type.IsAbstract || STATE.Any(_s => _name.StartsWith(_s))) return null;
-            _root = _inactive;
+            return _name.StartsWith("my") && all.Length == 1 ? all[0] : null;
         }
         if (_type.IsAbstract || _type == typeof(Component) || _type == typeof(Behaviour) || _type == typeof(MonoBehaviour)) return null;
         if (_type == typeof(GameObject) || typeof(Component).IsAssignableFrom(_type))
         {
             GameObject g = new GameObject(_name);
-            g.transform.SetParent((_root ?? _inactive).transform);
-            if (_type == typeof(GameObject)) return g;
-            Component c = _type == typeof(Transform) ? g.transform : g.AddComponent(_type);
-            _blanks.Add(c);
-            return c;
+            g.transform.SetParent(_owner.transform);
+            return _type == typeof(GameObject) ? g : _type == typeof(Transform) ? g.transform : g.AddComponent(_type);
         }
         try
         {

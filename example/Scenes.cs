@@ -51,7 +51,7 @@ public static class Scenes
         GameManager gm = root.AddComponent<GameManager>();
         foreach (Type t in new[] { typeof(MenuManager), typeof(TextManager), typeof(WorldManager), typeof(ControlManager), typeof(Inventory), typeof(MiniGameManager),
             typeof(EventManager), typeof(CombatManager), typeof(TestBot), typeof(EditManager), typeof(SubtitleManager), typeof(BrainController), typeof(WordDictionary),
-            typeof(Overworld), typeof(CompileLanguages), typeof(VirtualKeyboard), typeof(Tooltip) })
+            typeof(Overworld), typeof(CompileLanguages), typeof(VirtualKeyboard), typeof(Tooltip), typeof(TwitchUI), typeof(FishingLine) })
         {
             Child(root, t.Name.ToUpper(), t);
         }
@@ -66,9 +66,16 @@ public static class Scenes
         {
             while (layers.Count < 5) layers.Add(audio.gameObject.AddComponent<AudioSource>());
         }
+        gm.myManaContainer = Souls(root, "SOULS");
+        gm.myManaCostContainer = Souls(root, "SOULCOST");
+        gm.myManaMainCostContainer = Souls(root, "SOULMAINCOST");
+        gm.GetComponentInChildren<TextManager>().miniManaContainer = Souls(root, "MINISOULS");
+        Inventory inventory = gm.GetComponentInChildren<Inventory>();
+        inventory.combinedMessageCounter = (MessageCounter)Child(inventory.gameObject, "MESSAGES", typeof(MessageCounter));
         foreach (string scroll in new[] { "potions", "ingredients", "cards", "quests", "hints" })
         {
-            gm.GetComponentInChildren<Inventory>().allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = scroll, inventoryDisplayName = scroll.ToUpper() });
+            MessageCounter counter = (MessageCounter)Child(inventory.gameObject, "MESSAGES_" + scroll.ToUpper(), typeof(MessageCounter));
+            inventory.allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = scroll, inventoryDisplayName = scroll.ToUpper(), myMessageCounter = counter });
         }
         gm.myCryptmasterPrefab = Prefab("CRYPTMASTER", typeof(CryptMaster));
         gm.spellLetterDisplayPrefab = Prefab("SPELLLETTERDISPLAY", typeof(SpellLetterDisplay));
@@ -90,6 +97,11 @@ public static class Scenes
             CharacterHUD member = (CharacterHUD)Child(root, "PARTY_" + name, typeof(CharacterHUD));
             member.myName = member.myBaseName = name;
             member.allSpellContainers.Add(new CharacterHUD.SpellSubContainer());
+            member.myPortraitHead = (PortraitHead)Child(member.gameObject, "PORTRAIT", typeof(PortraitHead));
+            member.myHand = (PlayerHand)Child(member.gameObject, "HAND", typeof(PlayerHand));
+            member.myHitEffect = (ImageAnimation)Child(member.gameObject, "HIT", typeof(ImageAnimation));
+            member.myMenuScroller = (MenuScrollController)Child(member.gameObject, "SCROLLER", typeof(MenuScrollController));
+            member.mySpellNode = (SpellNounObject)Child(member.gameObject, "SPELLNODE", typeof(SpellNounObject));
             gm.allCharacterUI.Add(member);
         }
         Overworld overworld = gm.GetComponentInChildren<Overworld>();
@@ -138,24 +150,80 @@ public static class Scenes
         _menu.swearJarText = (TextMeshPro)Child(_menu.swearJar, "swearJarText", typeof(TextMeshPro));
         _menu.creditsSkipObject = new GameObject("CREDITSSKIP");
         _menu.creditsSkipText = (TextMeshProUGUI)Child(_menu.creditsSkipObject, "creditsSkipText", typeof(TextMeshProUGUI));
-        MenuManager.OptionsList options = new MenuManager.OptionsList { optionListName = "Options" };
-        foreach (string name in new[] { "[LANGUAGE]", "[TURNBASED]", "[SUBTITLES]", "[HINTS]", "[SKULLHINTS]", "[TUTORIAL]", "[TUTORIALCONTROL]", "[SKIPDIALOG]", "[SPEECHVOLUME]",
-            "[AMBIENTVOLUME]", "[MUSICVOLUME]", "[QUALITY]", "[DRAWDISTANCE]", "[RESOLUTION]", "[FULLSCREEN]", "[FOV]", "[COLOR]", "[BLUR]", "[HEADBOB]", "[SCREENSHAKE]", "[MAPROTATION]",
-            "[MINIMAP]", "[MINIMAPFADE]", "[INSTANTSNAP]", "[MISCSOUNDS]", "[MOVESPEED]", "[JOYSENSITIVITY]", "[ENTERTOCOLLECT]", "[CARDS]", "[FINGERS]", "[SPEECHON]", "[SPEECHAUTO]" })
+        _menu.bottomScroll = (MenuScrollController)Child(canvas, "BOTTOMSCROLL", typeof(MenuScrollController));
+        _gm.optionsContainer = new GameObject("OPTIONS");
+        GameObject slider = Prefab("SLIDERNODE", typeof(RectTransform));
+        foreach (Type t in new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Image), typeof(TextMeshProUGUI), typeof(BoxCollider) })
         {
-            GameOption option = (GameOption)Child(_gm.optionsContainer ?? (_gm.optionsContainer = new GameObject("OPTIONS")), name, typeof(GameOption));
-            option.optionName = name;
-            option.myMenuManager = _menu;
-            option.myOptionText = (TextMeshProUGUI)Child(option.gameObject, "optionText", typeof(TextMeshProUGUI));
-            options.allMenuOptions.Add(option);
+            Child(slider, "node", t);
         }
-        _menu.allOptionsLists.Add(options);
+        slider.transform.GetChild(3).gameObject.AddComponent<RaycastMouse>();
+        string[][] pages =
+        {
+            new[] { "[LANGUAGE]=English,Spanish", "[TURNBASED]=Turnbased,Realtime", "[SUBTITLES]=On,Off", "[HINTS]=On,Off", "[SKULLHINTS]=On,Off", "[TUTORIAL]=On,Off",
+                "[TUTORIALCONTROL]=On,Off", "[SKIPDIALOG]=On,Off", "[ENTERTOCOLLECT]=On,Off", "[CARDS]=0,1,2,3", "[FINGERS]=0,1,2,3", "[VIEWCREDITS]", "[CLEARSAVES]" },
+            new[] { "[SPEECHVOLUME]=0,20,40,60,80,100", "[AMBIENTVOLUME]=0,20,40,60,80,100", "[MUSICVOLUME]=0,20,40,60,80,100", "[MISCSOUNDS]=On,Off" },
+            new[] { "[QUALITY]=0,1,2,3", "[DRAWDISTANCE]=0,1,2", "[RESOLUTION]=0,1,2", "[FULLSCREEN]=Fullscreen,Windowed", "[FOV]=0,1,2,3,4", "[COLOR]=0,1,2",
+                "[BLUR]=On,Off", "[HEADBOB]=On,Off", "[SCREENSHAKE]=On,Off", "[MAPROTATION]=On,Off", "[MINIMAP]=On,Off", "[MINIMAPFADE]=0,25,50,75,100" },
+            new[] { "[SPEECHON]=On,Off", "[SPEECHAUTO]=0,1,2" },
+            new[] { "[INSTANTSNAP]=On,Off", "[MOVESPEED]=0,25,50,75,100", "[JOYSENSITIVITY]=0,25,50,75,100" }
+        };
+        foreach (string[] page in pages)
+        {
+            MenuManager.OptionsList options = new MenuManager.OptionsList { optionListName = "Page" + _menu.allOptionsLists.Count };
+            foreach (string entry in page.Prepend("[TOPHEADER]").Append("[BACK]"))
+            {
+                string[] parts = entry.Split('=');
+                GameOption option = (GameOption)Child(_gm.optionsContainer, parts[0], typeof(GameOption));
+                option.optionName = parts[0];
+                option.myMenuManager = _menu;
+                option.myOptionText = (TextMeshProUGUI)Child(option.gameObject, "optionText", typeof(TextMeshProUGUI));
+                option.myBacker = (MenuBacker)Child(option.gameObject, "BACKER", typeof(MenuBacker));
+                option.myBacker.baseName = parts[0].Trim('[', ']').ToLower();
+                option.myBacker.myText = (TextMeshProUGUI)Child(option.myBacker.gameObject, "letter", typeof(TextMeshProUGUI));
+                option.myBacker.outerText = (TextMeshProUGUI)Child(option.myBacker.gameObject, "option", typeof(TextMeshProUGUI));
+                if (parts.Length > 1)
+                {
+                    option.mySlider = (OptionsSlider)Child(option.gameObject, "SLIDER", typeof(OptionsSlider));
+                    option.mySlider.sliderPrefab = slider;
+                    option.mySlider.allSliderOptions = parts[1].Split(',').ToList();
+                }
+                option.isTopHeader = parts[0] == "[TOPHEADER]";
+                for (int i = 0; option.isTopHeader && i < pages.Length; i++)
+                {
+                    GameObject header = Child(option.gameObject, "HEADER", typeof(UnityEngine.UI.Image)).gameObject;
+                    option.allTopHeaders.Add(new GameOption.TopHeader { topHeaderMesh = header, backingImage = header.GetComponent<UnityEngine.UI.Image>(), topHeaderText = (TextMeshProUGUI)Child(header, "header", typeof(TextMeshProUGUI)) });
+                }
+                options.allMenuOptions.Add(option);
+            }
+            _menu.allOptionsLists.Add(options);
+        }
         foreach (string credit in new[] { "CREDITS", "PRESENTS", "CRYPTMASTER" })
         {
             GameObject logo = new GameObject("CREDITS_" + _menu.allCreditLogos.Count);
             ((TextMeshProUGUI)Child(logo, "creditText", typeof(TextMeshProUGUI))).text = credit;
             _menu.allCreditLogos.Add(new MenuManager.CreditLogos { creditsName = credit, logoParentContainer = logo, totalFadeInTime = 0.5f, endWaitTime = 1f, doesEndShortCredits = _menu.allCreditLogos.Count == 2 });
         }
+    }
+
+    // A soul counter: three digit places of ten digits each, one of them shown.
+    static ManaContainer Souls(GameObject _parent, string _name)
+    {
+        ManaContainer souls = (ManaContainer)Child(_parent, _name, typeof(ManaContainer));
+        souls.allRotTargets.Add(Vector3.zero);
+        souls.allTextMounts.Add(new GameObject("mount"));
+        souls.allTextMounts[0].transform.SetParent(souls.transform);
+        for (int place = 0; place < 3; place++)
+        {
+            ManaContainer.numberCounter digits = new ManaContainer.numberCounter { myNumberContainer = Child(souls.gameObject, "PLACE" + place, typeof(Transform)).gameObject };
+            for (int i = 0; i < 10; i++)
+            {
+                ((TextMeshPro)Child(digits.myNumberContainer, _name.ToLower() + "Digit" + place, typeof(TextMeshPro))).text = i.ToString();
+                digits.allNumbers.Add(digits.myNumberContainer.transform.GetChild(i).gameObject);
+            }
+            souls.allNumbs.Add(digits);
+        }
+        return souls;
     }
 
     static LoadManager.LanguageTooltips Tips(string _language, string _text, params string[] _highlighted)

@@ -24,7 +24,10 @@ public static class GameStart
         Application.persistentDataPath = _dataFolder;
         Application.dataPath = Path.Combine(_dataFolder, "Data");
         Directory.CreateDirectory(Application.dataPath);
-        if (!File.Exists(Path.Combine(Application.dataPath, "BuildSettings.txt"))) File.Copy(Path.Combine(Scenes.dataFolder, "BuildSettings.txt"), Path.Combine(Application.dataPath, "BuildSettings.txt"));
+        foreach (string file in new[] { "BuildSettings.txt", "LocalSettings.txt" })
+        {
+            if (!File.Exists(Path.Combine(Application.dataPath, file))) File.Copy(Path.Combine(Scenes.dataFolder, file), Path.Combine(Application.dataPath, file));
+        }
         UnityHost.resourcesPath = Scenes.dataFolder;
         Scenes.Register();
         foreach (MethodInfo m in typeof(GameManager).Assembly.GetTypes().SelectMany(_t => _t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))

@@ -94,7 +94,7 @@ namespace UnityEngine
         public static void LogError(object _message) { Log(_message); }
         public static void LogException(Exception _exception)
         {
-            string at = _exception.StackTrace?.Split('\n').Select(_l => _l.Trim()).FirstOrDefault(_l => !_l.StartsWith("at System."));
+            string at = _exception.StackTrace?.Split('\n').Select(_l => _l.Trim()).FirstOrDefault(_l => !_l.StartsWith("at System.") && !_l.StartsWith("at UnityEngine."));
             Log(_exception.GetType().Name + ": " + _exception.Message + (at == null ? "" : " " + at));
         }
         public static void Break() { }
