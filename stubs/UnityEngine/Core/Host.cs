@@ -81,7 +81,6 @@ namespace UnityEngine
             CallAll("Update");
             RunCoroutines(false);
             RunInvokes();
-            RunStarts();
             CallAll("LateUpdate");
             RunCoroutines(true);
             while (allDestroys.Count > 0)
