@@ -84,7 +84,7 @@ public static class Scenes
         bot.allLanguages = new List<string> { "ENG", "SPA" };
         bot.releaseMode = true;
         gm.versionText = Text("versionText").gameObject;
-        foreach (string file in new[] { "Language_ENG", "Language_SPA", "Dictionary_ENG", "VO_ENG" })
+        foreach (string file in new[] { "Language_ENG", "Language_SPA", "Dictionary_ENG", "VO_ENG", "VO_SPA" })
         {
             gm.allLoadables.Add(Loadable(file, false));
         }
