@@ -121,7 +121,21 @@ public static class Scenes
         GameObject canvas = new GameObject("MENU_CANVAS");
         _menu.mainMenuContainer = canvas;
         _menu.allGameModes.Add(new MenuManager.MenuModes { modeName = "keyboard" });
-        _menu.allPlatforms.Add(new MenuManager.GamePlatforms { platformName = "PC", allControlTypes = { "keyboard", "joypad" }, doesAllowTwitch = false });
+        MenuManager.GamePlatforms pc = new MenuManager.GamePlatforms { platformName = "PC", allControlTypes = { "keyboard", "joypad" }, doesAllowTwitch = false };
+        _menu.allPlatforms.Add(pc);
+        GameObject hints = Child(canvas, "HINTS", typeof(RectTransform)).gameObject;
+        Tooltip.SubToolTip controls = new Tooltip.SubToolTip { toolTipName = "controls", tooltipContainer = hints, isControlTooltip = true };
+        _gm.GetComponentInChildren<Tooltip>().allToolTips.Add(controls);
+        _gm.GetComponentInChildren<Tooltip>().tooltipOffset = 3000f;
+        foreach (string[] key in new[] { new[] { "enter", "enter", "A", "Confirm" }, new[] { "escape", "esc", "B", "Back" }, new[] { "map", "tab", "Y", "Map" } })
+        {
+            pc.allVisualButtons.Add(new MenuManager.VisualButtons { buttonName = key[0], optionalFacingText = key[1], joypadOptionalFacingText = key[2] });
+            MiniJoypad hint = (MiniJoypad)Child(hints, "HINT_" + key[0].ToUpper(), typeof(MiniJoypad));
+            hint.keyName = key[0];
+            hint.myText = (TextMeshProUGUI)Child(hint.gameObject, "hintKey", typeof(TextMeshProUGUI));
+            ((TextMeshProUGUI)Child(hint.gameObject, "KEYNAME", typeof(TextMeshProUGUI))).text = key[3];
+            controls.allMiniJoys.Add(hint);
+        }
         string[][] selectors = { new[] { "Back", "Options", "Real-time", "Turn-based" }, new[] { "keyboard", "joypad" }, new[] { "Resume", "Options", "Menu", "Debug", "Quit" }, new string[0], new string[0] };
         foreach (string[] names in selectors)
         {
