@@ -6,7 +6,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static string dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
     static GameObject myPrefabs;
@@ -112,8 +112,16 @@ public static class Scenes
             overworld.allDiscs.Add(d);
         }
         BuildMenu(gm, gm.GetComponentInChildren<MenuManager>());
+        BuildLevels(gm);
+        BuildSaving(gm);
+        BuildDevices(gm);
         Placeholders.Fill();
     }
+
+    // Parts of the main scene written beside this file (Scenes.*.cs).
+    static partial void BuildLevels(GameManager _gm);
+    static partial void BuildSaving(GameManager _gm);
+    static partial void BuildDevices(GameManager _gm);
 
     // THE MENUS: the start screen (keyboard / joypad), the game menu (back, options, real-time, turn-based), the exit menu, the options and the credits.
     static void BuildMenu(GameManager _gm, MenuManager _menu)
