@@ -2,7 +2,7 @@
 // Placeholders are children of the object that references them, so they show, hide and are copied with it.
 // A `my…` reference to a game component points at the scene's one active instance of it (other game references stay as the builder
 // set them: an empty one is a choice of the scene, as an option without a slider); engine objects are blank placeholders;
-// a [Serializable] class is an instance, as Unity makes it.
+// a string, a [Serializable] class, an array or a list is an (empty) instance, as Unity makes it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,6 +50,9 @@ public static class Placeholders
 
     static object Serializable(Type _type)
     {
+        if (_type == typeof(string)) return "";
+        if (_type.IsArray) return Array.CreateInstance(_type.GetElementType(), 0);
+        if (_type.IsGenericType && _type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(_type);
         if (!_type.IsClass || _type.IsAbstract || !_type.IsDefined(typeof(SerializableAttribute), false) || _type.Namespace?.StartsWith("System") == true || _type.GetConstructor(Type.EmptyTypes) == null) return null;
         return Activator.CreateInstance(_type);
     }

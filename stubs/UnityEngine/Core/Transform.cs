@@ -11,7 +11,8 @@ namespace UnityEngine
         internal List<Transform> allChildren = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        Quaternion myLocalRotation = Quaternion.identity;
+        public Quaternion localRotation { get { return myLocalRotation; } set { myLocalRotation = value.normalized; } }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
