@@ -6,12 +6,17 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    // One line a row, north at the top: '.' a room, 'S' the start (facing north), ' ' no room. Walls close every open side.
+    // One line a row, north at the top: '.' a room, 'S' the start (facing north), 'E' a tile whose events run on entering (souls),
+    // 'D' a closed door on its north side, 'L' a tile whose event opens that door, 'C' a chest to the west (typing its active word opens it),
+    // 'N' a gravekeeper (an NPC), 'M' a skeleton (an enemy), ' ' no room. Walls close every open side; the start's walls bear the
+    // level's name; water drips on the event tile.
     static readonly string[] CRYPT =
     {
-        " . ",
-        " . ",
-        ".S.",
+        " M ",
+        " .N",
+        "LD ",
+        "CE ",
+        " S ",
     };
 
     static partial void BuildLevels(GameManager _gm)
@@ -23,10 +28,37 @@ public static partial class Scenes
         room.downDoorNode = Node(room, "downDoorNode", 0f, -5f);
         room.leftDoorNode = Node(room, "leftDoorNode", -5f, 0f);
         room.rightDoorNode = Node(room, "rightDoorNode", 5f, 0f);
+        room.upItemNode = Node(room, "upItemNode", 0f, 4f);
+        room.downItemNode = Node(room, "downItemNode", 0f, -4f);
+        room.leftItemNode = Node(room, "leftItemNode", -4f, 0f);
+        room.rightItemNode = Node(room, "rightItemNode", 4f, 0f);
         cm.allMapPiecePrefabs = new[] { room.gameObject };
         MapWall wall = (MapWall)Prefab("wall", typeof(MapWall)).GetComponent(typeof(MapWall));
         wall.allTopTextClones.Add((TextMeshPro)Child(wall.gameObject, "wallText", typeof(TextMeshPro)));
         cm.allWallPrefabs = new[] { wall.gameObject };
+        Blockers door = (Blockers)Prefab("door", typeof(Blockers)).GetComponent(typeof(Blockers));
+        door.isVisualDoor = true;
+        door.doorLerpSpeed = 100f;
+        GameObject doorMesh = Child(door.gameObject, "doorMesh", typeof(Transform)).gameObject;
+        ((TextMeshPro)Child(doorMesh, "doorText", typeof(TextMeshPro))).text = "DOOR";
+        door.allSubDoorObjs.Add(new Blockers.SubText { doorMesh = doorMesh, disabledDoorOffset = new Vector3(0f, -100f, 0f) });
+        cm.allBlockers = new[] { door.gameObject };
+        CollectionContainer chest = (CollectionContainer)Prefab("chest", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
+        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
+        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        chest.allShowObjs.Add(Child(chest.gameObject, "opened", typeof(TextMeshPro)).gameObject);
+        chest.allShowObjs[0].GetComponent<TextMeshPro>().text = "CHEST (OPEN)";
+        chest.allShowObjs[0].SetActive(false);
+        cm.allContainers = new[] { chest.gameObject };
+        NPC keeper = (NPC)Prefab("gravekeeper", typeof(NPC)).GetComponent(typeof(NPC));
+        keeper.npcName = "gravekeeper";
+        cm.allNPCPrefabs = new[] { keeper.gameObject };
+        Enemy skeleton = (Enemy)Prefab("skeleton", typeof(Enemy)).GetComponent(typeof(Enemy));
+        skeleton.enemyName = "skeleton";
+        cm.allEnemyPrefabs = new[] { skeleton.gameObject };
+        WorldAudio drip = (WorldAudio)Prefab("drip", typeof(WorldAudio)).GetComponent(typeof(WorldAudio));
+        drip.currentAudio = "drip";
+        cm.allWorldAudioPrefabs = new[] { drip.gameObject };
         LevelFile level = (LevelFile)Prefab("crypt", typeof(LevelFile)).GetComponent(typeof(LevelFile));
         level.levelName = level.displayLevelName = "crypt";
         level.startDir = 1;
@@ -43,18 +75,69 @@ public static partial class Scenes
                 node.downWall = Open(x, y + 1) ? null : "wall";
                 node.leftWall = Open(x - 1, y) ? null : "wall";
                 node.rightWall = Open(x + 1, y) ? null : "wall";
-                if (CRYPT[y][x] == 'S') level.startNode = node;
+                if (CRYPT[y][x] == 'S')
+                {
+                    level.startNode = node;
+                    node.textLine = "THE CRYPT";
+                }
+                if (CRYPT[y][x] == 'E')
+                {
+                    node.eventStrings.Add("addsouls/5");
+                    node.allAudio.Add("drip");
+                }
+                if (CRYPT[y][x] == 'N') node.npcName = "gravekeeper";
+                if (CRYPT[y][x] == 'M')
+                {
+                    node.enemyName = "skeleton";
+                    node.enemyDisplayName = "bones";
+                }
+                if (CRYPT[y][x] == 'D')
+                {
+                    node.blockerPrefabName = "door";
+                    node.blockerID = "cryptdoor";
+                    node.blockerDirection = 3;
+                }
+                if (CRYPT[y][x] == 'L') node.eventStrings.Add("deactivateblocker/cryptdoor");
+                if (CRYPT[y][x] == 'C')
+                {
+                    node.containerPrefabName = "chest";
+                    node.containerDirection = 2;
+                    node.activeWord = "open";
+                    node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+                }
                 level.allLevelNodes.Add(node);
             }
         }
         cm.allLoadableLevels.Add(level);
-        _gm.worldCamera = new GameObject("CAMERA") { tag = "MainCamera" }.AddComponent<Camera>();
-        _gm.myCameraObj = _gm.worldCamera.gameObject;
+        CryptmasterScript wake = (CryptmasterScript)Prefab("cryptstart", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        wake.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "wake", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER STIRS" } });
+        cm.allCryptScripts.Add(wake);
+        level.myStartCryptScript = "cryptstart";
+        FaceRig face = (FaceRig)Prefab("cryptmaster01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
+        face.rigName = "cryptmaster01";
+        face.myMusicName = "talking01";
+        face.voiceProfile = "cryptmaster";
+        VoiceProfile voice = (VoiceProfile)Child(_gm.saveManagerPrefab, "VOICE_CRYPTMASTER", typeof(VoiceProfile));
+        voice.profileName = "cryptmaster";
+        voice.pitch = 1f;
+        _gm.saveManagerPrefab.GetComponent<SaveManager>().allVoiceProfiles.Add(voice);
+        _gm.GetComponentInChildren<EditManager>().myClickablePrefab = Prefab("CLICKABLE", typeof(EditorClicakble));
+        face.isCharacter = true;
+        for (int i = 0; i < 15; i++)
+        {
+            face.allRigBones.Add(Child(face.gameObject, "bone" + i, typeof(Transform)).gameObject);
+        }
+        cm.allFaceRigs.Add(face);
+        _gm.allEmoteEvents.Add(new GameManager.EmoteEvent { eventName = "shiver", percentChance = 10, allEventSteps = { "print/THE PARTY SHIVERS" } });
+        _gm.myCameraObj = new GameObject("CAMERA_RIG");
+        _gm.worldCamera = (Camera)Child(_gm.myCameraObj, "CAMERA", typeof(Camera));
+        _gm.worldCamera.tag = "MainCamera";
+        _gm.myCameraObj.AddComponent<CameraPanner>().isActive = true;
         _gm.GetComponentInChildren<WorldManager>().roomSpacer = 10f;
         _gm.PartyControllerObj = new GameObject("PARTY");
         _gm.partySubController = Child(_gm.PartyControllerObj, "PARTYSUB", typeof(Transform)).gameObject;
         _gm.cameraRotTarget = Child(_gm.PartyControllerObj, "ROTTARGET", typeof(Transform)).gameObject;
-        _gm.canTurn = _gm.canKickDoor = _gm.canFlee = true;
+        _gm.canTurn = _gm.canKickDoor = _gm.canFlee = _gm.canReverse = true;
         _gm.defaultPartySpeed = 40f;
         _gm.partyMoveSpeedTarg = 1f;
         cm.allBackdropPrefabs = new[] { Prefab("null01", typeof(Backdrop)) };

@@ -88,7 +88,7 @@ public static partial class Scenes
         {
             gm.allLoadables.Add(Loadable(file, false));
         }
-        foreach (string file in new[] { "Language_UNI", "Language_Gameplay", "Predictive_UNI", "Persistent_UNI" })
+        foreach (string file in new[] { "Language_UNI", "Language_Gameplay", "Predictive_UNI", "Persistent_UNI", "SaveFlags0" })
         {
             gm.allLoadables.Add(Loadable(file, true));
         }
@@ -240,7 +240,9 @@ public static partial class Scenes
             ManaContainer.numberCounter digits = new ManaContainer.numberCounter { myNumberContainer = Child(souls.gameObject, "PLACE" + place, typeof(Transform)).gameObject };
             for (int i = 0; i < 10; i++)
             {
-                ((TextMeshPro)Child(digits.myNumberContainer, _name.ToLower() + "Digit" + place, typeof(TextMeshPro))).text = i.ToString();
+                TextMeshPro digit = (TextMeshPro)Child(digits.myNumberContainer, _name.ToLower() + "Digit" + place, typeof(TextMeshPro));
+                digit.text = i.ToString();
+                digit.gameObject.layer = LayerMask.NameToLayer("UI");
                 digits.allNumbers.Add(digits.myNumberContainer.transform.GetChild(i).gameObject);
             }
             souls.allNumbs.Add(digits);

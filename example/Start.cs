@@ -20,7 +20,7 @@ public static class GameStart
     public static void Boot(string _dataFolder)
     {
         UnityHost.Reset();
-        Rewired.ReInput.players.allPlayers.Clear();
+        Rewired.ReInput.Reset();
         Application.persistentDataPath = _dataFolder;
         Application.dataPath = Path.Combine(_dataFolder, "Data");
         Directory.CreateDirectory(Application.dataPath);
@@ -52,10 +52,35 @@ public static class GameStart
                 if (words[0] == "quit") return false;
                 if (words[0] == "wait") Frames(int.Parse(words[1]));
                 else if (words[0] == "screen") foreach (string l in Screen()) _out.WriteLine(l);
+                else if (words[0] == "joysticks") Rewired.ReInput.SetJoystickCount(int.Parse(words[1]));
+                else if (words[0] == "joy" && words.Length > 2) Rewired.ReInput.players.GetPlayer(0).SetAxis(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+                else if (words[0] == "joy")
+                {
+                    Rewired.ReInput.players.GetPlayer(0).SetButton(words[1], true);
+                    Frames(1);
+                    Rewired.ReInput.players.GetPlayer(0).SetButton(words[1], false);
+                }
+                else if (words[0] == "vr")
+                {
+                    Valve.VR.SteamVR_Action_Boolean action = Valve.VR.SteamVR_Input.GetActionFromPath<Valve.VR.SteamVR_Action_Boolean>("/actions/default/in/" + words[1]);
+                    Valve.VR.SteamVR.active = true;
+                    action.SetState(Valve.VR.SteamVR_Input_Sources.Any, true);
+                    Frames(6);
+                    action.SetState(Valve.VR.SteamVR_Input_Sources.Any, false);
+                }
+                else if (words[0] == "say")
+                {
+                    UnityEngine.Windows.Speech.DictationRecognizer.Hear(string.Join(" ", words.Skip(1)));
+                    Frames(1);
+                }
                 else
                 {
-                    Input.Press(allKeys.TryGetValue(words[0], out KeyCode k) ? k : Enum.Parse<KeyCode>(words[0], true));
-                    Frames(1);
+                    string[] held = words[0].Split('*');
+                    for (int i = 0; i < (held.Length > 1 ? int.Parse(held[1]) : 1); i++)
+                    {
+                        foreach (string key in held[0].Split('+')) Input.Press(allKeys.TryGetValue(key, out KeyCode k) ? k : Enum.Parse<KeyCode>(key, true));
+                        Frames(1);
+                    }
                 }
             }
             else
@@ -71,17 +96,26 @@ public static class GameStart
         return true;
     }
 
-    // The stand-in renderer: every active, non-empty text that is not scaled away, transparent or (on a canvas) moved off the screen;
+    // The stand-in renderer: where the main camera stands and looks (world x, z; north is +z), then every active, non-empty text that is
+    // not scaled away, transparent, moved off the screen (on a canvas) or out of the main camera's view (a world text on the Default layer);
     // a greyed-out text is marked "(dim)".
     public static List<string> Screen()
     {
         List<string> all = new List<string>();
+        Camera view = Camera.main;
+        Plane[] frustum = view ? GeometryUtility.CalculateFrustumPlanes(view) : null;
+        if (view)
+        {
+            Vector3 at = view.transform.position;
+            all.Add("view: (" + Math.Round(at.x) + ", " + Math.Round(at.z) + ") facing " + "NESW"[(int)Math.Round(view.transform.eulerAngles.y / 90f) % 4]);
+        }
         foreach (Component c in UnityHost.Components)
         {
             if (!(c is UnityEngine.UI.Graphic g) || !c.gameObject.activeInHierarchy || !g.enabled) continue;
             string text = c is TMP_Text t ? t.text : c is UnityEngine.UI.Text u ? u.text : null;
             Vector3 scale = c.transform.lossyScale, offset = c.transform.position - c.transform.root.position;
-            bool isOffScreen = !(c is TextMeshPro) && (Math.Abs(offset.x) > UnityEngine.Screen.width || Math.Abs(offset.y) > UnityEngine.Screen.height);
+            bool isOffScreen = c is TextMeshPro ? c.gameObject.layer == 0 && frustum != null && !GeometryUtility.TestPlanesAABB(frustum, new Bounds(c.transform.position, Vector3.one))
+                : Math.Abs(offset.x) > UnityEngine.Screen.width || Math.Abs(offset.y) > UnityEngine.Screen.height;
             if (string.IsNullOrWhiteSpace(text) || Math.Abs(scale.x * scale.y) < 0.01f || g.color.a < 0.05f || isOffScreen) continue;
             all.Add(c.name + ": " + text.Replace("\n", " / ") + (Math.Max(g.color.r, Math.Max(g.color.g, g.color.b)) < 0.75f ? " (dim)" : ""));
         }

@@ -59,6 +59,15 @@ namespace Rewired
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
 
+        // Host: a fresh start: no players, no joysticks, nobody listening.
+        public static void Reset()
+        {
+            players.allPlayers.Clear();
+            controllers.joystickCount = 0;
+            ControllerConnectedEvent = null;
+            ControllerDisconnectedEvent = null;
+        }
+
         // Host: plugs or unplugs joysticks one at a time, raising one event each.
         public static void SetJoystickCount(int _count)
         {
@@ -66,7 +75,14 @@ namespace Rewired
             {
                 bool isConnecting = _count > controllers.joystickCount;
                 controllers.joystickCount += isConnecting ? 1 : -1;
-                (isConnecting ? ControllerConnectedEvent : ControllerDisconnectedEvent)?.Invoke(new ControllerStatusChangedEventArgs());
+                try
+                {
+                    (isConnecting ? ControllerConnectedEvent : ControllerDisconnectedEvent)?.Invoke(new ControllerStatusChangedEventArgs());
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 

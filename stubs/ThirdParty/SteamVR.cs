@@ -111,6 +111,18 @@ namespace Valve.VR
         public static ISteamVR_Action_In[] actionsNonPoseNonSkeletonIn;
         public static bool initialized;
 
+        // The plugin pre-initializes the generated actions as soon as its input class is first used.
+        static SteamVR_Input()
+        {
+            Initialize();
+        }
+
+        // A scene's reference to an action, resolved by its path as the plugin does.
+        public static T GetActionFromPath<T>(string _path) where T : SteamVR_Action
+        {
+            return actions.OfType<T>().FirstOrDefault(a => a.fullPath == _path);
+        }
+
         // Runs the game's generated SteamVR_Actions.PreInitialize once, found by name as the plugin does.
         public static void Initialize()
         {

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.XR, XR.Management and Windows.Speech: no headset or speech engine here.
+// Stand-in for UnityEngine.XR, XR.Management and Windows.Speech: no headset here; the start's <say> is the speech engine.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace UnityEngine.XR
 {
@@ -41,12 +42,14 @@ namespace UnityEngine.Windows.Speech
 
     public static class PhraseRecognitionSystem
     {
-        public static bool isSupported;
+        public static bool isSupported = true;
     }
 
-    // Hears nothing: its events are never raised.
+    // Hears what the start says (Hear): each running recognizer gets it as a result.
     public class DictationRecognizer : IDisposable
     {
+        static readonly List<DictationRecognizer> allRunning = new List<DictationRecognizer>();
+
         public SpeechSystemStatus Status;
         public float AutoSilenceTimeoutSeconds;
         public float InitialSilenceTimeoutSeconds;
@@ -55,19 +58,37 @@ namespace UnityEngine.Windows.Speech
         public event Action<DictationCompletionCause> DictationComplete;
         public event Action<string, int> DictationError;
 
+        // Host: a phrase heard with high confidence.
+        public static void Hear(string _text)
+        {
+            foreach (DictationRecognizer d in allRunning.ToArray())
+            {
+                try
+                {
+                    d.DictationResult?.Invoke(_text, ConfidenceLevel.High);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
         public void Start()
         {
             Status = SpeechSystemStatus.Running;
+            allRunning.Add(this);
         }
 
         public void Stop()
         {
             Status = SpeechSystemStatus.Stopped;
+            allRunning.Remove(this);
         }
 
         public void Dispose()
         {
-            Status = SpeechSystemStatus.Stopped;
+            Stop();
         }
     }
 }
