@@ -115,6 +115,13 @@ public static partial class Scenes
         BuildLevels(gm);
         BuildSaving(gm);
         BuildDevices(gm);
+        BuildTyping(gm);
+        BuildScripts(gm);
+        BuildCombat(gm);
+        BuildWarps(gm);
+        BuildItems(gm);
+        BuildMinigames(gm);
+        BuildEditor(gm);
         Placeholders.Fill();
     }
 
@@ -122,6 +129,13 @@ public static partial class Scenes
     static partial void BuildLevels(GameManager _gm);
     static partial void BuildSaving(GameManager _gm);
     static partial void BuildDevices(GameManager _gm);
+    static partial void BuildTyping(GameManager _gm);
+    static partial void BuildScripts(GameManager _gm);
+    static partial void BuildCombat(GameManager _gm);
+    static partial void BuildWarps(GameManager _gm);
+    static partial void BuildItems(GameManager _gm);
+    static partial void BuildMinigames(GameManager _gm);
+    static partial void BuildEditor(GameManager _gm);
 
     // THE MENUS: the start screen (keyboard / joypad), the game menu (back, options, real-time, turn-based), the exit menu, the options and the credits.
     static void BuildMenu(GameManager _gm, MenuManager _menu)
