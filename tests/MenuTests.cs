@@ -35,6 +35,18 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void EscapeInGamePausesAndQuitToMenuReloadsTheMenu()
+    {
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<esc>", "<wait 60>");
+        Assert.Contains("entry: esume", GameStart.Screen());
+        Type("<enter>", "<wait 60>");
+        Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("entry: esume"));
+        Type("<esc>", "<wait 60>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 400>");
+        Assert.Equal(2, allLog.FindAll(_l => _l.StartsWith("RUNNING CRYPTMASTER!")).Count);
+        Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("entry: eyboard"));
+    }
+
+    [Fact]
     public void EscapeOnTheStartScreenQuits()
     {
         Assert.False(Type("<esc>", "<wait 10>"));
