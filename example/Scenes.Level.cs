@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class Scenes
 {
     // One line a row, north at the top: '.' a room, 'S' the start (facing north), 'E' a tile whose events run on entering (souls),
-    // 'D' a closed door on its north side, 'L' a tile whose event opens that door, 'C' a chest to the west (typing its active word opens it),
+    // 'D' a closed door on its north side, 'L' a tile whose events open that door and make a save point, 'C' a chest to the west (typing its active word opens it),
     // 'N' a gravekeeper (an NPC), 'M' a skeleton (an enemy), ' ' no room. Walls close every open side; the start's walls bear the
     // level's name; water drips on the event tile.
     static readonly string[] CRYPT =
@@ -97,7 +97,11 @@ public static partial class Scenes
                     node.blockerID = "cryptdoor";
                     node.blockerDirection = 3;
                 }
-                if (CRYPT[y][x] == 'L') node.eventStrings.Add("deactivateblocker/cryptdoor");
+                if (CRYPT[y][x] == 'L')
+                {
+                    node.eventStrings.Add("deactivateblocker/cryptdoor");
+                    node.eventStrings.Add("createsavepoint");
+                }
                 if (CRYPT[y][x] == 'C')
                 {
                     node.containerPrefabName = "chest";

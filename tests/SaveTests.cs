@@ -23,19 +23,22 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void SoulsSavedInOneRunAreThereAtTheNext()
+    public void ASavePointKeepsThePartysTileAndSoulsForTheNextStart()
     {
-        Save().myGameManager.myManaContainer.Collect(37);
-        Save().SaveGameplay();
-        Save().myGameManager.myManaContainer.Collect(5);
-        Save().SaveGameplay();
-        Assert.Contains("[SOULS]/42", Gameplay());
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 200>");
+        Assert.Contains("saveText: SAVE POINT CREATED!", GameStart.Screen());
+        Assert.Contains("[SAVEPOINT]/0/2/0/crypt/True", Gameplay());
+        Assert.Contains("[SOULS]/5", Gameplay());
         GameStart.Boot(myData);
         GameStart.Frames(900);
-        Assert.Equal(42, Save().myGameManager.myManaContainer.myCount);
+        Type("<enter>", "<wait 60>");
+        Assert.Contains("top: Continue (dim)", GameStart.Screen());
+        Type("<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Assert.Contains("SPAWNING WITH SAVE POINT!", allLog);
+        Assert.Contains("view: (1, 20) facing W", GameStart.Screen());
+        Assert.Contains("soulsDigit0: 5", GameStart.Screen());
         Assert.Equal(new[] { "GRIM", "JOAN", "GELDA", "MORDRED" }, Save().myGameManager.allCharacterUI.Select(_c => _c.myName));
-        Assert.Contains("soulsDigit0: 4", GameStart.Screen());
-        Assert.Contains("soulsDigit1: 2", GameStart.Screen());
     }
 
     [Fact]
