@@ -11,6 +11,7 @@ public static class Program
         {
             if (_args[i] == "--data") data = _args[i + 1];
         }
+        Scenes.isEditor = Array.IndexOf(_args, "--editor") >= 0;
         Directory.CreateDirectory(data);
         GameStart.Boot(data);
         string line;

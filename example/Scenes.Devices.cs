@@ -1,5 +1,5 @@
 // The main scene's parts for the other devices: the controller-disconnect screen, the SteamVR bindings of the controls,
-// the on-screen keyboard of the joypad and speech (the voice options of the PC, the letters a heard phrase is typed with).
+// the on-screen keyboard of the joypad and speech (the voice options of the PC; a heard phrase is typed with the alphabet of Scenes.Typing.cs).
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -13,13 +13,6 @@ public static partial class Scenes
         BuildSteamVR(_gm.GetComponentInChildren<ControlManager>());
         BuildVirtualKeyboard(_gm.GetComponentInChildren<VirtualKeyboard>());
         _gm.GetComponentInChildren<MenuManager>().allPlatforms[0].doesAllowVoice = true;
-        SpellManager spells = _gm.spellManagerPrefab.GetComponent<SpellManager>();
-        GameObject letter = Prefab("LETTER", typeof(AnimatedLetter));
-        letter.AddComponent<Rigidbody>();
-        for (char c = 'a'; c <= 'z' && spells.allAZLookup.Count < 26; c++)
-        {
-            spells.allAZLookup.Add(new SpellManager.AZLookup { actualChar = c.ToString(), letterMesh = letter });
-        }
     }
 
     // CONTROLLER DISCONNECT: a black screen (its first child) with the warning, hidden until no joystick is left.

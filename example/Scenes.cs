@@ -122,6 +122,7 @@ public static partial class Scenes
         BuildItems(gm);
         BuildMinigames(gm);
         BuildEditor(gm);
+        BuildTwitch(gm);
         Placeholders.Fill();
     }
 
@@ -136,6 +137,7 @@ public static partial class Scenes
     static partial void BuildItems(GameManager _gm);
     static partial void BuildMinigames(GameManager _gm);
     static partial void BuildEditor(GameManager _gm);
+    static partial void BuildTwitch(GameManager _gm);
 
     // THE MENUS: the start screen (keyboard / joypad), the game menu (back, options, real-time, turn-based), the exit menu, the options and the credits.
     static void BuildMenu(GameManager _gm, MenuManager _menu)

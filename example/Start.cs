@@ -53,6 +53,8 @@ public static class GameStart
                 if (words[0] == "wait") Frames(int.Parse(words[1]));
                 else if (words[0] == "screen") foreach (string l in Screen()) _out.WriteLine(l);
                 else if (words[0] == "joysticks") Rewired.ReInput.SetJoystickCount(int.Parse(words[1]));
+                else if (words[0] == "mouse") Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f);
+                else if (words[0] == "click") UnityHost.Components.OfType<UnityEngine.UI.Selectable>().FirstOrDefault(_s => _s.name == words[1] && _s.interactable && _s.isActiveAndEnabled)?.Click();
                 else if (words[0] == "joy" && words.Length > 2) Rewired.ReInput.players.GetPlayer(0).SetAxis(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
                 else if (words[0] == "joy")
                 {
@@ -67,6 +69,13 @@ public static class GameStart
                     action.SetState(Valve.VR.SteamVR_Input_Sources.Any, true);
                     Frames(6);
                     action.SetState(Valve.VR.SteamVR_Input_Sources.Any, false);
+                }
+                else if (words[0] == "twitch") TwitchChatServer.Start();
+                else if (words[0] == "chat")
+                {
+                    TwitchChatServer.Say(words[1].TrimEnd(':'), string.Join(" ", words.Skip(2)));
+                    System.Threading.Thread.Sleep(20);
+                    Frames(1);
                 }
                 else if (words[0] == "say")
                 {
@@ -107,8 +116,9 @@ public static class GameStart
         if (view)
         {
             Vector3 at = view.transform.position;
-            all.Add("view: (" + Math.Round(at.x) + ", " + Math.Round(at.z) + ") facing " + "NESW"[(int)Math.Round(view.transform.eulerAngles.y / 90f) % 4]);
+            all.Add("view: (" + (Math.Round(at.x) + 0) + ", " + (Math.Round(at.z) + 0) + ") facing " + "NESW"[(int)Math.Round(view.transform.eulerAngles.y / 90f) % 4]);
         }
+        all.Add("resolution: " + UnityEngine.Screen.width + " x " + UnityEngine.Screen.height + ", buffers " + Math.Round(ScalableBufferManager.widthScaleFactor * 100f) + "%");
         foreach (Component c in UnityHost.Components)
         {
             if (!(c is UnityEngine.UI.Graphic g) || !c.gameObject.activeInHierarchy || !g.enabled) continue;

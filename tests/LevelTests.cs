@@ -26,7 +26,7 @@ public class LevelTests : GameTest
         StartGame(1);
         Assert.Equal("crypt", myGame.currentLevelFile.levelName);
         Assert.Equal((1, 0, 1), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos, myGame.lookDirection));
-        Assert.Equal(8, myGame.myWorldManager.allActiveMapPieces.Count);
+        Assert.Contains(myGame.myWorldManager.allActiveMapPieces, _p => (_p.xPos, _p.yPos) == (1, 4) && _p.myMapEnemy);
         Assert.Single(myGame.allActiveBlockers);
         Assert.Single(myGame.allActiveContainers);
         Assert.Single(myGame.allNPCs);
@@ -43,7 +43,7 @@ public class LevelTests : GameTest
         StartGame(2);
         Assert.True(myGame.mySaveManager.turnBased);
         Type("<right>", "<wait 90>");
-        Assert.Contains("view: (9, -0) facing E", GameStart.Screen());
+        Assert.Contains("view: (9, 0) facing E", GameStart.Screen());
         Type("<up>", "<wait 120>");
         Assert.Equal((1, 0), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Type("<left>", "<wait 90>", "<up>", "<wait 120>");

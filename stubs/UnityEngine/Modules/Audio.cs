@@ -79,12 +79,28 @@ namespace UnityEngine
         public AnimationCurve customCutoffCurve;
     }
 
+    // This machine has no microphone: one stand-in device records silence. The clip Start returns holds what was recorded when End is
+    // called: the time since Start (real time, as audio runs), at most _lengthSec.
     public static class Microphone
     {
-        public static string[] devices = new string[0];
-        public static bool IsRecording(string _deviceName) { return false; }
-        public static AudioClip Start(string _deviceName, bool _loop, int _lengthSec, int _frequency) { return new AudioClip { name = "Microphone", length = _lengthSec }; }
-        public static void End(string _deviceName) { }
+        public static string[] devices = { "Microphone" };
+        static AudioClip myClip;
+        static float myStartTime;
+        static int myLengthSec;
+
+        public static bool IsRecording(string _deviceName) { return myClip != null; }
+        public static AudioClip Start(string _deviceName, bool _loop, int _lengthSec, int _frequency)
+        {
+            myClip = new AudioClip { name = "Microphone" };
+            myStartTime = Time.unscaledTime;
+            myLengthSec = _lengthSec;
+            return myClip;
+        }
+        public static void End(string _deviceName)
+        {
+            if (myClip != null) myClip.length = Math.Min(Time.unscaledTime - myStartTime, myLengthSec);
+            myClip = null;
+        }
     }
 }
 

@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine's physics modules: bodies store what is set; no simulation, raycasts hit nothing.
+// Stand-in for UnityEngine's physics modules: bodies store what is set; no simulation; a raycast hits the active box colliders.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
@@ -19,7 +22,7 @@ namespace UnityEngine
     }
 
     public class Collider : Component { }
-    public class BoxCollider : Collider { public Vector3 size; }
+    public class BoxCollider : Collider { public Vector3 size, center; }
     public class FixedJoint : Component { }
 
     public struct RaycastHit
@@ -32,6 +35,30 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static RaycastHit[] RaycastAll(Ray _ray, float _maxDistance) { return new RaycastHit[0]; }
+        // Every active box the ray enters within _maxDistance: the ray in the box's local space against its center and size.
+        public static RaycastHit[] RaycastAll(Ray _ray, float _maxDistance)
+        {
+            List<RaycastHit> all = new List<RaycastHit>();
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                Vector3 o = box.transform.InverseTransformPoint(_ray.origin) - box.center, d = box.transform.InverseTransformPoint(_ray.origin + _ray.direction) - box.center - o;
+                float[] from = { o.x, o.y, o.z }, along = { d.x, d.y, d.z }, size = { box.size.x, box.size.y, box.size.z };
+                float enter = 0f, exit = _maxDistance;
+                for (int i = 0; i < 3 && enter <= exit; i++)
+                {
+                    float half = Math.Abs(size[i]) * 0.5f;
+                    if (along[i] == 0f)
+                    {
+                        if (Math.Abs(from[i]) > half) exit = -1f;
+                        continue;
+                    }
+                    float a = (-half - from[i]) / along[i], b = (half - from[i]) / along[i];
+                    enter = Math.Max(enter, Math.Min(a, b));
+                    exit = Math.Min(exit, Math.Max(a, b));
+                }
+                if (enter <= exit) all.Add(new RaycastHit { distance = enter, point = _ray.origin + _ray.direction * enter, collider = box });
+            }
+            return all.ToArray();
+        }
     }
 }

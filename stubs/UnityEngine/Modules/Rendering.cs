@@ -42,11 +42,55 @@ namespace UnityEngine
     public enum TextureFormat { RGBA32 = 4 }
     public class Texture2D : Texture
     {
-        public Texture2D(int _width, int _height, TextureFormat _format, bool _mipChain) { width = _width; height = _height; }
-        public Color GetPixel(int _x, int _y) { return default; }
+        Color[] allPixels;
+        public Texture2D(int _width, int _height, TextureFormat _format, bool _mipChain) { width = _width; height = _height; allPixels = new Color[_width * _height]; }
+        public Color GetPixel(int _x, int _y) { return allPixels[Mathf.Clamp(_y, 0, height - 1) * width + Mathf.Clamp(_x, 0, width - 1)]; }
+        public void SetPixel(int _x, int _y, Color _color) { allPixels[_y * width + _x] = _color; }
         public void ReadPixels(Rect _source, int _destX, int _destY) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
+
+        // The pixels as an RGBA PNG, top row first (ReadPixels draws nothing on the stand-in, so a screenshot is blank).
+        public byte[] EncodeToPNG()
+        {
+            System.IO.MemoryStream png = new System.IO.MemoryStream(), rows = new System.IO.MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            Chunk(png, "IHDR", new byte[] { (byte)(width >> 24), (byte)(width >> 16), (byte)(width >> 8), (byte)width, (byte)(height >> 24), (byte)(height >> 16), (byte)(height >> 8), (byte)height, 8, 6, 0, 0, 0 });
+            using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(rows, System.IO.Compression.CompressionLevel.Optimal, true))
+            {
+                byte[] row = new byte[1 + width * 4];
+                for (int y = height - 1; y >= 0; y--)
+                {
+                    for (int x = 0; x < width; x++)
+                    {
+                        Color c = allPixels[y * width + x];
+                        row[1 + x * 4] = (byte)(Mathf.Clamp01(c.r) * 255f);
+                        row[2 + x * 4] = (byte)(Mathf.Clamp01(c.g) * 255f);
+                        row[3 + x * 4] = (byte)(Mathf.Clamp01(c.b) * 255f);
+                        row[4 + x * 4] = (byte)(Mathf.Clamp01(c.a) * 255f);
+                    }
+                    z.Write(row);
+                }
+            }
+            Chunk(png, "IDAT", rows.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void Chunk(System.IO.Stream _png, string _type, byte[] _data)
+        {
+            byte[] all = new byte[_data.Length + 4];
+            System.Text.Encoding.ASCII.GetBytes(_type).CopyTo(all, 0);
+            _data.CopyTo(all, 4);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in all)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (0u - (crc & 1u)));
+            }
+            crc = ~crc;
+            _png.Write(new byte[] { (byte)(_data.Length >> 24), (byte)(_data.Length >> 16), (byte)(_data.Length >> 8), (byte)_data.Length });
+            _png.Write(all);
+            _png.Write(new byte[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc });
+        }
     }
     public class RenderTexture : Texture
     {

@@ -41,10 +41,27 @@ namespace TMPro
     public class TextMeshPro : TMP_Text { }
     public class TextMeshProUGUI : TMP_Text { }
 
+    // While selected it takes the typed text (Backspace deletes, Enter ends the input) and shows it in its text component.
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
+        public class SelectionEvent : UnityEngine.Events.UnityEvent<string> { }
         public string text = "";
-        public void ActivateInputField() { }
+        public TMP_Text textComponent;
+        public SelectionEvent onSelect = new SelectionEvent();
+        public bool isFocused { get { return selected == this; } }
+        public void ActivateInputField() { Select(); }
+        public override void Click() { base.Click(); onSelect.Invoke(text); }
+
+        void LateUpdate()
+        {
+            foreach (char c in isFocused ? Input.inputString : "")
+            {
+                if (c == '\b') text = text.Length > 0 ? text.Substring(0, text.Length - 1) : "";
+                else if (c == '\n') selected = null;
+                else text += c;
+            }
+            if (textComponent) textComponent.text = text;
+        }
     }
     public class TMP_Dropdown : UnityEngine.UI.Selectable { }
 }

@@ -11,6 +11,13 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction _call) { allListeners.Add(_call); }
         public void Invoke() { foreach (UnityAction a in allListeners.ToArray()) a(); }
     }
+    public delegate void UnityAction<T0>(T0 _arg0);
+    public class UnityEvent<T0>
+    {
+        public List<UnityAction<T0>> allListeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> _call) { allListeners.Add(_call); }
+        public void Invoke(T0 _arg0) { foreach (UnityAction<T0> a in allListeners.ToArray()) a(_arg0); }
+    }
 }
 
 namespace UnityEngine.UI
@@ -30,10 +37,21 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-        public void Select() { }
+        public static Selectable selected;
+        public void Select() { selected = this; }
+        // HOST: the pointer clicks this element (the start's <click NAME>); it becomes the selected one.
+        public virtual void Click() { Select(); }
     }
-    public class Button : Selectable { public Events.UnityEvent onClick = new Events.UnityEvent(); }
-    public class Toggle : Selectable { public bool isOn; }
+    public class Button : Selectable
+    {
+        public Events.UnityEvent onClick = new Events.UnityEvent();
+        public override void Click() { base.Click(); onClick.Invoke(); }
+    }
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+        public override void Click() { base.Click(); isOn = !isOn; }
+    }
     public class Slider : Selectable { public float value; }
     public class InputField : Selectable { }
 

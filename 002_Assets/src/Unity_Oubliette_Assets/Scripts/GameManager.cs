@@ -210,7 +210,8 @@ public partial class GameManager : MonoBehaviour
         //INIT TWITCH CONNECTION
         if (mySaveManager.myTwitchIRC)
         {
-            mySaveManager.myTwitchIRC.gameObject.SetActive(false);
+            mySaveManager.myTwitchIRC.gameObject.SetActive(mySaveManager.twitchOn);
+            if (mySaveManager.twitchOn) mySaveManager.myTwitchChat.Process(true);
         }
 
         //CHECK CURSOR HIDING

@@ -1,0 +1,131 @@
+// The main scene's minigames: the card table and the tumbler lock, with the crypt tiles whose Cryptmaster scripts start them.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // The crypt grows east of its event tile E: '.' a passage, 'K' the card table, 'T' a tumbler lock (each a Cryptmaster script on entering).
+    // Walls do not block (only missing rooms do), so the new tiles touch none of the level builder's but the event tile.
+    //   " E..K"  (y = 1)
+    //   " S  T"  (y = 0)
+    static partial void BuildMinigames(GameManager _gm)
+    {
+        CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
+        MiniGameManager mini = _gm.GetComponentInChildren<MiniGameManager>();
+        LevelFile level = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
+        level.allLevelNodes.Find(_n => _n.xPos == 1 && _n.yPos == 1).rightWall = null;
+        MiniNode(level, 2, 1, "wall", "wall", null, null);
+        MiniNode(level, 3, 1, "wall", null, null, null);
+        Script(MiniNode(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
+        LevelNode cards = MiniNode(level, 4, 1, "wall", "wall", null, "wall");
+        cards.eventStrings.Add("cardcompetitionoff");
+        Script(cards, "cardgame");
+        BuildCards(_gm, cm, mini);
+        BuildTumbler(cm);
+    }
+
+    // TUMBLER: a lock (a face rig that is no character) of four tumblers with four letters each; the word and letters are the language file's [TUMBLER] line.
+    static void BuildTumbler(CryptMaster _cm)
+    {
+        CryptmasterScript script = (CryptmasterScript)Prefab("tumblerlock", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.currentRig = "lock01";
+        script.tumblerRef = "cryptlock";
+        script.progressSucessStep = "opened";
+        script.progressFailStep = "jammed";
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lock", showTumblerGame = true });
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "opened", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK OPENS" } });
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "jammed", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK HOLDS" } });
+        _cm.allCryptScripts.Add(script);
+        FaceRig rig = (FaceRig)Prefab("lock01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
+        rig.rigName = "lock01";
+        rig.voiceProfile = "cryptmaster";
+        rig.doesSupportTumbling = true;
+        for (int i = 0; i < 15; i++)
+        {
+            rig.allRigBones.Add(Child(rig.gameObject, "bone" + i, typeof(Transform)).gameObject);
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            Tumbler tumbler = (Tumbler)Child(rig.gameObject, "TUMBLER" + i, typeof(Tumbler));
+            for (int q = 0; q < 4; q++)
+            {
+                tumbler.allText.Add(CardText(tumbler.gameObject, "tumbler" + i, 1f));
+            }
+            rig.allTumblers.Add(tumbler);
+        }
+        _cm.allFaceRigs.Add(rig);
+    }
+
+    // CARDS: four monsters spelled from four letters, one opponent (the crypt's own face rig) and the two soul counters.
+    static void BuildCards(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
+    {
+        CryptmasterScript script = (CryptmasterScript)Prefab("cardgame", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.cardsSucessStep = "won";
+        script.cardsFailStep = "lost";
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "won", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE YOURS" } });
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lost", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE MINE" } });
+        _cm.allCryptScripts.Add(script);
+        // Three more monsters after the inventory's two cards; the starting save's hand ([CARDSHAND] in Language_Gameplay) holds four, one for each place on the table.
+        foreach (string[] monster in new[] { new[] { "tab", "1", "damage/2" }, new[] { "art", "1", "heal/2" }, new[] { "tar", "2", "damage/1" } })
+        {
+            _mini.allMonsterCards.Add(new MiniGameManager.MonsterCards { detectionName = monster[0], baseDamage = int.Parse(monster[1]), endEffectType = monster[2] });
+        }
+        _mini.allCardPlayers.Add(new MiniGameManager.CardPlayer { cardPlayerName = "cryptmaster", rigName = "cryptmaster01", allCardNames = { "rat", "tab", "art", "tar" }, skillChance = 100, secondLetterChance = 0 });
+        _mini.tempCardStrings = new List<string> { "A", "B", "R", "T" };
+        _mini.defaultCardHealth = 10;
+        _mini.allCardEndStings = new List<string> { "cardsWon", "cardsWonCompetition", "cardsLost" };
+        _gm.myAudioManagerPrefab.GetComponent<AudioManager>().allCardGameBattle.Add("cards01");
+        _mini.cardContainer = new GameObject("CARDS");
+        _mini.cardContainer.SetActive(false);
+        _mini.cardHandNode = Child(_mini.cardContainer, "HAND", typeof(Transform)).gameObject;
+        _mini.cardTableNode = Child(_mini.cardContainer, "TABLE", typeof(Transform)).gameObject;
+        _mini.playerManaCards = Souls(_mini.cardContainer, "PLAYERCARDS");
+        _mini.enemyManaCards = Souls(_mini.cardContainer, "ENEMYCARDS");
+        // Cards are small in the world (a few hundredths of a unit): their texts are scaled up to be read.
+        CollectableCard letter = (CollectableCard)Prefab("LETTERCARD", typeof(CollectableCard)).GetComponent(typeof(CollectableCard));
+        letter.cardText = CardText(letter.gameObject, "handCard", 40f);
+        _mini.cardGamePrefab = letter.gameObject;
+        CollectableCard monsterCard = (CollectableCard)Prefab("MONSTERCARD", typeof(CollectableCard)).GetComponent(typeof(CollectableCard));
+        monsterCard.attackText = CardText(monsterCard.gameObject, "cardAttack", 20f);
+        monsterCard.monsterNameNode = Child(monsterCard.gameObject, "NAME", typeof(Transform)).gameObject;
+        monsterCard.monsterNameNode.transform.localScale = Vector3.one * 20f;
+        _mini.tileTablePrefab = monsterCard.gameObject;
+        _mini.monsterCardTextPrefab = Prefab("monsterLetter", typeof(TextMeshPro));
+        _mini.monsterCardTextPrefab.layer = 5;
+        CardDamagePopup popup = (CardDamagePopup)Prefab("CARDDAMAGE", typeof(CardDamagePopup)).GetComponent(typeof(CardDamagePopup));
+        popup.myText = CardText(popup.gameObject, "cardDamage", 15f);
+        _mini.cardDamagePopupPrefab = popup.gameObject;
+    }
+
+    static TextMeshPro CardText(GameObject _parent, string _name, float _scale)
+    {
+        TextMeshPro text = (TextMeshPro)Child(_parent, _name, typeof(TextMeshPro));
+        text.gameObject.layer = 5;
+        text.transform.localScale = Vector3.one * _scale;
+        return text;
+    }
+
+    // A crypt tile added beside the level builder's, its walls given up, down, left, right (null is open).
+    static LevelNode MiniNode(LevelFile _level, int _x, int _y, string _up, string _down, string _left, string _right)
+    {
+        LevelNode node = (LevelNode)Child(_level.gameObject, "node" + _x + "-" + _y, typeof(LevelNode));
+        node.xPos = _x;
+        node.yPos = _y;
+        node.overrideMapName = "room";
+        node.upWall = _up;
+        node.downWall = _down;
+        node.leftWall = _left;
+        node.rightWall = _right;
+        _level.allLevelNodes.Add(node);
+        return node;
+    }
+
+    // The tile runs the script on entering.
+    static void Script(LevelNode _node, string _script)
+    {
+        _node.startCryptScriptsEditorNames.Add(_script);
+        _node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+    }
+}

@@ -1,0 +1,110 @@
+// The main scene's Cryptmaster scripts: the voice clips and subtitles their talk steps play, a riddle asked when the party greets the
+// Cryptmaster (a question whose answers jump to steps; its last answer runs events), the chest's item-guess game (counter tokens, the
+// item's letters) on the chest tile, and free talk (a greeting and a swear word paid into the swear jar). Words, pools, the chest's
+// item names and the audio pools are lines of Language_ENG.txt; subtitles are lines of VO_ENG.txt.
+using TMPro;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // THE VOICE: the clips talk steps play (a step waits for its clip's second to end) and a party member's gasp.
+    static readonly string[] CLIPS = { "cmwake01", "cmriddle01", "cmno01", "cmhuh01", "cmyes01", "cmchest01", "cmwrong01", "cmwin01", "cmfail01", "cmrepeat01", "cmswear01" };
+
+    static partial void BuildScripts(GameManager _gm)
+    {
+        CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
+        SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
+        SpellManager spells = _gm.spellManagerPrefab.GetComponent<SpellManager>();
+        foreach (string clip in CLIPS)
+        {
+            save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
+        }
+        save.engSpeachAudio.Add(new AudioClip { name = "joro_gasp01", length = 3f });
+        _gm.allCharacterUI[0].gaspPool = "joroGaspPool";
+        SubtitleManager subtitles = _gm.GetComponentInChildren<SubtitleManager>();
+        subtitles.mySubtitleText = (TextMeshProUGUI)Child(subtitles.gameObject, "subtitle", typeof(TextMeshProUGUI));
+        subtitles.unloadTime = 0.1f;
+
+        // THE RIDDLE: asked, then "yes" (a word pool) ends it with its events, "no" (a script word) and anything else ask again.
+        CryptmasterScript riddle = Script(cm, "riddle");
+        riddle.doesSpawnCryptMaster = true;
+        riddle.allEventSteps.Add(Talk("ask", "cmriddle01", "answer"));
+        CryptmasterScript.EventStep answer = new CryptmasterScript.EventStep { stepName = "answer", isQuestion = true };
+        answer.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "yes", typeableString = { "yes" } });
+        answer.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "no", typeableString = { "*/no" } });
+        answer.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "huh", typeableString = { "null" } });
+        riddle.allEventSteps.Add(answer);
+        riddle.allEventSteps.Add(Talk("no", "cmno01", "answer"));
+        riddle.allEventSteps.Add(Talk("huh", "cmhuh01", "answer"));
+        CryptmasterScript.EventStep yes = Talk("yes", "cmyes01", "");
+        yes.eventStrings.AddRange(new[] { "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone", "emote/joro/0/gasp", "createsavepoint" });
+        riddle.allEventSteps.Add(yes);
+
+        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply.
+        spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "greet", allowRepeats = true, allFollowUpSpeaches = { riddle } });
+        CryptmasterScript scold = Script(cm, "scold");
+        scold.doesSpawnCryptMaster = true;
+        scold.allEventSteps.Add(Talk("scold", "cmswear01", ""));
+        spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "swear", isSwearWord = true, swearJarAdder = 1, allowRepeats = true, allFollowUpSpeaches = { scold } });
+        spells.mySwearJar = new SpellManager.SwearJar { allSwearJarLayers = { new SpellManager.SwearJarLayer { swearJarMaxVal = 999 } } };
+        MenuManager menu = _gm.GetComponentInChildren<MenuManager>();
+        menu.swearJarText.gameObject.layer = LayerMask.NameToLayer("UI");
+
+        // THE EVENTS' TARGETS: the riddle's tooltip and its gift (a quest item).
+        Tooltip tips = _gm.GetComponentInChildren<Tooltip>();
+        GameObject tip = Child(menu.mainMenuContainer, "TOOLTIP_RIDDLE", typeof(RectTransform)).gameObject;
+        ((TextMeshProUGUI)Child(tip, "tooltipText", typeof(TextMeshProUGUI))).text = "THE CRYPTMASTER HEARS WHAT YOU TYPE";
+        tips.allToolTips.Add(new Tooltip.SubToolTip { toolTipName = "riddle", tooltipContainer = tip, IgnoreCryptMaster = true });
+        _gm.GetComponentInChildren<Inventory>().ReturnInventoryScroll("quests").allCollectableItems.Add(new Inventory.CollectableItem
+        {
+            collectableDetectionName = "bone", collectableDisplayName = "Bone", CollectableDescription = "The Cryptmaster's reward for a riddle."
+        });
+
+        // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters.
+        CryptmasterScript guess = Script(cm, "chestguess");
+        guess.doesSpawnItem = true;
+        guess.itemRef = "cryptchest";
+        CryptmasterScript.EventStep intro = Talk("intro", "cmchest01", "guess");
+        intro.openCMChest = true;
+        guess.allEventSteps.Add(intro);
+        CryptmasterScript.EventStep ask = new CryptmasterScript.EventStep { stepName = "guess", isQuestion = true, attemptToGuessItemName = true };
+        ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "win", typeableString = { "itemname" } });
+        ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "fail", typeableString = { "itemnamefail" } });
+        ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "wrong", typeableString = { "null" } });
+        guess.allEventSteps.Add(ask);
+        guess.allEventSteps.Add(Talk("wrong", "cmwrong01", "guess"));
+        CryptmasterScript.EventStep win = Talk("win", "cmwin01", "");
+        win.eventStrings.Add("addsouls/10");
+        guess.allEventSteps.Add(win);
+        guess.allEventSteps.Add(Talk("fail", "cmfail01", ""));
+        LevelNode chest = cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.containerPrefabName == "chest");
+        chest.startCryptScriptsEditorNames.Add(guess.name);
+        chest.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        CounterToken counter = (CounterToken)Prefab("COUNTERTOKEN", typeof(CounterToken)).GetComponent(typeof(CounterToken));
+        TextMeshPro mark = (TextMeshPro)Child(counter.gameObject, "counterToken", typeof(TextMeshPro));
+        mark.text = "O";
+        mark.gameObject.layer = LayerMask.NameToLayer("UI");
+        cm.itemCounterPrefab = counter.gameObject;
+        _gm.itemCounterContainer = new GameObject("ITEMCOUNTERS");
+        _gm.itemContainer = _gm.itemNameContainer = new GameObject("ITEMNAME");
+        SpellLetter letter = (SpellLetter)Prefab("ITEMNAMELETTER", typeof(SpellLetter)).GetComponent(typeof(SpellLetter));
+        letter.myText = (TextMeshProUGUI)Child(letter.gameObject, "itemLetter", typeof(TextMeshProUGUI));
+        letter.myGuessText = (TextMeshProUGUI)Child(letter.gameObject, "itemGuess", typeof(TextMeshProUGUI));
+        _gm.itemLetterPrefab = letter.gameObject;
+    }
+
+    static CryptmasterScript Script(CryptMaster _cm, string _name)
+    {
+        CryptmasterScript script = (CryptmasterScript)Prefab(_name, typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.fadeInSpeed = 1f;
+        script.scaleSpeed = 1f;
+        _cm.allCryptScripts.Add(script);
+        return script;
+    }
+
+    // A talk step: plays its clip, then goes on to the next step, or ends the script when there is none.
+    static CryptmasterScript.EventStep Talk(string _name, string _clip, string _next)
+    {
+        return new CryptmasterScript.EventStep { stepName = _name, isTalking = true, clipName = _clip, nextStep = _next, advanceOnAudioEnd = _next != "", closeOnAudioEnd = _next == "" };
+    }
+}

@@ -1,0 +1,132 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Combat with the crypt's skeleton ("bones" at (1,4), behind the door): meeting it, its turns, hurting and killing it, the loot, a game over.
+public class CombatTests : GameTest
+{
+    readonly GameManager myGame;
+
+    public CombatTests()
+    {
+        GameStart.Frames(900);
+        myGame = Object.FindObjectOfType<GameManager>();
+    }
+
+    // Starts a real-time (1) or turn-based (2) game, learns the skills asked (GRIM's "smite", GELDA's "ward") and walks over the lever's
+    // save point and through the door to the skeleton: it fights on the tile south of it or on its own.
+    void WalkToTheSkeleton(int _mode, params string[] _skills)
+    {
+        Type("<enter>", "<wait 60>");
+        for (int i = 0; i < _mode; i++) Type("<right>", "<wait 40>");
+        Type("<enter>", "<wait 900>");
+        foreach (string skill in _skills) Type(skill, "<enter>", "<wait 300>");
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>", "<right>", "<wait 60>");
+        Type("<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
+    }
+
+    string Screen()
+    {
+        return string.Join("|", GameStart.Screen());
+    }
+
+    [Fact]
+    public void MeetingTheSkeletonStartsCombatWithItsNameMusicAndHourglass()
+    {
+        WalkToTheSkeleton(1);
+        Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.Contains("enemyName: B|enemyName: O|enemyName: N|enemyName: E|enemyName: S", Screen());
+        Assert.Contains("enemyDamage: 2", Screen());
+        Assert.Equal("battle01", myGame.myAudioManager.allOrchestralMusic[2].clip.name);
+        Assert.True(myGame.myCombatManager.isHourglassActive);
+        float counter = myGame.myCombatManager.battleCounter;
+        Type("<wait 60>");
+        Assert.InRange(myGame.myCombatManager.battleCounter - counter, 10f, 20f);
+    }
+
+    [Fact]
+    public void WhenTheHourglassFillsTheSkeletonHitsAMembersName()
+    {
+        WalkToTheSkeleton(1);
+        CharacterHUD target = myGame.myCombatManager.enemyTargetPlayer;
+        int health = target.nameHP;
+        Type("<wait 600>");
+        Assert.Contains("hitting" + target.myBaseName, allLog);
+        Assert.Equal(health - 2, target.nameHP);
+        Assert.Equal(target.myBaseName.Substring(0, health - 2), string.Concat(GameStart.Screen().Where(_l => _l.StartsWith(target.myBaseName + ": ")).Select(_l => _l.Last())));
+    }
+
+    [Fact]
+    public void ACastSkillKnocksLettersOffTheEnemysNameUnlessItsShieldBlocksALetter()
+    {
+        WalkToTheSkeleton(1, "smite", "ward");
+        Assert.Contains("ward", myGame.allCharacterUI[2].allCurrentSpellNames);
+        Assert.Contains("enemySpecial: ITS SHIELD BLOCKS ANY  ' W '  LETTERS!", Screen());
+        allLog.Clear();
+        Type("ward", "<enter>", "<wait 60>");
+        Assert.DoesNotContain("attempting to cast ward", allLog);
+        Assert.Equal(5, myGame.allEnemyLettersActive.Count);
+        Type("smite", "<enter>", "<wait 60>");
+        Assert.Contains("GRIM CASTS SMITE", allLog);
+        Assert.Equal(3, myGame.allEnemyLettersActive.Count);
+        Assert.Contains("enemyName: B|enemyName: O|enemyName: N", Screen());
+        Assert.DoesNotContain("enemyName: E", Screen());
+    }
+
+    [Fact]
+    public void KillingTheSkeletonDropsItsLettersAndThePickedOneIsLooted()
+    {
+        WalkToTheSkeleton(2, "smite");
+        Type("smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 200>");
+        Assert.DoesNotContain("processing enemy battle turn", allLog);
+        Assert.Null(myGame.currentlyLoadedEnemy);
+        Assert.True(myGame.allEnemies[0].isDead);
+        Assert.Contains(myGame.mySaveManager.allExternalFlags, _f => _f.storedName == "enemy-crypt-1-4");
+        Assert.True(myGame.isLooting);
+        Assert.Contains("lootPromptText: BONES has Dropped...", Screen());
+        Assert.Contains("letter: B|letter: O|letter: N|letter: E|letter: S", Screen());
+        int souls = myGame.myManaContainer.myCount;
+        Type("<right>", "<wait 30>", "<enter>", "<wait 300>");
+        Assert.False(myGame.isLooting);
+        Assert.Equal(souls + 5, myGame.myManaContainer.myCount);
+        Assert.Contains(myGame.allCharacterUI.SelectMany(_c => _c.allSpellContainers[0].allSpellLetters), _l => _l.myBaseText == "o" && _l.hasRevealed);
+    }
+
+    [Fact]
+    public void LearningASkillThatGainsALetterLetsTheMemberPickOneForHisName()
+    {
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "glow", "<enter>", "<wait 300>");
+        Assert.True(myGame.isLevelingUp);
+        Assert.Contains("lootPromptText: MORDRED has Leveled Up!  Select a New Letter!", Screen());
+        Assert.Contains("letter: A|letter: B|letter: C", Screen());
+        Type("<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 300>");
+        Assert.False(myGame.isLevelingUp);
+        CharacterHUD mordred = myGame.allCharacterUI[3];
+        Assert.Equal(("mordredp", 8), (mordred.myName.ToLower(), mordred.nameHP));
+        Assert.Contains("MORDRED: D|MORDRED: P", Screen());
+    }
+
+    [Fact]
+    public void AllDeadIsAGameOverAndThePartyWakesAtTheSavePointWithFullHealth()
+    {
+        WalkToTheSkeleton(2);
+        Assert.Equal(0f, myGame.myCombatManager.battleCounter);
+        Type("xxxx");
+        Assert.Equal(4 * myGame.myCombatManager.turnBasedAdder, myGame.myCombatManager.battleCounter, 0.01f);
+        int mostDead = 0;
+        for (int i = 0; i < 15 && !allLog.Contains("EVERYONE IS DEAD, GAMEOVER"); i++)
+        {
+            Type("xxxxxxxxxxxxxxxxx", "<enter>", "<wait 100>");
+            mostDead = System.Math.Max(mostDead, myGame.allCharacterUI.Count(_c => _c.isDead && _c.nameHP == 0));
+        }
+        Assert.True(mostDead >= 3);
+        Type("<wait 600>");
+        Assert.Contains("THE PARTY HAS FALLEN", allLog);
+        Assert.True(allLog.IndexOf("EVERYONE IS DEAD, GAMEOVER") < allLog.IndexOf("THE PARTY HAS FALLEN"));
+        Assert.Contains("SPAWNING WITH SAVE POINT!", allLog);
+        Assert.Contains("view: (1, 20) facing W", Screen());
+        Assert.All(myGame.allCharacterUI, _c => Assert.Equal(_c.myName.Length, _c.nameHP));
+        Assert.Contains("GRIM: G|GRIM: R|GRIM: I|GRIM: M", Screen());
+        Assert.DoesNotContain("enemyName", Screen());
+    }
+}

@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The developers' tools, started as with the --editor flag: the level editor, the level screenshot, the language export and the debug menu.
+public class EditorTests : GameTest
+{
+    readonly GameManager myGame;
+    readonly EditManager myEdit;
+
+    public EditorTests()
+    {
+        Scenes.isEditor = true;
+        GameStart.Frames(900);
+        Scenes.isEditor = false;
+        myGame = Object.FindObjectOfType<GameManager>();
+        myEdit = myGame.myEditManager;
+        Type("<right>", "<wait 40>", "<enter>", "<wait 900>");
+    }
+
+    LevelNode Node(int _x, int _y)
+    {
+        return myEdit.currentLevelFile.allLevelNodes.First(_n => _n.xPos == _x && _n.yPos == _y);
+    }
+
+    [Fact]
+    public void F1OpensThePanelAndAClickOnTheWallPaletteSetsTheFacedWall()
+    {
+        Assert.DoesNotContain("toptext0: THE CRYPT", GameStart.Screen());
+        Type("<f1>", "<wait 10>", "<mouse 665 256>", "<wait 2>");
+        Assert.Contains("toptext0: THE CRYPT", GameStart.Screen());
+        Assert.Contains("mouseOver: mossywall", GameStart.Screen());
+        Type("<mouse0>", "<wait 2>");
+        Assert.Equal("mossywall", Node(1, 0).upWall);
+        Assert.NotEqual("mossywall", myGame.currentLevelFile.allLevelNodes.First(_n => _n.xPos == 1 && _n.yPos == 0).upWall);
+        Assert.Equal("mossywall", myEdit.allClickables.Single(_c => _c.isSelected).myWall.name);
+        Type("<mouse 640 464>", "<mouse0>", "<wait 2>");
+        Assert.Equal("room", myEdit.allClickables.Single(_c => _c.isSelected).myMapPiece.customMapName);
+        Assert.Equal("room", Node(1, 0).overrideMapName);
+        Type("<f1>", "<wait 2>", "<right>", "<wait 60>", "<mouse 665 256>", "<mouse0>", "<wait 2>");
+        Assert.Equal("wall", Node(1, 0).rightWall);
+    }
+
+    [Fact]
+    public void TheFormsValuesGoIntoTheNodeTheHelperCompletesAndF9Reloads()
+    {
+        int rooms = myGame.myWorldManager.allActiveMapPieces.Count;
+        Type("<f1>", "<wait 10>", "<click toptext0>", "<backspace*9>", "THE TOMB<enter>", "<click toptext1>", "<backspace>", "<click toptext>", "<wait 10>");
+        Assert.Equal(("THE TOMB", 0), (Node(1, 0).textLine, Node(1, 0).manaCost));
+        Type("<click toptext1>", "12<enter>", "<click toptext>", "<wait 10>");
+        Assert.Equal(12, Node(1, 0).manaCost);
+        Type("<click raw>", "<mouse1>", "<wait 2>");
+        Assert.Contains("completion(Clone): createsavepoint", GameStart.Screen());
+        Type("<click completion(Clone)>", "<click rawscript>", "<wait 10>");
+        Assert.Equal("addsouls/5", Node(1, 0).eventStrings[0]);
+        Assert.DoesNotContain("completion(Clone): createsavepoint", GameStart.Screen());
+        Type("<f9>", "<wait 300>");
+        Assert.Contains("RELOADING WITH EDITOR POINT!", allLog);
+        Assert.Equal(rooms, myGame.myWorldManager.allActiveMapPieces.Count);
+    }
+
+    [Fact]
+    public void TheScreenshotButtonWritesTheLevelsPng()
+    {
+        Type("<f1>", "<wait 10>", "<click screenshot>", "<wait 2>");
+        byte[] png = File.ReadAllBytes(Path.Combine(myData, "Data", "Resources", "MapFiles", "WarpRenders", "crypt.png"));
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+        Assert.Contains("toptext0: THE CRYPT", GameStart.Screen());
+    }
+
+    [Fact]
+    public void TheExportWritesOnlyIntoTheLogFilesThatExist()
+    {
+        Type("<f1>", "<wait 10>", "<click export>", "<wait 2>");
+        Assert.Contains("ERROR: CANNOT FIND " + myData + "/MISSING_VO_LOG.txt", allLog);
+        Assert.False(File.Exists(Path.Combine(myData, "OUTPUT_ENG.txt")));
+        File.WriteAllText(Path.Combine(myData, "OUTPUT_ENG.txt"), "");
+        File.WriteAllText(Path.Combine(myData, "MISSING_VO_LOG.txt"), "");
+        Type("<click export>", "<wait 2>");
+        Assert.Contains(File.ReadAllLines(Path.Combine(myData, "OUTPUT_ENG.txt")), _l => _l.StartsWith("[TILE]/crypt-1-0/THE CRYPT/"));
+        Assert.Contains("[AUDIO-MISSING!-SPA]/cmwake01", File.ReadAllLines(Path.Combine(myData, "MISSING_VO_LOG.txt")));
+        Assert.Contains(File.ReadAllLines(Path.Combine(myData, "VO_ENG.txt")), _l => _l.StartsWith("cmwake01/0/"));
+    }
+
+    [Fact]
+    public void TheDebugMenuEntriesRunFromTheExitMenu()
+    {
+        string Debug(int _entry)
+        {
+            Type("<esc>", "<wait 60>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 100>");
+            for (int i = 0; i < _entry; i++) Type("<right>", "<wait 40>");
+            Type("<enter>", "<wait 100>");
+            return string.Join("|", GameStart.Screen());
+        }
+        Assert.Contains("perfStats: PERF STATS", Debug(0));
+        Assert.Contains("resolution: 960 x 540, buffers 100%", Debug(1));
+        Assert.Contains("resolution: 960 x 540, buffers 75%", Debug(2));
+        Assert.Contains("fpsText: FPS:", Debug(3));
+        Debug(4);
+        Assert.True(myGame.myCryptMaster.isCryptMasterActivated || Object.FindObjectOfType<CryptMaster>().isCryptMasterActivated);
+        Debug(5);
+        Assert.All(Object.FindObjectsOfType<Renderer>(), _r => Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, _r.shadowCastingMode));
+        Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+        ScalableBufferManager.ResizeBuffers(1f, 1f);
+    }
+}
