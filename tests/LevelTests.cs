@@ -27,10 +27,10 @@ public class LevelTests : GameTest
         Assert.Equal("crypt", myGame.currentLevelFile.levelName);
         Assert.Equal((1, 0, 1), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos, myGame.lookDirection));
         Assert.Contains(myGame.myWorldManager.allActiveMapPieces, _p => (_p.xPos, _p.yPos) == (1, 4) && _p.myMapEnemy);
-        Assert.Single(myGame.allActiveBlockers);
-        Assert.Single(myGame.allActiveContainers);
-        Assert.Single(myGame.allNPCs);
-        Assert.Single(myGame.allEnemies);
+        Assert.Contains(myGame.allActiveBlockers, _b => _b.blockerID == "cryptdoor" && _b.isActive);
+        Assert.Contains(myGame.allActiveContainers, _c => (_c.myMapPiece.xPos, _c.myMapPiece.yPos) == (0, 1));
+        Assert.Contains(myGame.allNPCs, _n => _n.npcName == "gravekeeper");
+        Assert.Contains(myGame.allEnemies, _e => _e.enemyName == "skeleton");
         Assert.Contains(myGame.myAudioManager.allWorldAudio, _w => _w.currentAudio == "drip");
         Assert.Contains("THE CRYPTMASTER STIRS", allLog);
         Assert.False(myGame.mySaveManager.turnBased);
@@ -62,7 +62,7 @@ public class LevelTests : GameTest
         Assert.Equal((1, 2), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Assert.Contains("doorText: DOOR", GameStart.Screen());
         Type("<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>", "<right>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
-        Assert.False(myGame.allActiveBlockers[0].isActive);
+        Assert.DoesNotContain(myGame.allActiveBlockers, _b => _b.blockerID == "cryptdoor" && _b.isActive);
         Assert.Equal((1, 3), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Type("<down>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>");
         Assert.Contains("CHEST (CLOSED)", string.Join("|", GameStart.Screen()));
