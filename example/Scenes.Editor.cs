@@ -112,6 +112,29 @@ public static partial class Scenes
         helper.scriptClickPrefab.AddComponent<UnityEngine.UI.Button>();
         helper.scriptClickPrefab.AddComponent<ScriptableClick>();
         canvas.SetActive(false);
+
+        // STEAM: the achievement the getachievement event may name; the event tile asks for it (in other letters) and for one that is not there.
+        SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
+        save.allAchievements.Add(new SaveManager.Achievements { achievementName = "FIRST_SOULS" });
+        LevelNode drip = cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.eventStrings.Contains("addsouls/5"));
+        drip.eventStrings.Add("getachievement/first_souls");
+        drip.eventStrings.Add("getachievement/last_souls");
+
+        // THE DEBUG KEYS: F11's fly camera (a FlyCamera whose track object follows it) and F8's HUD for recordings (the soul counter's digits,
+        // the party's names).
+        _gm.flyCameraParent = new GameObject("FLYCAMERA_PARENT");
+        _gm.myFlyCamera = (FlyCamera)Child(_gm.flyCameraParent, "FLYCAMERA", typeof(FlyCamera));
+        _gm.myFlyCamera.trackObject = Child(_gm.flyCameraParent, "FLYCAMERA_TRACK", typeof(Transform)).gameObject;
+        _gm.flyCameraParent.SetActive(false);
+        foreach (ManaContainer.numberCounter place in _gm.myManaContainer.allNumbs)
+        {
+            _gm.gameplayHideList.Add(place.myNumberContainer);
+        }
+        foreach (CharacterHUD member in _gm.allCharacterUI)
+        {
+            member.nameContainer = Child(member.gameObject, "NAMES", typeof(RectTransform)).gameObject;
+            _gm.gameplayHideList.Add(member.nameContainer);
+        }
     }
 
     // A button whose onClick calls _call (its persistent listener).

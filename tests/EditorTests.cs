@@ -1,9 +1,10 @@
 using System.IO;
 using System.Linq;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// The developers' tools, started as with the --editor flag: the level editor, the level screenshot, the language export and the debug menu.
+// The developers' tools, started as with the --editor flag on a Steam build: the level editor, the level screenshot, the language export and the debug menu.
 public class EditorTests : GameTest
 {
     readonly GameManager myGame;
@@ -11,6 +12,7 @@ public class EditorTests : GameTest
 
     public EditorTests()
     {
+        File.AppendAllText(Path.Combine(myData, "Data", "BuildSettings.txt"), "[STOREFRONT]/steam\n");
         Scenes.isEditor = true;
         GameStart.Frames(900);
         Scenes.isEditor = false;
@@ -103,5 +105,51 @@ public class EditorTests : GameTest
         Assert.All(Object.FindObjectsOfType<Renderer>(), _r => Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, _r.shadowCastingMode));
         Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
         ScalableBufferManager.ResizeBuffers(1f, 1f);
+    }
+
+    [Fact]
+    public void AchievementsReachSteamOnlyWhenItRuns()
+    {
+        SteamUserStats.allAchieved.Clear();
+        Type("<up>", "<wait 120>", "<f3>", "<wait 2>");
+        Assert.Empty(SteamUserStats.allAchieved);
+        Assert.DoesNotContain(allLog, _l => _l.StartsWith("clearing achievement"));
+        SteamManager.Initialized = true;
+        try
+        {
+            Type("<down>", "<wait 60>", "<f9>", "<wait 120>", "<up>", "<wait 60>");
+            Assert.Equal(new[] { "FIRST_SOULS" }, SteamUserStats.allAchieved);
+            Type("<f3>", "<wait 2>");
+            Assert.Contains("clearing achievement: FIRST_SOULS", allLog);
+            Assert.Empty(SteamUserStats.allAchieved);
+        }
+        finally
+        {
+            SteamManager.Initialized = false;
+        }
+        Assert.Equal("1.57", Steamworks_Utility.GetSteamworksVersion());
+    }
+
+    [Fact]
+    public void TheDebugKeysGiveSoulsHideTheHudFlyAndLevelSkillsWhileThePanelIsShut()
+    {
+        CharacterHUD grim = myGame.allCharacterUI[0];
+        int skills = grim.allCurrentSpellNames.Count;
+        Type("<f1>", "<wait 2>", "<f2>", "<alpha6>", "<f1>", "<wait 2>");
+        Assert.Equal((0, skills), (myGame.myManaContainer.myCount, grim.allCurrentSpellNames.Count));
+        Type("<f2>", "<alpha6>", "<wait 10>", "<f8>", "<wait 2>");
+        Assert.Equal((500, skills + 1), (myGame.myManaContainer.myCount, grim.allCurrentSpellNames.Count));
+        Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("soulsDigit") || _l.StartsWith("GRIM:"));
+        Type("<f8>", "<wait 2>");
+        Assert.Contains("soulsDigit0: 5", GameStart.Screen());
+        Assert.Contains("GRIM: G", GameStart.Screen());
+        string view = GameStart.Screen()[0];
+        Type("<f11>", "<joy joypadFreeY 1>", "<wait 60>", "<joy joypadFreeY 0>", "<up>", "<wait 60>");
+        Assert.True(myGame.myFlyCamera.transform.position.z > myGame.myCameraObj.transform.position.z + 1f);
+        Assert.Equal(view, GameStart.Screen()[0]);
+        Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("soulsDigit"));
+        Type("<f11>", "<up>", "<wait 90>");
+        Assert.False(myGame.flyCameraParent.activeSelf);
+        Assert.NotEqual(view, GameStart.Screen()[0]);
     }
 }

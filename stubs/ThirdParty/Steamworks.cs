@@ -1,4 +1,5 @@
-// Stand-in for Steamworks.NET and its SteamManager: Steam is not running here, so nothing initializes.
+// Stand-in for Steamworks.NET and its SteamManager: Steam is not running here, so nothing initializes; SteamUserStats keeps the
+// achievements set and not cleared since.
 using System.Collections.Generic;
 using UnityEngine;
 
