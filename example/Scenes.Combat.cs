@@ -1,5 +1,7 @@
 // The main scene's combat parts: the skeleton's inspector values, the battle UI (hourglass, the enemy's name letters, its damage),
-// the battle music, the party members' name letters (their health), the loot pick after a kill, and the "all dead" script of a game over.
+// the battle music, the party members' name letters (their health), the loot pick after a kill, and the "all dead" script of a game over;
+// and the tomb's special enemies (a boss behind a murder word, a swarm).
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -60,6 +62,54 @@ public static partial class Scenes
         CryptmasterScript dead = (CryptmasterScript)Prefab("alldead01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         dead.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "dead", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE PARTY HAS FALLEN", "gameover" } });
         _gm.allDeadScripts.Add(dead);
+    }
+
+    // THE TOMB'S BOSS: a corridor east of the tomb's start leads to the lich, whose name stays hidden behind its murder word: a cast skill
+    // reveals the word's letters it shares, and typing the word kills the lich. Called by the warp part once the tomb is built.
+    static void BuildTombBoss(GameManager _gm, LevelFile _tomb)
+    {
+        CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
+        Enemy lich = (Enemy)Prefab("lich", typeof(Enemy)).GetComponent(typeof(Enemy));
+        lich.enemyName = "lich";
+        lich.doesAttack = lich.canMove = lich.canBeAttacked = true;
+        lich.attackDamage = 1;
+        lich.UsesMurderWord = true;
+        lich.allMurderWords.Add("mute");
+        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { lich.gameObject }.ToArray();
+        _gm.spellLetterPrefab.GetComponent<SpellLetter>().baseScale = Vector3.one;
+        _tomb.startNode.rightWall = null;
+        for (int x = 1; x <= 2; x++)
+        {
+            LevelNode node = (LevelNode)Child(_tomb.gameObject, "node" + x + "-0", typeof(LevelNode));
+            node.xPos = x;
+            node.overrideMapName = "room";
+            node.upWall = node.downWall = "wall";
+            node.rightWall = x == 2 ? "wall" : null;
+            _tomb.allLevelNodes.Add(node);
+        }
+        _tomb.allLevelNodes[_tomb.allLevelNodes.Count - 1].enemyName = "lich";
+        _tomb.allLevelNodes[_tomb.allLevelNodes.Count - 1].enemyDisplayName = "lich";
+
+        // THE SWARM: north of the corridor's first tile, a swarm whose letters (a name from the language file's "swarm" name list) fly
+        // around it; typing that name is its passive murder word.
+        Enemy swarm = (Enemy)Prefab("swarm", typeof(Enemy)).GetComponent(typeof(Enemy));
+        swarm.enemyName = "swarm";
+        swarm.doesAttack = swarm.canMove = swarm.canBeAttacked = true;
+        swarm.attackDamage = 1;
+        swarm.doesUseSwarm = true;
+        swarm.swarmNamePool = "swarm";
+        swarm.swarmObjectMount = Child(swarm.gameObject, "SWARMMOUNT", typeof(Transform)).gameObject;
+        SwarmMesh part = (SwarmMesh)Prefab("SWARMPART", typeof(SwarmMesh)).GetComponent(typeof(SwarmMesh));
+        part.myText = (TextMeshPro)Child(part.gameObject, "swarmLetter", typeof(TextMeshPro));
+        swarm.mySwarmPartPrefab = part.gameObject;
+        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { swarm.gameObject }.ToArray();
+        _tomb.allLevelNodes.Find(_n => _n.xPos == 1).upWall = null;
+        LevelNode nest = (LevelNode)Child(_tomb.gameObject, "node1-1", typeof(LevelNode));
+        nest.xPos = nest.yPos = 1;
+        nest.overrideMapName = "room";
+        nest.upWall = nest.leftWall = nest.rightWall = "wall";
+        nest.enemyName = nest.enemyDisplayName = "swarm";
+        _tomb.allLevelNodes.Add(nest);
     }
 
     // A name letter (NameDefinition): the enemy's and the party members' names are rows of these.

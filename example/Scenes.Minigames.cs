@@ -1,12 +1,15 @@
-// The main scene's minigames: the card table and the tumbler lock, with the crypt tiles whose Cryptmaster scripts start them.
+// The main scene's minigames: the card table, the tumbler lock and the rap battle, with the crypt tiles whose Cryptmaster scripts start them, and a climb begun and ended by tile events.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
 public static partial class Scenes
 {
-    // The crypt grows east of its event tile E: '.' a passage, 'K' the card table, 'T' a tumbler lock (each a Cryptmaster script on entering).
-    // Walls do not block (only missing rooms do), so the new tiles touch none of the level builder's but the event tile.
+    // The crypt grows east of its event tile E: '.' a passage, 'K' the card table, 'T' a tumbler lock, 'R' the rap battle (each a Cryptmaster
+    // script on entering), 'U' the climb's start and 'V' its end (tile events). Walls do not block (only missing rooms do), so the new tiles touch
+    // none of the level builder's but the event tile.
+    //   "   R  "  (y = 3)
+    //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
     //   " S  T"  (y = 0)
     static partial void BuildMinigames(GameManager _gm)
@@ -16,13 +19,39 @@ public static partial class Scenes
         LevelFile level = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         level.allLevelNodes.Find(_n => _n.xPos == 1 && _n.yPos == 1).rightWall = null;
         MiniNode(level, 2, 1, "wall", "wall", null, null);
-        MiniNode(level, 3, 1, "wall", null, null, null);
+        MiniNode(level, 3, 1, null, null, null, null);
         Script(MiniNode(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
         LevelNode cards = MiniNode(level, 4, 1, "wall", "wall", null, "wall");
         cards.eventStrings.Add("cardcompetitionoff");
         Script(cards, "cardgame");
         BuildCards(_gm, cm, mini);
         BuildTumbler(cm);
+        MiniNode(level, 3, 2, null, null, "wall", null);
+        MiniNode(level, 4, 2, "wall", "wall", null, null).eventStrings.Add("startclimbing");
+        MiniNode(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
+        Script(MiniNode(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
+        BuildRap(_gm, cm, mini);
+    }
+
+    // RAP: the Cryptmaster raps one line (BONE, STONE, ...) and asks for its last word; "groan" is judged a rhyme and, confirmed
+    // with "yes" ([POOL]/yespool), wins; "bone" fails and the line is asked again. Its pools are lines of Language_ENG.txt.
+    static void BuildRap(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
+    {
+        SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
+        foreach (string clip in new[] { "cmrapstart01", "cmrapline01", "cmrapend01", "cmrapguess01", "cmrapgood01", "cmrapsure01", "cmrapfail01", "cmrapagain01" })
+        {
+            save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
+        }
+        CryptmasterScript script = (CryptmasterScript)Prefab("rapbattle", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.currentRig = "cryptmaster01";
+        script.progressSucessStep = "rapped";
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
+        _cm.allCryptScripts.Add(script);
+        MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
+        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
+        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
+        _mini.allRappers.Add(new MiniGameManager.Rapper { rapperName = "cryptmaster01_eng", rapperSaveName = "cryptrapper", startRappingClip = "cmrapstart01", confirmRhymeClipName = "cmrapsure01", nullClip = "rapRepeatPool", repeatClip = "rapRepeatPool", prefixClip = "rapRepeatPool", continueClip = "rapRepeatPool", tooLongClip = "rapFailPool", finalEndClip = "rapEndPool", CoreBPM = 0.5f, allBeats = { "battle01" }, unknownWordClipName = { "cmrapagain01" }, allRapList = { line } });
     }
 
     // TUMBLER: a lock (a face rig that is no character) of four tumblers with four letters each; the word and letters are the language file's [TUMBLER] line.

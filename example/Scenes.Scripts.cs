@@ -2,13 +2,18 @@
 // Cryptmaster (a question whose answers jump to steps; its last answer runs events), the chest's item-guess game (counter tokens, the
 // item's letters) on the chest tile, and free talk (a greeting and a swear word paid into the swear jar). Words, pools, the chest's
 // item names and the audio pools are lines of Language_ENG.txt; subtitles are lines of VO_ENG.txt.
+// Flags: knocking twice sets an external flag that the riddle's first step and the door's tile check. World events: a boulder north of
+// the crypt rolls at the party when "rumble" is said; "farewell" plays the ending.
+using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
 public static partial class Scenes
 {
     // THE VOICE: the clips talk steps play (a step waits for its clip's second to end) and a party member's gasp.
-    static readonly string[] CLIPS = { "cmwake01", "cmriddle01", "cmno01", "cmhuh01", "cmyes01", "cmchest01", "cmwrong01", "cmwin01", "cmfail01", "cmrepeat01", "cmswear01" };
+    static readonly string[] CLIPS = { "cmwake01", "cmriddle01", "cmno01", "cmhuh01", "cmyes01", "cmchest01", "cmwrong01", "cmwin01", "cmfail01", "cmrepeat01", "cmswear01", "cmknown01", "cmrumble01",
+        "cmend01", "cmcity01", "cmlight01", "cmking01" };
 
     static partial void BuildScripts(GameManager _gm)
     {
@@ -91,6 +96,95 @@ public static partial class Scenes
         letter.myText = (TextMeshProUGUI)Child(letter.gameObject, "itemLetter", typeof(TextMeshProUGUI));
         letter.myGuessText = (TextMeshProUGUI)Child(letter.gameObject, "itemGuess", typeof(TextMeshProUGUI));
         _gm.itemLetterPrefab = letter.gameObject;
+
+        BuildFlags(_gm, cm, riddle);
+        BuildBoulder(_gm, cm, spells);
+        BuildEnding(_gm, cm, spells);
+    }
+
+    // FLAGS: "knock" (a word pool) counts into an internal flag; the second knock passes its check, whose events add the external flag
+    // "knocked" (saved to SaveFlags<n>.txt). With it the riddle starts at another step, and at the next start the door is not there.
+    static void BuildFlags(GameManager _gm, CryptMaster _cm, CryptmasterScript _riddle)
+    {
+        SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
+        save.allFlags.Add(new SaveManager.SaveFlag
+        {
+            flagName = "knocks", isActive = true, associatedFlagPools = new List<string> { "knock" }, chanceOfSpawning = 100f,
+            allChecks = { new SaveManager.CheckData { allCheckData = { "int-valgreater/1/knocks" }, eventSteps = { "addext-flag/knocked/1/true/Y", "print/THE CRYPT HEARS THE KNOCKING" } } }
+        });
+        _riddle.allEventSteps[0].allFlagNames.Add("ext-istrue/0/knocked");
+        _riddle.allEventSteps[0].runStep = "known";
+        _riddle.allEventSteps.Add(Talk("known", "cmknown01", "answer"));
+        LevelNode door = _cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.blockerPrefabName == "door");
+        door.allBlockerFlags.Add(new LevelNode.saveFlags { allFlags = { "ext-null/0/knocked", "int-null/0/none" } });
+    }
+
+    // THE BOULDER: a container on a closed tile north of the skeleton, turned to face south; "rumble" starts a script whose event
+    // activates it. It rolls south and, reaching the party (a "Player" collider), pushes it back a tile.
+    static void BuildBoulder(GameManager _gm, CryptMaster _cm, SpellManager _spells)
+    {
+        CollectionContainer container = (CollectionContainer)Prefab("boulder", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
+        container.additionalRotation = new Vector3(0f, 180f, 0f);
+        Boulder boulder = (Boulder)Child(container.gameObject, "BOULDER", typeof(Boulder));
+        boulder.myContainer = container;
+        boulder.myRigid = boulder.gameObject.AddComponent<Rigidbody>();
+        boulder.myRigid.isKinematic = true;
+        boulder.forceStrength = 0.1f;
+        boulder.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        boulder.allEventSteps.AddRange(new[] { "print/THE BOULDER HITS THE PARTY", "pushbackward" });
+        container.myBoulder = boulder;
+        _cm.allContainers = _cm.allContainers.Append(container.gameObject).ToArray();
+        LevelFile level = _cm.allLoadableLevels[0];
+        LevelNode node = (LevelNode)Child(level.gameObject, "node1-5", typeof(LevelNode));
+        node.xPos = 1;
+        node.yPos = 5;
+        node.overrideMapName = "room";
+        node.upWall = node.leftWall = node.rightWall = node.downWall = "wall";
+        node.containerPrefabName = "boulder";
+        node.containerDirection = 1;
+        level.allLevelNodes.Add(node);
+        _gm.PartyControllerObj.tag = "Player";
+        _gm.PartyControllerObj.AddComponent<SphereCollider>().radius = 2f;
+        CryptmasterScript rumble = Script(_cm, "rumble");
+        rumble.doesSpawnCryptMaster = true;
+        CryptmasterScript.EventStep run = Talk("run", "cmrumble01", "");
+        run.eventStrings.Add("activateboulder/1/5");
+        rumble.allEventSteps.Add(run);
+        _spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "rumble", allowRepeats = true, allFollowUpSpeaches = { rumble } });
+    }
+
+    // THE ENDING: "farewell" starts a script whose steps bring down the end fader (with its "The End" title), fade in the city, light it
+    // and then show the Horned King's rig.
+    static void BuildEnding(GameManager _gm, CryptMaster _cm, SpellManager _spells)
+    {
+        MenuManager menu = _gm.GetComponentInChildren<MenuManager>();
+        menu.endFaderContainer = Child(menu.gameObject, "ENDFADER", typeof(RectTransform)).gameObject;
+        menu.endFaderContainer.SetActive(false);
+        NPCEffect title = (NPCEffect)Prefab("ENDTITLE", typeof(NPCEffect)).GetComponent(typeof(NPCEffect));
+        title.myNameText = (TextMeshPro)Child(title.gameObject, "endTitle", typeof(TextMeshPro));
+        title.npcName = "";
+        title.npcNameSubText = "the end";
+        title.destroyTime = 30f;
+        menu.endingNPCEffect = title.gameObject;
+        FaceRig king = (FaceRig)Prefab("hornedking01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
+        king.rigName = "hornedking01";
+        king.voiceProfile = "cryptmaster";
+        for (int i = 0; i < 15; i++)
+        {
+            king.allRigBones.Add(Child(king.gameObject, "bone" + i, typeof(Transform)).gameObject);
+        }
+        _cm.allFaceRigs.Add(king);
+        CryptmasterScript ending = Script(_cm, "ending");
+        ending.doesSpawnCryptMaster = true;
+        ending.allEventSteps.Add(Talk("end", "cmend01", "city"));
+        ending.allEventSteps.Add(Talk("city", "cmcity01", "light"));
+        ending.allEventSteps.Add(Talk("light", "cmlight01", "king"));
+        ending.allEventSteps.Add(Talk("king", "cmking01", ""));
+        ending.allEventSteps[0].eventStrings.Add("endingsequence/1");
+        ending.allEventSteps[1].eventStrings.Add("endingsequencestart");
+        ending.allEventSteps[2].eventStrings.Add("endingsequenceend");
+        ending.allEventSteps[3].eventStrings.Add("endingsequencepost");
+        _spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "farewell", allowRepeats = true, allFollowUpSpeaches = { ending } });
     }
 
     static CryptmasterScript Script(CryptMaster _cm, string _name)

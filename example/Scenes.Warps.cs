@@ -34,6 +34,7 @@ public static partial class Scenes
             tomb.allLevelNodes.Add(node);
         }
         cm.allLoadableLevels.Add(tomb);
+        BuildTombBoss(_gm, tomb);
 
         // LOCATIONS: the overworld disc the map shows holds both; the crypt is known from the start. A revealed location is also a warp item
         // in the inventory's warps tab.

@@ -130,3 +130,60 @@ public class CombatTests : GameTest
         Assert.DoesNotContain("enemyName", Screen());
     }
 }
+
+// The tomb's special enemies, reached by the warp to the tomb and the corridor east of its start: the lich, a boss behind a murder word,
+// at its end, and a swarm north of its first tile.
+public class TombEnemyTests : GameTest
+{
+    readonly GameManager myGame;
+
+    public TombEnemyTests()
+    {
+        GameStart.Frames(900);
+        myGame = Object.FindObjectOfType<GameManager>();
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "smite", "<enter>", "<wait 300>");
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
+        Type("<right>", "<wait 60>", "<up>", "<wait 120>");
+    }
+
+    string Screen()
+    {
+        return string.Join("|", GameStart.Screen());
+    }
+
+    [Fact]
+    public void ACastSkillRevealsTheBosssMurderWordAndTypingTheWordKillsIt()
+    {
+        Type("<up>", "<wait 120>");
+        Assert.Equal("lich(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.Equal("mute", myGame.currentMurderWord);
+        Assert.DoesNotContain("skillLetter", Screen());
+        Assert.DoesNotContain("enemyName", Screen());
+        Type("smite", "<enter>", "<wait 60>");
+        Assert.Contains("GRIM CASTS SMITE", allLog);
+        Assert.Contains("skillLetter: M (dim)|skillLetter: T (dim)|skillLetter: E (dim)", Screen());
+        Assert.DoesNotContain("skillLetter: U", Screen());
+        Assert.False(myGame.currentlyLoadedEnemy.isDead);
+        Type("mute", "<enter>", "<wait 200>");
+        Assert.Contains("Boss Murder sucess!mute", allLog);
+        Assert.Null(myGame.currentlyLoadedEnemy);
+        Assert.True(myGame.isLooting);
+        Assert.Contains("lootPromptText: LICH has Dropped...", Screen());
+    }
+
+    [Fact]
+    public void TheSwarmsLettersFlyAroundItAndTypingTheirNameKillsIt()
+    {
+        Type("<left>", "<wait 60>", "<up>", "<wait 180>");
+        Assert.Equal("swarm(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.Equal("gnats", myGame.currentPassiveMurderWord);
+        Assert.Equal("GNATS", string.Concat(myGame.currentlyLoadedEnemy.allSwarmObjects.Select(_s => _s.myChar)));
+        Assert.Contains("swarmLetter: G|swarmLetter: N|swarmLetter: A|swarmLetter: T|swarmLetter: S", Screen());
+        Assert.Matches("enemySpecial: THE SWARM IS ' [GNATS ]+ ' IN A JUMBLE", Screen());
+        Type("gnats", "<enter>", "<wait 200>");
+        Assert.Contains("Boss Murder sucess!gnats", allLog);
+        Assert.Null(myGame.currentlyLoadedEnemy);
+        Assert.Contains("lootPromptText: SWARM has Dropped...", Screen());
+        Assert.DoesNotContain("swarmLetter", Screen());
+    }
+}

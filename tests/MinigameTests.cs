@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The minigames, each started as the game starts it: the card table and the tumbler lock by their tiles' Cryptmaster scripts
-// (east of the crypt's event tile: the passage (2,1)-(3,1), the cards east of it at (4,1), the lock south of its end at (3,0)).
+// (east of the crypt's event tile: the passage (2,1)-(3,1), the cards east of it at (4,1), the lock south of its end at (3,0),
+// the rap battle two tiles north of its end at (3,3), the climb east of the tile between at (4,2) and its end at (5,2)).
 public class MinigameTests : GameTest
 {
     readonly GameManager myGame;
@@ -26,6 +27,8 @@ public class MinigameTests : GameTest
     [Fact]
     public void CardsAreDealtPlayedAnsweredAndWon()
     {
+        // The deal is random: seeded here, so that tiles added to the level (whose generation draws numbers too) leave this hand as it is.
+        Random.InitState(0);
         Type("<up>", "<wait 300>");
         Assert.True(myMini.isCarding);
         Assert.Equal(16, myMini.allHandCards.Count);
@@ -85,5 +88,53 @@ public class MinigameTests : GameTest
         Assert.False(myMini.isTumbling);
         Assert.Contains("THE LOCK HOLDS", allLog);
         Assert.DoesNotContain("THE LOCK OPENS", allLog);
+    }
+
+    // Runs frames until the game is ready, at most _frames.
+    void Until(System.Func<bool> _ready, int _frames)
+    {
+        for (int i = 0; i < _frames && !_ready(); i += 10)
+        {
+            GameStart.Frames(10);
+        }
+        Assert.True(_ready());
+    }
+
+    bool RapAsks()
+    {
+        return myGame.myCryptMaster.acceptsResponses && myMini.rapResponseState > 0;
+    }
+
+    [Fact]
+    public void AFailedRhymeIsAskedAgainAndAConfirmedRhymeWinsAndSaves()
+    {
+        Type("<left>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
+        Assert.True(myMini.isRapping);
+        Until(RapAsks, 900);
+        Assert.Equal("ALONE", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("letter: ")).Select(_l => _l.Substring(8))));
+        Type("bone", "<enter>", "<wait 10>");
+        Until(RapAsks, 900);
+        Assert.Equal(1, myMini.rapResponseState);
+        Assert.Contains("has found has failed: True    True", allLog);
+        Type("groan", "<enter>", "<wait 10>");
+        Until(RapAsks, 900);
+        Assert.Equal(2, myMini.rapResponseState);
+        Assert.DoesNotContain("THE CRYPTMASTER BOWS", allLog);
+        Type("yes", "<enter>", "<wait 120>");
+        Assert.False(myMini.isRapping);
+        Assert.Contains("THE CRYPTMASTER BOWS", allLog);
+        Assert.Contains("[RAPPER]/cryptrapper", System.IO.File.ReadAllText(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
+    }
+
+    [Fact]
+    public void TheClimbStartsAdvancesAndEndsByItsEvents()
+    {
+        Type("<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>");
+        Assert.True(myMini.isClimbingActive);
+        Assert.True(myMini.climbingContainer.activeSelf);
+        Until(() => myMini.currentClimbingHeight > 0f, 400);
+        Type("<up>", "<wait 120>");
+        Assert.False(myMini.isClimbingActive);
+        Assert.False(myMini.climbingContainer.activeSelf);
     }
 }

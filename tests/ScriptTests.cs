@@ -91,4 +91,20 @@ public class ScriptTests : GameTest
         Assert.Contains("riddlesolved/True/1/Y/", File.ReadAllText(Path.Combine(myData, "SaveFlags0.txt")));
         Assert.True(myGame.myInventory.ReturnInventoryScroll("quests").allCollectableItems.Find(_i => _i.collectableDetectionName == "bone").hasCollected);
     }
+
+    [Fact]
+    public void AFlagSetByKnockingGatesTheRiddleAndAtTheNextStartTheDoor()
+    {
+        Assert.Contains("doorText: DOOR", GameStart.Screen());
+        Type("knock", "<enter>", "<wait 60>", "knock", "<enter>", "<wait 60>");
+        Assert.Contains("THE CRYPT HEARS THE KNOCKING", allLog);
+        Assert.Contains("knocked/True/1/Y/", File.ReadAllText(Path.Combine(myData, "SaveFlags0.txt")));
+        Type("hello", "<enter>", "<wait 200>");
+        Assert.Contains("subtitle: YOU KNOCKED TWICE. I REMEMBER YOU.", GameStart.Screen());
+        GameStart.Boot(myData);
+        GameStart.Frames(900);
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Assert.True(Object.FindObjectOfType<SaveManager>().CheckFlag("ext-istrue/0/knocked"));
+        Assert.DoesNotContain("doorText: DOOR", GameStart.Screen());
+    }
 }

@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's physics modules: bodies store what is set; no simulation; a raycast hits the active box colliders.
+// Stand-in for UnityEngine's physics modules: a body that is not kinematic moves by its velocity (forces add to it; no gravity, there is no
+// ground) and sends OnTriggerEnter when it comes to overlap another collider, either being a trigger; a raycast hits the active box colliders.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,8 +14,40 @@ namespace UnityEngine
         public bool isKinematic;
         public bool useGravity = true;
         public bool freezeRotation;
-        public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force) { }
+        public float mass = 1f;
+        public Vector3 velocity;
+        [NonSerialized] List<Collider> allTouching = new List<Collider>();
+
+        public void AddForce(Vector3 _force, ForceMode _mode = ForceMode.Force)
+        {
+            float perMass = _mode == ForceMode.Force || _mode == ForceMode.Impulse ? 1f / mass : 1f;
+            velocity += _force * perMass * (_mode == ForceMode.Force || _mode == ForceMode.Acceleration ? Time.deltaTime : 1f);
+        }
+
         public void AddTorque(Vector3 _torque, ForceMode _mode = ForceMode.Force) { }
+
+        void Update()
+        {
+            if (isKinematic) return;
+            transform.position += velocity * Time.deltaTime;
+            foreach (Collider mine in gameObject.allComponents.OfType<Collider>().ToArray())
+            {
+                foreach (Collider other in Object.FindObjectsOfType<Collider>())
+                {
+                    if (other.gameObject == gameObject) continue;
+                    Bounds a = mine.bounds, b = other.bounds;
+                    Vector3 gap = a.center - b.center, reach = (a.size + b.size) * 0.5f;
+                    bool isTouching = (mine.isTrigger || other.isTrigger) && Math.Abs(gap.x) < reach.x && Math.Abs(gap.y) < reach.y && Math.Abs(gap.z) < reach.z;
+                    if (!isTouching) allTouching.Remove(other);
+                    else if (!allTouching.Contains(other))
+                    {
+                        allTouching.Add(other);
+                        foreach (Component c in gameObject.allComponents.ToArray()) UnityHost.Call(c, "OnTriggerEnter", other);
+                        foreach (Component c in other.gameObject.allComponents.ToArray()) UnityHost.Call(c, "OnTriggerEnter", mine);
+                    }
+                }
+            }
+        }
     }
 
     public class Rigidbody2D : Component
@@ -21,8 +55,25 @@ namespace UnityEngine
         public void AddForce(Vector2 _force, ForceMode2D _mode = ForceMode2D.Force) { }
     }
 
-    public class Collider : Component { }
-    public class BoxCollider : Collider { public Vector3 size, center; }
+    // A collider's bounds: a box or a sphere in world space (scaled, not turned).
+    public class Collider : Component
+    {
+        public bool isTrigger;
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size, center;
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
+        public Vector3 center;
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * (radius * 2f * Math.Abs(transform.lossyScale.x))); } }
+    }
     public class FixedJoint : Component { }
 
     public struct RaycastHit
