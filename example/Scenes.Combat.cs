@@ -62,6 +62,66 @@ public static partial class Scenes
         CryptmasterScript dead = (CryptmasterScript)Prefab("alldead01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         dead.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "dead", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE PARTY HAS FALLEN", "gameover" } });
         _gm.allDeadScripts.Add(dead);
+        BuildWorldSkills(_gm);
+    }
+
+    // SKILLS THAT ACT IN THE WORLD: GRIM's "zap" throws a bolt along the view (a hit on an enemy's ray catcher starts the fight) or at the
+    // fought enemy; GELDA's "trap" throws a bear trap that catches the enemy it touches (both third skills, of the party's second level,
+    // which the tile north of the lever grants); that tile's chest hides a chest monster.
+    static void BuildWorldSkills(GameManager _gm)
+    {
+        CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
+        SpellManager spells = _gm.spellManagerPrefab.GetComponent<SpellManager>();
+        foreach ((int member, string skill) in new[] { (0, "zap"), (2, "trap") })
+        {
+            spells.allCharacterSpells[member].allSpells.Add(skill);
+            spells.allCharacterSpells[member].allEditorSpells.Add(skill);
+            spells.allSpells.Add(new SpellManager.SpellStats { spellName = skill, delayedRevealTriggerTime = 0f, eventSteps = { "print/" + _gm.allCharacterUI[member].myName + " CASTS " + skill.ToUpper() } });
+        }
+        Thrown bolt = (Thrown)Prefab("BOLT", typeof(Thrown)).GetComponent(typeof(Thrown));
+        _gm.allThrownPrefabs.Add(bolt.gameObject);
+        Trap trap = (Trap)Prefab("beartrap01", typeof(Trap)).GetComponent(typeof(Trap));
+        trap.isTrap = trap.doesUseDamageCaps = trap.doesUpdate = trap.canUpdate = true;
+        trap.myRigid = trap.gameObject.AddComponent<Rigidbody>();
+        BoxCollider jaws = trap.gameObject.AddComponent<BoxCollider>();
+        jaws.isTrigger = true;
+        jaws.size = Vector3.one * 4f;
+        cm.allTrapObjects = new[] { trap.gameObject };
+
+        // The skeleton's ray catcher: the box a thrown bolt's ray and a trap hit (the skeleton at its full size, not shrunk to nothing).
+        Enemy skeleton = cm.allEnemyPrefabs[0].GetComponent<Enemy>();
+        skeleton.baseSize = 1f;
+        EnemyDetector catcher = (EnemyDetector)Child(skeleton.gameObject, "RAYCATCHER", typeof(EnemyDetector));
+        catcher.myEnemy = skeleton;
+        catcher.tag = "EnemyRaycatcher";
+        catcher.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 20f, 8f);
+
+        // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster.
+        CollectionContainer chest = (CollectionContainer)Prefab("chest01", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
+        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
+        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        cm.allContainers = new List<GameObject>(cm.allContainers) { chest.gameObject }.ToArray();
+        Enemy mimic = (Enemy)Prefab("chestmonster01", typeof(Enemy)).GetComponent(typeof(Enemy));
+        mimic.enemyName = "chestmonster01";
+        mimic.doesAttack = mimic.canBeAttacked = true;
+        mimic.attackDamage = 1;
+        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
+        CryptmasterScript spring = (CryptmasterScript)Prefab("mimic01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        cm.allCryptScripts.Add(spring);
+        LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
+        LevelNode node = (LevelNode)Child(crypt.gameObject, "node0-3", typeof(LevelNode));
+        node.yPos = 3;
+        node.overrideMapName = "room";
+        node.upWall = node.leftWall = node.rightWall = "wall";
+        node.containerPrefabName = "chest01";
+        node.containerDirection = 2;
+        node.activeWord = "open";
+        node.eventStrings.Add("upskilllevel/1");
+        node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        node.startCryptScriptsEditorNames.Add(spring.name);
+        node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        crypt.allLevelNodes.Add(node);
     }
 
     // THE TOMB'S BOSS: a corridor east of the tomb's start leads to the lich, whose name stays hidden behind its murder word: a cast skill

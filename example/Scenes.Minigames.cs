@@ -1,4 +1,4 @@
-// The main scene's minigames: the card table, the tumbler lock and the rap battle, with the crypt tiles whose Cryptmaster scripts start them, and a climb begun and ended by tile events.
+// The main scene's minigames: the card table, the tumbler lock and the rap battle, with the crypt tiles whose Cryptmaster scripts start them, a climb begun and ended by tile events, a bug wall and Marco Polo's hiding game.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -11,7 +11,7 @@ public static partial class Scenes
     //   "   R  "  (y = 3)
     //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
-    //   " S  T"  (y = 0)
+    //   "BS  T"  (y = 0)   'B' (west of the start): the bug wall and the Marco Polo question
     static partial void BuildMinigames(GameManager _gm)
     {
         CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
@@ -31,6 +31,49 @@ public static partial class Scenes
         MiniNode(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
         Script(MiniNode(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
+        BuildBugs(_gm, cm, level);
+        BuildMarcoPolo(_gm, cm, mini, level);
+    }
+
+    // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering the bug tile (0,0)
+    // asks whether it is there: a miss pings the polo sound (its pool's one clip), louder the nearer; a hit runs the win script.
+    static void BuildMarcoPolo(GameManager _gm, CryptMaster _cm, MiniGameManager _mini, LevelFile _level)
+    {
+        _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
+        _gm.saveManagerPrefab.GetComponent<SaveManager>().spaSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
+        _level.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 0).eventStrings.Add("marcopolo");
+        CryptmasterScript script = (CryptmasterScript)Prefab("marcopolowin", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "found", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/POLO IS FOUND" } });
+        _cm.allCryptScripts.Add(script);
+        _mini.marcoPoloWinScript = script;
+    }
+
+    // BUGS: the tile west of the start, 'B' at (0,0), has a bug wall to its west whose one node always spawns a beetle (the level allows bugs;
+    // whether a bug wall bears food at all is a 1 in 5 draw, so a test seeds Random). Entering the tile gives the bug catcher; typing the
+    // beetle's name eats it: an ingredient, and a food creature killed drops soul orbs.
+    static void BuildBugs(GameManager _gm, CryptMaster _cm, LevelFile _level)
+    {
+        _level.allowsBugs = true;
+        LevelNode bugs = MiniNode(_level, 0, 0, null, "wall", "bugwall", null);
+        bugs.eventStrings.Add("enablebugcatcher");
+        bugs.eventStrings.Add("showinventory/true");
+        bugs.eventStrings.Add("showsoulstone/true");
+        _gm.GetComponentInChildren<WorldManager>().maxFoodSpawns = 3;
+        MapWall wall = (MapWall)Prefab("bugwall", typeof(MapWall)).GetComponent(typeof(MapWall));
+        wall.foodSpawnChance = 100;
+        wall.myBugContainer = (BugCollectionContainer)Child(wall.gameObject, "BUGS", typeof(BugCollectionContainer));
+        wall.myBugContainer.backingObject = wall.myBugContainer.gameObject;
+        wall.myBugContainer.allWallNodes.Add(new BugCollectionContainer.WallTextNodes { nodePosition = Child(wall.myBugContainer.gameObject, "NODE", typeof(Transform)).gameObject });
+        _cm.allWallPrefabs = new List<GameObject>(_cm.allWallPrefabs) { wall.gameObject }.ToArray();
+        FoodObject beetle = (FoodObject)Prefab("beetle", typeof(FoodObject)).GetComponent(typeof(FoodObject));
+        beetle.foodName = beetle.foodDetectionName = "beetle";
+        beetle.myRigid = beetle.gameObject.AddComponent<Rigidbody>();
+        _cm.allFoodObjects = new[] { beetle.gameObject };
+        _gm.GetComponentInChildren<WorldManager>().foodDestroyEffect = Prefab("BUGDEATH", typeof(ParticleSystem));
+        _gm.GetComponentInChildren<Inventory>().ReturnInventoryScroll("ingredients").allCollectableItems.Add(new Inventory.CollectableItem { collectableDetectionName = "beetle", collectableDisplayName = "Beetle", CollectablePrefabName = "ingredient01" });
+        OrbSpirit orb = (OrbSpirit)Prefab("ORBSPIRIT", typeof(OrbSpirit)).GetComponent(typeof(OrbSpirit));
+        orb.myRigid = orb.gameObject.AddComponent<Rigidbody>();
+        _gm.orbSpiritPrefab = orb.gameObject;
     }
 
     // RAP: the Cryptmaster raps one line (BONE, STONE, ...) and asks for its last word; "groan" is judged a rhyme and, confirmed

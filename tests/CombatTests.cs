@@ -187,3 +187,77 @@ public class TombEnemyTests : GameTest
         Assert.DoesNotContain("swarmLetter", Screen());
     }
 }
+
+// Skills that act in the world and the chest monster, around the crypt's tile north of the lever: it grants the party's second skill level
+// (GRIM's "zap" and GELDA's "trap" are their third skills) and its chest springs a chest monster when opened.
+public class WorldSkillTests : GameTest
+{
+    readonly GameManager myGame;
+
+    public WorldSkillTests()
+    {
+        GameStart.Frames(900);
+        myGame = Object.FindObjectOfType<GameManager>();
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>");
+        Type("<up>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>");
+    }
+
+    string Screen()
+    {
+        return string.Join("|", GameStart.Screen());
+    }
+
+    // Learns the member's three skills on the level-granting tile, then steps back to the lever and east to the tile two south of the
+    // skeleton, facing it.
+    void LearnAndFaceTheSkeleton(params string[] _skills)
+    {
+        foreach (string skill in _skills) Type(skill, "<enter>", "<wait 300>");
+        Type("<down>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>");
+    }
+
+    [Fact]
+    public void AThrownSkillFliesAlongTheViewAndItsHitStartsTheFight()
+    {
+        LearnAndFaceTheSkeleton("smite", "cleave", "zap");
+        Assert.Contains("zap", myGame.allCharacterUI[0].allCurrentSpellNames);
+        Assert.Null(myGame.currentlyLoadedEnemy);
+        float start = myGame.myCameraObj.transform.position.z;
+        Type("zap", "<enter>", "<wait 5>");
+        Thrown bolt = myGame.allThrown[myGame.allThrown.Count - 1];
+        Assert.False(bolt.isTargettingEnemy);
+        Assert.InRange(bolt.transform.position.z - start, 5f, 100f);
+        Assert.Contains("confirmed raycast on enemy!", allLog);
+        Type("<wait 60>");
+        Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.False(bolt);
+        Assert.Contains("enemyName: B|enemyName: O|enemyName: N|enemyName: E|enemyName: S", Screen());
+    }
+
+    [Fact]
+    public void ALaidTrapCatchesTheEnemyItReachesAndHurtsIt()
+    {
+        LearnAndFaceTheSkeleton("ward", "bulwark", "trap");
+        Assert.Null(myGame.currentlyLoadedEnemy);
+        Random.InitState(1);
+        Type("trap", "<enter>", "<wait 120>");
+        Assert.Contains("SPAWNING TRAP: beartrap01", allLog);
+        Assert.Contains("trapping inaccurately", allLog);
+        Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.True(myGame.allTraps[myGame.allTraps.Count - 1].hasActivated);
+        Assert.Equal(4, myGame.allEnemyLettersActive.Count);
+    }
+
+    [Fact]
+    public void OpeningTheChestSpringsAChestMonsterToFight()
+    {
+        Type("<left>", "<wait 60>");
+        Assert.Contains("closed: CHEST (CLOSED)", Screen());
+        Type("open", "<enter>", "<wait 120>");
+        Assert.Contains("spawning chest monster enemy type: 1", allLog);
+        Assert.Equal("chestmonster01(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.Equal("mimic", myGame.currentlyLoadedEnemy.actualName);
+        Assert.DoesNotContain("CHEST (CLOSED)", Screen());
+        Assert.Contains("enemyName: M|enemyName: I|enemyName: M|enemyName: I|enemyName: C", Screen());
+        Assert.True(myGame.myCombatManager.isHourglassActive);
+    }
+}

@@ -138,3 +138,57 @@ public class MinigameTests : GameTest
         Assert.False(myMini.climbingContainer.activeSelf);
     }
 }
+
+// The minigames met in the crypt's own rooms: the bug wall and Marco Polo's question on the tile west of the start, (0,0).
+public class FoodTests : GameTest
+{
+    readonly GameManager myGame;
+
+    public FoodTests()
+    {
+        GameStart.Frames(900);
+        myGame = Object.FindObjectOfType<GameManager>();
+    }
+
+    [Fact]
+    public void TypingTheBugsNameEatsItAndItsOrbsFly()
+    {
+        // Whether the bug wall bears food is drawn while the level builds: this seed gives it a beetle.
+        Random.InitState(2);
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+        BugCollectionContainer.WallTextNodes node = myGame.potentialMapWall.myBugContainer.allWallNodes[0];
+        Assert.Equal("beetle", node.myFoodObject.foodName);
+        SaveManager.FoodSupply supply = myGame.mySaveManager.allFoodSupply.Find(_f => _f.mapName == "crypt");
+        int food = supply.currentFoodCount;
+        Type("beatle", "<enter>", "<wait 60>");
+        Assert.NotNull(node.myFoodObject);
+        Assert.DoesNotContain("adding collectable: beetle", allLog);
+        Type("beetle", "<enter>", "<wait 5>");
+        Assert.Null(node.myFoodObject);
+        Assert.Equal(food - 1, supply.currentFoodCount);
+        Assert.Equal(3, myGame.allOrbSpirits.Count);
+        Type("<wait 200>");
+        Assert.Empty(myGame.allOrbSpirits);
+        Assert.True(myGame.myInventory.ReturnInventoryScroll("ingredients").allCollectableItems.Find(_i => _i.collectableDetectionName == "beetle").hasCollected);
+    }
+
+    // The level hides Polo in a room drawn while it builds: seed 4 hides it at (0,0), seed 0 elsewhere (at (3,1)).
+    [Theory]
+    [InlineData(4, true)]
+    [InlineData(0, false)]
+    public void MarcoPoloRunsItsScriptWhereItHidesAndPingsAMiss(int _seed, bool _found)
+    {
+        Random.InitState(_seed);
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>");
+        bool pinged = false;
+        for (int i = 0; i < 180 && !pinged; i++)
+        {
+            GameStart.Frames(1);
+            pinged = myGame.myAudioManager.laughSource.isPlaying;
+        }
+        Type("<wait 120>");
+        Assert.Equal(_found, myGame.myMiniGameManager.hasFoundPolo);
+        Assert.Equal(!_found, pinged);
+        Assert.Equal(_found, allLog.Contains("POLO IS FOUND"));
+    }
+}

@@ -656,7 +656,7 @@ public class CharacterHUD : MonoBehaviour
 			if (newSpell == _rawSkillName && countSpell < allSpells.Count + offsetter)
 			{
 				Mathf.Clamp(countSpell + offsetter, 0, allSpells.Count);
-				storeThis = allSpells[(countSpell + offsetter)];
+				storeThis = allSpells[Mathf.Clamp(countSpell + offsetter, 0, allSpells.Count - 1)];
 				break;
 			}
 			countSpell++;
