@@ -1,6 +1,6 @@
 // The main scene's combat parts: the skeleton's inspector values, the battle UI (hourglass, the enemy's name letters, its damage),
 // the battle music, the party members' name letters (their health), the loot pick after a kill, and the "all dead" script of a game over;
-// and the tomb's special enemies (a boss behind a murder word, a swarm).
+// and the tomb's special enemies (a boss behind a murder word, a swarm, a crab that speaks in binary).
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -170,6 +170,40 @@ public static partial class Scenes
         nest.upWall = nest.leftWall = nest.rightWall = "wall";
         nest.enemyName = nest.enemyDisplayName = "swarm";
         _tomb.allLevelNodes.Add(nest);
+
+        // THE CRAB: south of the tomb's start, a crab that stays put and clicks a secret word (from the language file's "crabword" pool)
+        // letter by letter in binary (a 0 on the right, a 1 on the left, a return click after each letter); typing the word within its
+        // hearing solves it and runs its tile's enemy script.
+        Enemy crab = (Enemy)Prefab("crab", typeof(Enemy)).GetComponent(typeof(Enemy));
+        crab.enemyName = "crab";
+        crab.doesRunDeathScriptOnWord = true;
+        crab.runscriptContactRange = 15f;
+        crab.myCrabLanguage = (CrabLanguage)Child(crab.gameObject, "CRABLANGUAGE", typeof(CrabLanguage));
+        crab.myCrabLanguage.myAudioSource = crab.myCrabLanguage.gameObject.AddComponent<AudioSource>();
+        crab.myCrabLanguage.myWordPool = "crabword";
+        crab.myCrabLanguage.timerDelay = 0.3f;
+        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { crab.gameObject }.ToArray();
+        MiniGameManager mini = _gm.GetComponentInChildren<MiniGameManager>();
+        mini.crabAPool = "crabAPool";
+        mini.crabBPool = "crabBPool";
+        mini.crabReturnPool = "crabReturnPool";
+        mini.crabVictoryPool = "crabVictoryPool";
+        foreach (string clip in new[] { "crabclicka01", "crabclickb01", "crabreturn01", "crabvictory01" })
+        {
+            _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = clip, length = 0.2f });
+        }
+        foreach (string lookup in new[] { "c/010", "l/10", "a/0", "w/101" })
+        {
+            mini.allBinaryLookup.Add(new MiniGameManager.BinaryLookup { binaryCharacter = lookup.Split('/')[0], binaryString = lookup.Split('/')[1] });
+        }
+        LevelNode shore = (LevelNode)Child(_tomb.gameObject, "node0--1", typeof(LevelNode));
+        shore.yPos = -1;
+        shore.overrideMapName = "room";
+        shore.leftWall = shore.rightWall = shore.downWall = "wall";
+        shore.enemyName = shore.enemyDisplayName = "crab";
+        shore.enemyCannotMove = true;
+        shore.enemyRawScript.Add("print/THE CRAB FALLS SILENT");
+        _tomb.allLevelNodes.Add(shore);
     }
 
     // A name letter (NameDefinition): the enemy's and the party members' names are rows of these.

@@ -186,6 +186,25 @@ public class TombEnemyTests : GameTest
         Assert.Contains("lootPromptText: SWARM has Dropped...", Screen());
         Assert.DoesNotContain("swarmLetter", Screen());
     }
+
+    [Fact]
+    public void TheCrabClicksItsWordLetterByLetterAndTypingTheWordSolvesIt()
+    {
+        CrabLanguage crab = myGame.allEnemies.Find(_e => _e.myCrabLanguage).myCrabLanguage;
+        Assert.Equal("claw", crab.myWord);
+        // A 0 clicks on the right (pan 1), a 1 on the left (pan 0); each letter ends with the return click in the middle (pan 0.5).
+        string heard = "";
+        for (int i = 0; i < 2400; i++)
+        {
+            GameStart.Frames(1);
+            string sound = crab.myAudioSource.panStereo == 1f ? "0" : crab.myAudioSource.panStereo == 0f ? "1" : "/";
+            if (!heard.EndsWith(sound)) heard += sound;
+        }
+        Assert.Contains("/010/10/0/101/010/", heard);
+        Type("claw", "<enter>", "<wait 60>");
+        Assert.Contains("THE CRAB FALLS SILENT", allLog);
+        Assert.True(crab.hasSolved);
+    }
 }
 
 // Skills that act in the world and the chest monster, around the crypt's tile north of the lever: it grants the party's second skill level
