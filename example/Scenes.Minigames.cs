@@ -1,4 +1,4 @@
-// The main scene's minigames: the card table, the tumbler lock and the rap battle, with the crypt tiles whose Cryptmaster scripts start them, a climb begun and ended by tile events, a bug wall and Marco Polo's hiding game.
+// The main scene's minigames: the card table, the tumbler lock and the rap battle, with the crypt tiles whose Cryptmaster scripts start them, a climb begun and ended by tile events, a bug wall, Marco Polo's hiding game and a fishing pond.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -12,6 +12,7 @@ public static partial class Scenes
     //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
     //   "BS  T"  (y = 0)   'B' (west of the start): the bug wall and the Marco Polo question
+    //   "F    "  (y = -1)  'F' (south of the bug tile, whose south side opens): the shore, with the pond 'P' south of it at (0,-2)
     static partial void BuildMinigames(GameManager _gm)
     {
         CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
@@ -33,6 +34,48 @@ public static partial class Scenes
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
         BuildMarcoPolo(_gm, cm, mini, level);
+        BuildFishing(_gm, cm, mini, level);
+    }
+
+    // FISHING: the pond 'P' (0,-2) is a room the party cannot enter, without walls, whose water is a trigger tagged "Water"; the level allows
+    // fishing, so a trout spawns in it (the world's fish supply allows three). Entering the shore 'F' gives the rod and shows the inventory.
+    // Facing the pond, typing the trout's name casts the floater (bodies here slow by their drag, there is no gravity: it stops over the
+    // pond); the trout swims to it and bites; pulling lands it, an ingredient, and one of its letters.
+    static void BuildFishing(GameManager _gm, CryptMaster _cm, MiniGameManager _mini, LevelFile _level)
+    {
+        _level.allowsFishing = true;
+        _gm.GetComponentInChildren<WorldManager>().maxFishSpawns = 3;
+        LevelNode shore = MiniNode(_level, 0, -1, null, null, "wall", "wall");
+        shore.eventStrings.Add("enablefishingrod");
+        shore.eventStrings.Add("showinventory/true");
+        MiniNode(_level, 0, -2, null, null, null, null).overrideMapName = "pond";
+        MapPiece pond = (MapPiece)Prefab("pond", typeof(MapPiece)).GetComponent(typeof(MapPiece));
+        pond.alwaysBlockPlayer = true;
+        pond.allFishNodes.Add(Child(pond.gameObject, "fishNode", typeof(Transform)).gameObject);
+        pond.myWater = (Water)Child(pond.gameObject, "WATER", typeof(Water));
+        pond.myWater.tag = "Water";
+        BoxCollider water = pond.myWater.gameObject.AddComponent<BoxCollider>();
+        water.size = new Vector3(10f, 20f, 10f);
+        water.isTrigger = true;
+        _cm.allMapPiecePrefabs = new List<GameObject>(_cm.allMapPiecePrefabs) { pond.gameObject }.ToArray();
+        FishController trout = (FishController)Prefab("trout", typeof(FishController)).GetComponent(typeof(FishController));
+        trout.myName = trout.myDetectionName = "trout";
+        trout.myMesh = Child(trout.gameObject, "MESH", typeof(Transform)).gameObject;
+        trout.mouthMount = Child(trout.myMesh, "MOUTH", typeof(Transform)).gameObject;
+        trout.myRigid = trout.gameObject.AddComponent<Rigidbody>();
+        trout.myRigid.drag = 3f;
+        trout.speed = 0.03f;
+        trout.fleeDistance = 16f;
+        trout.eatSpeed = 1;
+        _cm.allFishControllers.Add(trout);
+        _gm.GetComponentInChildren<Inventory>().ReturnInventoryScroll("ingredients").allCollectableItems.Add(new Inventory.CollectableItem { collectableDetectionName = "trout", collectableDisplayName = "Trout", CollectablePrefabName = "ingredient01" });
+        FishingDetector floater = (FishingDetector)Child(_mini.gameObject, "FLOATER", typeof(FishingDetector));
+        floater.gameObject.AddComponent<Rigidbody>().drag = 2f;
+        floater.gameObject.AddComponent<SphereCollider>();
+        floater.gameObject.SetActive(false);
+        _mini.fishingFloater = floater.gameObject;
+        _mini.castForce = 30f;
+        _mini.fishingSpeed = 0.02f;
     }
 
     // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering the bug tile (0,0)
@@ -54,7 +97,7 @@ public static partial class Scenes
     static void BuildBugs(GameManager _gm, CryptMaster _cm, LevelFile _level)
     {
         _level.allowsBugs = true;
-        LevelNode bugs = MiniNode(_level, 0, 0, null, "wall", "bugwall", null);
+        LevelNode bugs = MiniNode(_level, 0, 0, null, null, "bugwall", null);
         bugs.eventStrings.Add("enablebugcatcher");
         bugs.eventStrings.Add("showinventory/true");
         bugs.eventStrings.Add("showsoulstone/true");

@@ -172,9 +172,9 @@ public class FoodTests : GameTest
         Assert.True(myGame.myInventory.ReturnInventoryScroll("ingredients").allCollectableItems.Find(_i => _i.collectableDetectionName == "beetle").hasCollected);
     }
 
-    // The level hides Polo in a room drawn while it builds: seed 4 hides it at (0,0), seed 0 elsewhere (at (3,1)).
+    // The level hides Polo in a room drawn while it builds: seed 35 hides it at (0,0), seed 0 elsewhere (at (4,1)).
     [Theory]
-    [InlineData(4, true)]
+    [InlineData(35, true)]
     [InlineData(0, false)]
     public void MarcoPoloRunsItsScriptWhereItHidesAndPingsAMiss(int _seed, bool _found)
     {
@@ -190,5 +190,51 @@ public class FoodTests : GameTest
         Assert.Equal(_found, myGame.myMiniGameManager.hasFoundPolo);
         Assert.Equal(!_found, pinged);
         Assert.Equal(_found, allLog.Contains("POLO IS FOUND"));
+    }
+}
+
+// Fishing at the pond (0,-2), south of the shore (0,-1) below the bug tile; entering the shore gives the rod and shows the inventory.
+public class FishingTests : GameTest
+{
+    [Fact]
+    public void TheFishsNameCastsArrowsSteerItBitesAndAPullLandsItWithALetter()
+    {
+        GameStart.Frames(900);
+        GameManager game = Object.FindObjectOfType<GameManager>();
+        MiniGameManager mini = game.myMiniGameManager;
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+        FishController trout = Assert.Single(mini.allPotentialFish);
+        Assert.Equal("TROUT", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("letter: ")).Select(_l => _l.Substring(8))));
+        SaveManager.FoodSupply supply = game.mySaveManager.allFoodSupply.Find(_f => _f.mapName == "crypt");
+        int fish = supply.currentFishCount;
+        Type("trout", "<enter>");
+        Until(() => mini.isFloaterInWater && mini.canControlRigid && mini.minCollectionTimer <= 0f, 180);
+        Assert.True(mini.isFishing);
+        // Facing south, right is west.
+        float x = mini.fishingFloater.transform.position.x;
+        Type("<right*20>");
+        Assert.True(mini.fishingFloater.transform.position.x < x - 0.05f);
+        Until(() => mini.potentialFish == trout && mini.onLineTimer <= 0f, 900);
+        Assert.True(mini.baitCount < 5);
+        Assert.Contains("eating bait!", allLog);
+        Type("<up>", "<wait 2>");
+        Assert.Same(trout, mini.caughtFish);
+        char letter = trout.allAnimatedLetters[mini.fishingTextCounter].storedChar[0];
+        Type("<wait 200>");
+        Assert.False(mini.isFishing);
+        Assert.False(trout.gameObject.activeSelf);
+        Assert.True(game.myInventory.ReturnInventoryScroll("ingredients").allCollectableItems.Find(_i => _i.collectableDetectionName == "trout").hasCollected);
+        Assert.Equal(fish - 1, supply.currentFishCount);
+        Assert.Contains(game.allCollectLetters, _l => _l.myLetter == letter);
+    }
+
+    // Runs frames until the game is ready, at most _frames.
+    static void Until(System.Func<bool> _ready, int _frames)
+    {
+        for (int i = 0; i < _frames && !_ready(); i += 5)
+        {
+            GameStart.Frames(5);
+        }
+        Assert.True(_ready());
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's physics modules: a body that is not kinematic moves by its velocity (forces add to it; no gravity, there is no
-// ground) and sends OnTriggerEnter when it comes to overlap another collider, either being a trigger; a raycast hits the active box colliders.
+// Stand-in for UnityEngine's physics modules: a body that is not kinematic moves by its velocity (forces add to it, drag slows it; no gravity,
+// there is no ground) and sends OnTriggerEnter when it comes to overlap another collider, either being a trigger, then OnTriggerStay each step
+// while they overlap; a raycast hits the active box colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool freezeRotation;
         public float mass = 1f;
+        public float drag;
         public Vector3 velocity;
         [NonSerialized] List<Collider> allTouching = new List<Collider>();
 
@@ -29,6 +31,7 @@ namespace UnityEngine
         void Update()
         {
             if (isKinematic) return;
+            velocity *= Mathf.Clamp01(1f - drag * Time.deltaTime);
             transform.position += velocity * Time.deltaTime;
             foreach (Collider mine in gameObject.allComponents.OfType<Collider>().ToArray())
             {
@@ -38,13 +41,15 @@ namespace UnityEngine
                     Bounds a = mine.bounds, b = other.bounds;
                     Vector3 gap = a.center - b.center, reach = (a.size + b.size) * 0.5f;
                     bool isTouching = (mine.isTrigger || other.isTrigger) && Math.Abs(gap.x) < reach.x && Math.Abs(gap.y) < reach.y && Math.Abs(gap.z) < reach.z;
-                    if (!isTouching) allTouching.Remove(other);
-                    else if (!allTouching.Contains(other))
+                    if (!isTouching)
                     {
-                        allTouching.Add(other);
-                        foreach (Component c in gameObject.allComponents.ToArray()) UnityHost.Call(c, "OnTriggerEnter", other);
-                        foreach (Component c in other.gameObject.allComponents.ToArray()) UnityHost.Call(c, "OnTriggerEnter", mine);
+                        allTouching.Remove(other);
+                        continue;
                     }
+                    string message = allTouching.Contains(other) ? "OnTriggerStay" : "OnTriggerEnter";
+                    if (message == "OnTriggerEnter") allTouching.Add(other);
+                    foreach (Component c in gameObject.allComponents.ToArray()) UnityHost.Call(c, message, other);
+                    foreach (Component c in other.gameObject.allComponents.ToArray()) UnityHost.Call(c, message, mine);
                 }
             }
         }
