@@ -110,10 +110,7 @@ public static partial class Scenes
         spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
         cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
-        LevelNode node = (LevelNode)Child(crypt.gameObject, "node0-3", typeof(LevelNode));
-        node.yPos = 3;
-        node.overrideMapName = "room";
-        node.upWall = node.leftWall = node.rightWall = "wall";
+        LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");
         node.containerPrefabName = "chest01";
         node.containerDirection = 2;
         node.activeWord = "open";
@@ -121,7 +118,6 @@ public static partial class Scenes
         node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
         node.startCryptScriptsEditorNames.Add(spring.name);
         node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
-        crypt.allLevelNodes.Add(node);
     }
 
     // THE TOMB'S BOSS: a corridor east of the tomb's start leads to the lich, whose name stays hidden behind its murder word: a cast skill
@@ -140,12 +136,7 @@ public static partial class Scenes
         _tomb.startNode.rightWall = null;
         for (int x = 1; x <= 2; x++)
         {
-            LevelNode node = (LevelNode)Child(_tomb.gameObject, "node" + x + "-0", typeof(LevelNode));
-            node.xPos = x;
-            node.overrideMapName = "room";
-            node.upWall = node.downWall = "wall";
-            node.rightWall = x == 2 ? "wall" : null;
-            _tomb.allLevelNodes.Add(node);
+            Room(_tomb, x, 0, "wall", "wall", null, x == 2 ? "wall" : null);
         }
         _tomb.allLevelNodes[_tomb.allLevelNodes.Count - 1].enemyName = "lich";
         _tomb.allLevelNodes[_tomb.allLevelNodes.Count - 1].enemyDisplayName = "lich";
@@ -164,12 +155,8 @@ public static partial class Scenes
         swarm.mySwarmPartPrefab = part.gameObject;
         cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { swarm.gameObject }.ToArray();
         _tomb.allLevelNodes.Find(_n => _n.xPos == 1).upWall = null;
-        LevelNode nest = (LevelNode)Child(_tomb.gameObject, "node1-1", typeof(LevelNode));
-        nest.xPos = nest.yPos = 1;
-        nest.overrideMapName = "room";
-        nest.upWall = nest.leftWall = nest.rightWall = "wall";
+        LevelNode nest = Room(_tomb, 1, 1, "wall", null, "wall", "wall");
         nest.enemyName = nest.enemyDisplayName = "swarm";
-        _tomb.allLevelNodes.Add(nest);
 
         // THE CRAB: south of the tomb's start, a crab that stays put and clicks a secret word (from the language file's "crabword" pool)
         // letter by letter in binary (a 0 on the right, a 1 on the left, a return click after each letter); typing the word within its
@@ -192,18 +179,14 @@ public static partial class Scenes
         {
             _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = clip, length = 0.2f });
         }
-        foreach (string lookup in new[] { "c/010", "l/10", "a/0", "w/101" })
+        foreach ((string letter, string bits) in new[] { ("c", "010"), ("l", "10"), ("a", "0"), ("w", "101") })
         {
-            mini.allBinaryLookup.Add(new MiniGameManager.BinaryLookup { binaryCharacter = lookup.Split('/')[0], binaryString = lookup.Split('/')[1] });
+            mini.allBinaryLookup.Add(new MiniGameManager.BinaryLookup { binaryCharacter = letter, binaryString = bits });
         }
-        LevelNode shore = (LevelNode)Child(_tomb.gameObject, "node0--1", typeof(LevelNode));
-        shore.yPos = -1;
-        shore.overrideMapName = "room";
-        shore.leftWall = shore.rightWall = shore.downWall = "wall";
+        LevelNode shore = Room(_tomb, 0, -1, null, "wall", "wall", "wall");
         shore.enemyName = shore.enemyDisplayName = "crab";
         shore.enemyCannotMove = true;
         shore.enemyRawScript.Add("print/THE CRAB FALLS SILENT");
-        _tomb.allLevelNodes.Add(shore);
     }
 
     // A name letter (NameDefinition): the enemy's and the party members' names are rows of these.

@@ -19,18 +19,18 @@ public static partial class Scenes
         MiniGameManager mini = _gm.GetComponentInChildren<MiniGameManager>();
         LevelFile level = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         level.allLevelNodes.Find(_n => _n.xPos == 1 && _n.yPos == 1).rightWall = null;
-        MiniNode(level, 2, 1, "wall", "wall", null, null);
-        MiniNode(level, 3, 1, null, null, null, null);
-        Script(MiniNode(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
-        LevelNode cards = MiniNode(level, 4, 1, "wall", "wall", null, "wall");
+        Room(level, 2, 1, "wall", "wall", null, null);
+        Room(level, 3, 1, null, null, null, null);
+        Script(Room(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
+        LevelNode cards = Room(level, 4, 1, "wall", "wall", null, "wall");
         cards.eventStrings.Add("cardcompetitionoff");
         Script(cards, "cardgame");
         BuildCards(_gm, cm, mini);
         BuildTumbler(cm);
-        MiniNode(level, 3, 2, null, null, "wall", null);
-        MiniNode(level, 4, 2, "wall", "wall", null, null).eventStrings.Add("startclimbing");
-        MiniNode(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
-        Script(MiniNode(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
+        Room(level, 3, 2, null, null, "wall", null);
+        Room(level, 4, 2, "wall", "wall", null, null).eventStrings.Add("startclimbing");
+        Room(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
+        Script(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
         BuildMarcoPolo(_gm, cm, mini, level);
@@ -45,10 +45,10 @@ public static partial class Scenes
     {
         _level.allowsFishing = true;
         _gm.GetComponentInChildren<WorldManager>().maxFishSpawns = 3;
-        LevelNode shore = MiniNode(_level, 0, -1, null, null, "wall", "wall");
+        LevelNode shore = Room(_level, 0, -1, null, null, "wall", "wall");
         shore.eventStrings.Add("enablefishingrod");
         shore.eventStrings.Add("showinventory/true");
-        MiniNode(_level, 0, -2, null, null, null, null).overrideMapName = "pond";
+        Room(_level, 0, -2, null, null, null, null).overrideMapName = "pond";
         MapPiece pond = (MapPiece)Prefab("pond", typeof(MapPiece)).GetComponent(typeof(MapPiece));
         pond.alwaysBlockPlayer = true;
         pond.allFishNodes.Add(Child(pond.gameObject, "fishNode", typeof(Transform)).gameObject);
@@ -97,7 +97,7 @@ public static partial class Scenes
     static void BuildBugs(GameManager _gm, CryptMaster _cm, LevelFile _level)
     {
         _level.allowsBugs = true;
-        LevelNode bugs = MiniNode(_level, 0, 0, null, null, "bugwall", null);
+        LevelNode bugs = Room(_level, 0, 0, null, null, "bugwall", null);
         bugs.eventStrings.Add("enablebugcatcher");
         bugs.eventStrings.Add("showinventory/true");
         bugs.eventStrings.Add("showsoulstone/true");
@@ -220,21 +220,6 @@ public static partial class Scenes
         text.gameObject.layer = 5;
         text.transform.localScale = Vector3.one * _scale;
         return text;
-    }
-
-    // A crypt tile added beside the level builder's, its walls given up, down, left, right (null is open).
-    static LevelNode MiniNode(LevelFile _level, int _x, int _y, string _up, string _down, string _left, string _right)
-    {
-        LevelNode node = (LevelNode)Child(_level.gameObject, "node" + _x + "-" + _y, typeof(LevelNode));
-        node.xPos = _x;
-        node.yPos = _y;
-        node.overrideMapName = "room";
-        node.upWall = _up;
-        node.downWall = _down;
-        node.leftWall = _left;
-        node.rightWall = _right;
-        _level.allLevelNodes.Add(node);
-        return node;
     }
 
     // The tile runs the script on entering.

@@ -135,14 +135,9 @@ public static partial class Scenes
         container.myBoulder = boulder;
         _cm.allContainers = _cm.allContainers.Append(container.gameObject).ToArray();
         LevelFile level = _cm.allLoadableLevels[0];
-        LevelNode node = (LevelNode)Child(level.gameObject, "node1-5", typeof(LevelNode));
-        node.xPos = 1;
-        node.yPos = 5;
-        node.overrideMapName = "room";
-        node.upWall = node.leftWall = node.rightWall = node.downWall = "wall";
+        LevelNode node = Room(level, 1, 5, "wall", "wall", "wall", "wall");
         node.containerPrefabName = "boulder";
         node.containerDirection = 1;
-        level.allLevelNodes.Add(node);
         _gm.PartyControllerObj.tag = "Player";
         _gm.PartyControllerObj.AddComponent<SphereCollider>().radius = 2f;
         CryptmasterScript rumble = Script(_cm, "rumble");

@@ -285,6 +285,21 @@ public static partial class Scenes
         return g.AddComponent(_type);
     }
 
+    // A room tile of a level, its walls given up, down, left, right (null is open).
+    static LevelNode Room(LevelFile _level, int _x, int _y, string _up, string _down, string _left, string _right)
+    {
+        LevelNode node = (LevelNode)Child(_level.gameObject, "node" + _x + "-" + _y, typeof(LevelNode));
+        node.xPos = _x;
+        node.yPos = _y;
+        node.overrideMapName = "room";
+        node.upWall = _up;
+        node.downWall = _down;
+        node.leftWall = _left;
+        node.rightWall = _right;
+        _level.allLevelNodes.Add(node);
+        return node;
+    }
+
     // A prefab: an asset that the game instantiates, kept under an inactive root so it never runs itself.
     static GameObject Prefab(string _name, Type _type)
     {
