@@ -25,11 +25,6 @@ public class CombatTests : GameTest
         Type("<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
     }
 
-    string Screen()
-    {
-        return string.Join("|", GameStart.Screen());
-    }
-
     [Fact]
     public void MeetingTheSkeletonStartsCombatWithItsNameMusicAndHourglass()
     {
@@ -95,7 +90,8 @@ public class CombatTests : GameTest
     [Fact]
     public void LearningASkillThatGainsALetterLetsTheMemberPickOneForHisName()
     {
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "glow", "<enter>", "<wait 300>");
+        StartGame();
+        Type("glow", "<enter>", "<wait 300>");
         Assert.True(myGame.isLevelingUp);
         Assert.Contains("lootPromptText: MORDRED has Leveled Up!  Select a New Letter!", Screen());
         Assert.Contains("letter: A|letter: B|letter: C", Screen());
@@ -141,14 +137,10 @@ public class TombEnemyTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "smite", "<enter>", "<wait 300>");
+        StartGame();
+        Type("smite", "<enter>", "<wait 300>");
         Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
         Type("<right>", "<wait 60>", "<up>", "<wait 120>");
-    }
-
-    string Screen()
-    {
-        return string.Join("|", GameStart.Screen());
     }
 
     [Fact]
@@ -217,13 +209,9 @@ public class WorldSkillTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>");
+        StartGame();
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>");
         Type("<up>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>");
-    }
-
-    string Screen()
-    {
-        return string.Join("|", GameStart.Screen());
     }
 
     // Learns the member's three skills on the level-granting tile, then steps back to the lever and east to the tile two south of the

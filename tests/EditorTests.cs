@@ -93,7 +93,7 @@ public class EditorTests : GameTest
             Type("<esc>", "<wait 60>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 100>");
             for (int i = 0; i < _entry; i++) Type("<right>", "<wait 40>");
             Type("<enter>", "<wait 100>");
-            return string.Join("|", GameStart.Screen());
+            return Screen();
         }
         Assert.Contains("perfStats: PERF STATS", Debug(0));
         Assert.Contains("resolution: 960 x 540, buffers 100%", Debug(1));
@@ -103,7 +103,7 @@ public class EditorTests : GameTest
         Assert.True(myGame.myCryptMaster.isCryptMasterActivated || Object.FindObjectOfType<CryptMaster>().isCryptMasterActivated);
         Debug(5);
         Assert.All(Object.FindObjectsOfType<Renderer>(), _r => Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, _r.shadowCastingMode));
-        Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+        UnityEngine.Screen.SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
         ScalableBufferManager.ResizeBuffers(1f, 1f);
     }
 

@@ -22,6 +22,18 @@ public abstract class GameTest : IDisposable
         Directory.Delete(myData, true);
     }
 
+    // From the main menu: chooses the keyboard and starts a real-time game in the crypt.
+    protected void StartGame()
+    {
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+    }
+
+    // What the screen shows, one text after another.
+    protected static string Screen()
+    {
+        return string.Join("|", GameStart.Screen());
+    }
+
     // Types the lines as the start reads them from stdin; false once the game has quit.
     protected bool Type(params string[] _lines)
     {

@@ -65,7 +65,7 @@ public class LevelTests : GameTest
         Assert.DoesNotContain(myGame.allActiveBlockers, _b => _b.blockerID == "cryptdoor" && _b.isActive);
         Assert.Equal((1, 3), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Type("<down>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>");
-        Assert.Contains("CHEST (CLOSED)", string.Join("|", GameStart.Screen()));
+        Assert.Contains("CHEST (CLOSED)", Screen());
         Type("open", "<enter>", "<wait 120>");
         Assert.Contains("opened: CHEST (OPEN)", GameStart.Screen());
     }

@@ -37,7 +37,8 @@ public class MenuTests : GameTest
     [Fact]
     public void EscapeInGamePausesAndQuitToMenuReloadsTheMenu()
     {
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<esc>", "<wait 60>");
+        StartGame();
+        Type("<esc>", "<wait 60>");
         Assert.Contains("entry: esume", GameStart.Screen());
         Type("<enter>", "<wait 60>");
         Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("entry: esume"));

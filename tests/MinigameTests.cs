@@ -16,7 +16,8 @@ public class MinigameTests : GameTest
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
         myMini = myGame.myMiniGameManager;
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<up>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
+        StartGame();
+        Type("<up>", "<wait 120>", "<right>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
     }
 
     string Hand()
@@ -155,7 +156,8 @@ public class FoodTests : GameTest
     {
         // Whether the bug wall bears food is drawn while the level builds: this seed gives it a beetle.
         Random.InitState(2);
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+        StartGame();
+        Type("<left>", "<wait 60>", "<up>", "<wait 120>");
         BugCollectionContainer.WallTextNodes node = myGame.potentialMapWall.myBugContainer.allWallNodes[0];
         Assert.Equal("beetle", node.myFoodObject.foodName);
         SaveManager.FoodSupply supply = myGame.mySaveManager.allFoodSupply.Find(_f => _f.mapName == "crypt");
@@ -179,7 +181,8 @@ public class FoodTests : GameTest
     public void MarcoPoloRunsItsScriptWhereItHidesAndPingsAMiss(int _seed, bool _found)
     {
         Random.InitState(_seed);
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>");
+        StartGame();
+        Type("<left>", "<wait 60>", "<up>");
         bool pinged = false;
         for (int i = 0; i < 180 && !pinged; i++)
         {
@@ -202,7 +205,8 @@ public class FishingTests : GameTest
         GameStart.Frames(900);
         GameManager game = Object.FindObjectOfType<GameManager>();
         MiniGameManager mini = game.myMiniGameManager;
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+        StartGame();
+        Type("<left>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
         FishController trout = Assert.Single(mini.allPotentialFish);
         Assert.Equal("TROUT", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("letter: ")).Select(_l => _l.Substring(8))));
         SaveManager.FoodSupply supply = game.mySaveManager.allFoodSupply.Find(_f => _f.mapName == "crypt");

@@ -25,7 +25,7 @@ public class SaveTests : GameTest
     [Fact]
     public void ASavePointKeepsThePartysTileAndSoulsForTheNextStart()
     {
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
         Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 200>");
         Assert.Contains("saveText: SAVE POINT CREATED!", GameStart.Screen());
         Assert.Contains("[SAVEPOINT]/0/2/0/crypt/True", Gameplay());

@@ -13,7 +13,7 @@ public class ScriptTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
     }
 
     // Walks from the start onto the chest's tile, facing the chest, and opens it: its item-guess script starts.
@@ -103,7 +103,7 @@ public class ScriptTests : GameTest
         Assert.Contains("subtitle: YOU KNOCKED TWICE. I REMEMBER YOU.", GameStart.Screen());
         GameStart.Boot(myData);
         GameStart.Frames(900);
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
         Assert.True(Object.FindObjectOfType<SaveManager>().CheckFlag("ext-istrue/0/knocked"));
         Assert.DoesNotContain("doorText: DOOR", GameStart.Screen());
     }

@@ -7,11 +7,6 @@ using Xunit;
 // Twitch votes from the stand-in chat server, and the chatbot's microphone.
 public class TwitchTests : GameTest, IDisposable
 {
-    void StartGame()
-    {
-        Type("<wait 900>", "<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
-    }
-
     public new void Dispose()
     {
         TwitchChatServer.Stop();
@@ -24,6 +19,7 @@ public class TwitchTests : GameTest, IDisposable
         string options = File.ReadAllText(Path.Combine(Scenes.dataFolder, "Language_UNI.txt"));
         File.WriteAllText(Path.Combine(myData, "Language_UNI.txt"), options.Replace("[TWITCH]/False/", "[TWITCH]/True/"));
         Type("<twitch>");
+        Type("<wait 900>");
         StartGame();
         Assert.Contains("WARNING: ADDING TWITCH EVENT LISTENER!", allLog);
         Type("<chat alice: open>", "<chat Alice: open>", "<chat bob: look>", "<chat carol: Open!>", "<chat dave: crap>", "<wait 30>");
@@ -37,6 +33,7 @@ public class TwitchTests : GameTest, IDisposable
     [Fact]
     public void TheChatbotRecordsWhileSpaceIsHeldAndPlaysItBackUntilEscape()
     {
+        Type("<wait 900>");
         StartGame();
         AudioManager audio = UnityEngine.Object.FindObjectOfType<GameManager>().myAudioManager;
         Type("<space*30>", "<wait 2>");

@@ -12,12 +12,7 @@ public class TypingTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
-    }
-
-    string Screen()
-    {
-        return string.Join("|", GameStart.Screen());
+        StartGame();
     }
 
     [Fact]

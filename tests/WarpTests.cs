@@ -14,7 +14,7 @@ public class WarpTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
         myOverworld = myGame.myOverworld;
     }
 

@@ -11,7 +11,7 @@ public class WorldEventTests : GameTest
     {
         GameStart.Frames(900);
         myGame = Object.FindObjectOfType<GameManager>();
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
     }
 
     [Fact]
