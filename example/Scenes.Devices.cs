@@ -61,6 +61,7 @@ public static partial class Scenes
     static void BuildVirtualKeyboard(VirtualKeyboard _keyboard)
     {
         _keyboard.spacer = 1f;
+        _keyboard.transform.position = new Vector3(0f, -2f, 10f);
         _keyboard.allLanguageKeyboards.Add(Keyboard("ENG", "qwertyuiop", "asdfghjkl", "zxcvbnm"));
         _keyboard.allLanguageKeyboards.Add(Keyboard("SPA", "qwertyuiop", "asdfghjklñ", "zxcvbnm"));
         _keyboard.keyPrefab = Key("VKEY");
@@ -87,12 +88,15 @@ public static partial class Scenes
         return keyboard;
     }
 
-    // A key: its mesh, its letter and the five walls that keep the pointer on the keyboard's edge.
+    // A key: its mesh, its letter, the detector a mouse ray hits and the five walls that keep the pointer on the keyboard's edge.
     static GameObject Key(string _name)
     {
         VirtualKey key = (VirtualKey)Prefab(_name, typeof(VirtualKey)).GetComponent(typeof(VirtualKey));
         key.myText = (TextMeshPro)Child(key.gameObject, "vkey", typeof(TextMeshPro));
         key.myText.gameObject.layer = LayerMask.NameToLayer("UI");
+        BoxCollider detector = (BoxCollider)Child(key.gameObject, "VKDETECTOR", typeof(BoxCollider));
+        detector.tag = "VKDetector";
+        detector.size = new Vector3(0.9f, 0.9f, 0.1f);
         for (int i = 0; i < 5; i++)
         {
             key.allBlockerWalls.Add(Child(key.gameObject, "WALL" + i, typeof(BoxCollider)).gameObject);

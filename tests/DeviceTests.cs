@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,18 @@ public class DeviceTests : GameTest
         Assert.Contains("vkey: M", screen);
         Type("<joy moveRight>", "<wait 30>", "<joy enterSingle>", "<wait 30>", "<joy moveUp>", "<wait 30>", "<joy enterSingle>", "<wait 30>");
         Assert.Equal("hy", Typed());
+    }
+
+    [Fact]
+    public void WithThePointerOnALeftClickTypesTheKeyUnderTheMouse()
+    {
+        File.WriteAllText(Path.Combine(myData, "Language_UNI.txt"), File.ReadAllText(Path.Combine(Scenes.dataFolder, "Language_UNI.txt")) + "[POINTER]/True/\n");
+        GameStart.Boot(myData);
+        Type("<wait 900>", "<joy startjoypad>", "<wait 60>", "<joy moveRight>", "<wait 40>", "<joy enter>", "<wait 400>");
+        Type("<mouse 308 418>", "<mouse0>", "<wait 30>", "<mouse 444 418>", "<mouse0>", "<wait 30>");
+        Assert.Equal("qe", Typed());
+        Type("<mouse 40 680>", "<mouse0>", "<wait 30>");
+        Assert.Equal("qe", Typed());
     }
 
     [Fact]

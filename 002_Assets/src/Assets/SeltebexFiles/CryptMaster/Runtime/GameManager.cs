@@ -469,6 +469,11 @@ public partial class GameManager : MonoBehaviour
                     ClearSpellTexts();
                     allTypedSpellChars.Clear();
                 }
+
+                if (myVirtualKeyboard.doesTrackMouse && Input.GetMouseButtonDown(0))
+                {
+                    RaycastClick("mouse");
+                }
             }
 
 
