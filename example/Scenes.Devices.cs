@@ -68,6 +68,9 @@ public static partial class Scenes
         _keyboard.keyPrefabEnter = Key("VKEYENTER");
         _keyboard.keyPrefabSkill = Key("VKEYSKILL");
         _keyboard.rigidPointerPrefab = Prefab("VKPOINTER", typeof(Rigidbody2D));
+        _keyboard.rigidPointerPrefab.GetComponent<Rigidbody2D>().drag = 5f;
+        _keyboard.rigidSpeed = 0.1f;
+        _keyboard.maxResetDistance = 2f;
         MiniJoypad enter = (MiniJoypad)Child(_keyboard.gameObject, "VKENTERHINT", typeof(MiniJoypad));
         enter.keyName = "enter";
         _keyboard.myMiniJoypads.Add(enter);

@@ -55,6 +55,8 @@ public class DeviceTests : GameTest
         Assert.Contains("vkey: M", screen);
         Type("<joy moveRight>", "<wait 30>", "<joy enterSingle>", "<wait 30>", "<joy moveUp>", "<wait 30>", "<joy enterSingle>", "<wait 30>");
         Assert.Equal("hy", Typed());
+        Type("<joy joypadFreeX 1>", "<wait 20>", "<joy joypadFreeX 0>", "<wait 30>", "<joy enterSingle>", "<wait 30>");
+        Assert.Equal("hyo", Typed());
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's physics modules: a body that is not kinematic moves by its velocity (forces add to it, drag slows it; no gravity,
 // there is no ground) and sends OnTriggerEnter when it comes to overlap another collider, either being a trigger, then OnTriggerStay each step
-// while they overlap; a raycast hits the active box colliders.
+// while they overlap; a 2D body moves the same way, without triggers; a raycast hits the active box colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +57,19 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public void AddForce(Vector2 _force, ForceMode2D _mode = ForceMode2D.Force) { }
+        public float drag;
+        public Vector2 velocity;
+
+        public void AddForce(Vector2 _force, ForceMode2D _mode = ForceMode2D.Force)
+        {
+            velocity += _force * (_mode == ForceMode2D.Force ? Time.deltaTime : 1f);
+        }
+
+        void Update()
+        {
+            velocity *= Mathf.Clamp01(1f - drag * Time.deltaTime);
+            transform.position += (Vector3)velocity * Time.deltaTime;
+        }
     }
 
     // A collider's bounds: a box or a sphere in world space (scaled, not turned).
