@@ -25,7 +25,7 @@ public static partial class Scenes
         typeof(ControllerDisconnect).GetField("warningText", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(disconnect, warning);
     }
 
-    // STEAMVR: the generated actions bound to the controls, and the game's buttons they press in the menus.
+    // STEAMVR: the generated actions bound to the controls, and the game's buttons they press in the menus (the directions also in walking).
     static void BuildSteamVR(ControlManager _controls)
     {
         _controls.useSteamVR = true;
@@ -48,6 +48,7 @@ public static partial class Scenes
         {
             ControlManager.ManualButtons manual = new ControlManager.ManualButtons { vrButtonName = button };
             manual.allSimpleControlContexts.Add(new ControlManager.ControlContext { context = "menu" });
+            if (button.EndsWith("_left")) manual.allSimpleControlContexts.Add(new ControlManager.ControlContext { context = "moving" });
             _controls.myVRController.allManualButtons.Add(manual);
         }
     }

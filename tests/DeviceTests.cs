@@ -44,6 +44,10 @@ public class DeviceTests : GameTest
         Assert.Contains("entry: urn-based", GameStart.Screen());
         Type("<vr west>", "<wait 40>", "<vr A>", "<wait 120>");
         Assert.Contains(allLog, _l => _l.StartsWith("STARTED GAME PROCESS!"));
+        Type("<wait 480>", "<vr north>", "<wait 90>");
+        Assert.Contains("view: (10, 9) facing N", GameStart.Screen());
+        Type("<vr east>", "<wait 90>");
+        Assert.Contains("view: (9, 10) facing E", GameStart.Screen());
     }
 
     [Fact]
