@@ -12,6 +12,7 @@ public static class Program
             if (_args[i] == "--data") data = _args[i + 1];
         }
         Scenes.isEditor = Array.IndexOf(_args, "--editor") >= 0;
+        SteamManager.Initialized = Array.IndexOf(_args, "--steam") >= 0;
         Directory.CreateDirectory(data);
         GameStart.Boot(data);
         string line;

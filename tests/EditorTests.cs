@@ -119,8 +119,10 @@ public class EditorTests : GameTest
         {
             Type("<down>", "<wait 60>", "<f9>", "<wait 120>", "<up>", "<wait 60>");
             Assert.Equal(new[] { "FIRST_SOULS" }, SteamUserStats.allAchieved);
+            Assert.Equal(new[] { "Steam: achievement set: FIRST_SOULS" }, allLog.Where(_l => _l.StartsWith("Steam:")));
             Type("<f3>", "<wait 2>");
             Assert.Contains("clearing achievement: FIRST_SOULS", allLog);
+            Assert.Contains("Steam: achievement cleared: FIRST_SOULS", allLog);
             Assert.Empty(SteamUserStats.allAchieved);
         }
         finally

@@ -1,5 +1,5 @@
-// Stand-in for Steamworks.NET and its SteamManager: Steam is not running here, so nothing initializes; SteamUserStats keeps the
-// achievements set and not cleared since.
+// Stand-in for Steamworks.NET and its SteamManager: Steam is not running here, so nothing initializes (the start's --steam says it runs);
+// SteamUserStats keeps the achievements set and not cleared since, and logs each one set and cleared.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,12 +17,14 @@ namespace Steamworks
         public static bool SetAchievement(string _name)
         {
             allAchieved.Add(_name);
+            Debug.Log("Steam: achievement set: " + _name);
             return true;
         }
 
         public static bool ClearAchievement(string _name)
         {
             allAchieved.Remove(_name);
+            Debug.Log("Steam: achievement cleared: " + _name);
             return true;
         }
 
