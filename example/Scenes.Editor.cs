@@ -37,8 +37,7 @@ public static partial class Scenes
         }
         debugMenu.SetActive(false);
         GameObject perf = new GameObject("PERFSTATS");
-        perf.AddComponent<AGGamePerfStats>();
-        ((TextMeshProUGUI)Child(perf, "perfStats", typeof(TextMeshProUGUI))).text = "PERF STATS";
+        perf.AddComponent<AGGamePerfStats>().myText = (TextMeshProUGUI)Child(perf, "perfStats", typeof(TextMeshProUGUI));
         perf.SetActive(false);
         if (!isEditor) return;
 

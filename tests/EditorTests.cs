@@ -95,7 +95,11 @@ public class EditorTests : GameTest
             Type("<enter>", "<wait 100>");
             return Screen();
         }
-        Assert.Contains("perfStats: PERF STATS", Debug(0));
+        Assert.Contains("perfStats: FPS: 60, frame: 16.7 ms", Debug(0));
+        UnityHost.frameStep = 1f / 30f;
+        Type("<wait 1>");
+        UnityHost.frameStep = 1f / 60f;
+        Assert.Contains("perfStats: FPS: 30, frame: 33.3 ms", Screen());
         Assert.Contains("resolution: 960 x 540, buffers 100%", Debug(1));
         Assert.Contains("resolution: 960 x 540, buffers 75%", Debug(2));
         Assert.Contains("fpsText: FPS:", Debug(3));
