@@ -119,11 +119,13 @@ public static partial class Scenes
         drip.eventStrings.Add("getachievement/first_souls");
         drip.eventStrings.Add("getachievement/last_souls");
 
-        // THE DEBUG KEYS: F11's fly camera (a FlyCamera whose track object follows it) and F8's HUD for recordings (the soul counter's digits,
-        // the party's names).
+        // THE DEBUG KEYS: F11's fly camera (a FlyCamera whose track object follows it, with a camera drawn over the party's) and F8's HUD for
+        // recordings (the soul counter's digits, the party's names).
         _gm.flyCameraParent = new GameObject("FLYCAMERA_PARENT");
         _gm.myFlyCamera = (FlyCamera)Child(_gm.flyCameraParent, "FLYCAMERA", typeof(FlyCamera));
         _gm.myFlyCamera.trackObject = Child(_gm.flyCameraParent, "FLYCAMERA_TRACK", typeof(Transform)).gameObject;
+        _gm.myFlyCamera.myFlyCamera = _gm.myFlyCamera.gameObject.AddComponent<Camera>();
+        _gm.myFlyCamera.myFlyCamera.depth = 1f;
         _gm.flyCameraParent.SetActive(false);
         foreach (ManaContainer.numberCounter place in _gm.myManaContainer.allNumbs)
         {

@@ -105,13 +105,17 @@ public static class GameStart
         return true;
     }
 
-    // The stand-in renderer: where the main camera stands and looks (world x, z; north is +z), then every active, non-empty text that is
-    // not scaled away, transparent, moved off the screen (on a canvas) or out of the main camera's view (a world text on the Default layer);
-    // a greyed-out text is marked "(dim)".
+    // The stand-in renderer: where the main camera (or a camera drawn over it, of greater depth) stands and looks (world x, z; north is +z),
+    // then every active, non-empty text that is not scaled away, transparent, moved off the screen (on a canvas) or out of that camera's view
+    // (a world text on the Default layer); a greyed-out text is marked "(dim)".
     public static List<string> Screen()
     {
         List<string> all = new List<string>();
         Camera view = Camera.main;
+        foreach (Camera c in UnityEngine.Object.FindObjectsOfType<Camera>())
+        {
+            if (view && c.isActiveAndEnabled && c.depth > view.depth) view = c;
+        }
         Plane[] frustum = view ? GeometryUtility.CalculateFrustumPlanes(view) : null;
         if (view)
         {

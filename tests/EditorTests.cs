@@ -150,9 +150,13 @@ public class EditorTests : GameTest
         Assert.Contains("soulsDigit0: 5", GameStart.Screen());
         Assert.Contains("GRIM: G", GameStart.Screen());
         string view = GameStart.Screen()[0];
+        Vector3 party = myGame.myCameraObj.transform.position;
         Type("<f11>", "<joy joypadFreeY 1>", "<wait 60>", "<joy joypadFreeY 0>", "<up>", "<wait 60>");
         Assert.True(myGame.myFlyCamera.transform.position.z > myGame.myCameraObj.transform.position.z + 1f);
-        Assert.Equal(view, GameStart.Screen()[0]);
+        Assert.Equal(party, myGame.myCameraObj.transform.position);
+        Assert.Equal("view: (10, 33) facing N", GameStart.Screen()[0]);
+        Type("<joy joypadviewX 1>", "<wait 120>", "<joy joypadviewX 0>");
+        Assert.Equal("view: (10, 33) facing E", GameStart.Screen()[0]);
         Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("soulsDigit"));
         Type("<f11>", "<up>", "<wait 90>");
         Assert.False(myGame.flyCameraParent.activeSelf);

@@ -108,6 +108,7 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float aspect = 16f / 9f;
+        public float depth;
         public Color backgroundColor;
         public RenderTexture targetTexture;
         public DepthTextureMode depthTextureMode;
