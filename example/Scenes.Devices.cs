@@ -1,4 +1,4 @@
-// The main scene's parts for the other devices: the controller-disconnect screen, the SteamVR bindings of the controls,
+// The other devices: Rewired's input manager and the controller-disconnect screen (kept from Loading on), the SteamVR bindings of the controls,
 // the on-screen keyboard of the joypad and speech (the voice options of the PC; a heard phrase is typed with the alphabet of Scenes.Typing.cs).
 using System.Reflection;
 using TMPro;
@@ -9,16 +9,19 @@ public static partial class Scenes
 {
     static partial void BuildDevices(GameManager _gm)
     {
-        BuildControllerDisconnect();
         BuildSteamVR(_gm.GetComponentInChildren<ControlManager>());
         BuildVirtualKeyboard(_gm.GetComponentInChildren<VirtualKeyboard>());
         _gm.GetComponentInChildren<MenuManager>().allPlatforms[0].doesAllowVoice = true;
     }
 
-    // CONTROLLER DISCONNECT: a black screen (its first child) with the warning, hidden until no joystick is left.
-    static void BuildControllerDisconnect()
+    // REWIRED: its input manager, built with the loading scene, outlives the scenes, and so does the controller-disconnect screen beside it:
+    // a black screen (its first child) with the warning, hidden until no joystick is left.
+    static void BuildInputManager()
     {
-        ControllerDisconnect disconnect = new GameObject("CONTROLLERDISCONNECT").AddComponent<ControllerDisconnect>();
+        GameObject input = new GameObject("REWIRED_INPUT_MANAGER");
+        input.AddComponent<Rewired.InputManager>();
+        Object.DontDestroyOnLoad(input);
+        ControllerDisconnect disconnect = (ControllerDisconnect)Child(input, "CONTROLLERDISCONNECT", typeof(ControllerDisconnect));
         GameObject black = Child(disconnect.gameObject, "BLACKSCREEN", typeof(UnityEngine.UI.Image)).gameObject;
         black.SetActive(false);
         TextMeshProUGUI warning = (TextMeshProUGUI)Child(black, "warningText", typeof(TextMeshProUGUI));

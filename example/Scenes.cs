@@ -30,6 +30,7 @@ public static partial class Scenes
         load.myTooltipText = Text("loadingTip");
         load.allLanguageTooltips.Add(Tips("ENG", "Type / to walk, / to turn.", "FORWARD", "LEFT"));
         load.allLanguageTooltips.Add(Tips("SPA", "Escribe / para andar.", "ADELANTE"));
+        BuildInputManager();
         Placeholders.Fill();
     }
 

@@ -33,6 +33,10 @@ public class DeviceTests : GameTest
         Assert.Contains("entry: esume", screen);
         Type("<joysticks 1>", "<wait 30>");
         Assert.DoesNotContain(GameStart.Screen(), _l => _l.StartsWith("warningText"));
+        Type("<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 400>", "<joysticks 0>", "<wait 30>");
+        Assert.Equal(2, allLog.FindAll(_l => _l.StartsWith("RUNNING CRYPTMASTER!")).Count);
+        Assert.Contains("warningText: Controller disconnected: connect a controller to continue", GameStart.Screen());
+        Assert.DoesNotContain(allLog, _l => _l.Contains("ControllerDisconnect"));
     }
 
     [Fact]
