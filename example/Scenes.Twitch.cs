@@ -21,6 +21,7 @@ public static partial class Scenes
         chat.myIRC = (TwitchIRC)Child(chat.gameObject, "TWITCHIRC", typeof(TwitchIRC));
         if (TwitchChatServer.IsRunning)
         {
+            chat.myIRC.server = TwitchChatServer.host;
             chat.myIRC.port = TwitchChatServer.port;
         }
         chat.alwaysAllowVote = true;

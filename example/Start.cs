@@ -74,7 +74,6 @@ public static class GameStart
                 else if (words[0] == "chat")
                 {
                     TwitchChatServer.Say(words[1].TrimEnd(':'), string.Join(" ", words.Skip(2)));
-                    System.Threading.Thread.Sleep(20);
                     Frames(1);
                 }
                 else if (words[0] == "say")

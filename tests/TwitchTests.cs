@@ -22,7 +22,7 @@ public class TwitchTests : GameTest, IDisposable
         Type("<wait 900>");
         StartGame();
         Assert.Contains("WARNING: ADDING TWITCH EVENT LISTENER!", allLog);
-        Type("<chat alice: open>", "<chat Alice: open>", "<chat bob: look>", "<chat carol: Open!>", "<chat dave: crap>", "<wait 30>");
+        Type("<chat alice: open>", "<chat Alice: open>", "<chat bob: look>", "<chat carol: Open!>", "<chat dave: crap>");
         List<string> screen = GameStart.Screen();
         Assert.Equal(new[] { "twitchVote: OPEN", "twitchPercent: 66.7%", "twitchVote: LOOK", "twitchPercent: 33.3%" }, screen.FindAll(_l => _l.StartsWith("twitch")));
         Type("<wait 150>");
@@ -36,6 +36,7 @@ public class TwitchTests : GameTest, IDisposable
         Type("<wait 900>");
         StartGame();
         AudioManager audio = UnityEngine.Object.FindObjectOfType<GameManager>().myAudioManager;
+        Assert.Equal("irc.chat.twitch.tv", UnityEngine.Object.FindObjectOfType<SaveManager>().myTwitchIRC.server);
         Type("<space*30>", "<wait 2>");
         Assert.Null(audio.micAudioSource.clip);
         Type("chat", "<enter>", "<wait 60>");

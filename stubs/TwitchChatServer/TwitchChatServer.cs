@@ -1,6 +1,7 @@
 // Stands in for Twitch chat's IRC server: a minimal IRC server on 127.0.0.1 at a free port. It takes a client's PASS / NICK / CAP REQ / JOIN
 // (any password), answers PING, and sends the clients that joined a channel only the chat lines it is given (Say), tagged with the
-// sender's display-name when the client asked for twitch.tv/tags. Runs only once started; Stop closes it.
+// sender's display-name when the client asked for twitch.tv/tags, each followed by a PING whose PONG says the client has read it.
+// Runs only once started; Stop closes it.
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -9,9 +10,11 @@ using System.Threading;
 
 public static class TwitchChatServer
 {
+    public static string host;
     public static int port;
     static TcpListener myListener;
     static readonly List<Client> allClients = new List<Client>();
+    static int saidCount;
 
     class Client
     {
@@ -20,6 +23,7 @@ public static class TwitchChatServer
         public string nick = "";
         public string channel;
         public bool hasTags;
+        public string lastPong;
     }
 
     public static bool IsRunning
@@ -35,6 +39,7 @@ public static class TwitchChatServer
         }
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
+        host = ((IPEndPoint)listener.LocalEndpoint).Address.ToString();
         port = ((IPEndPoint)listener.LocalEndpoint).Port;
         myListener = listener;
         new Thread(() => Accept(listener)) { IsBackground = true }.Start();
@@ -59,19 +64,24 @@ public static class TwitchChatServer
         }
     }
 
-    // A chat line from _user to every joined channel; waits up to two seconds for a client to have joined.
+    // A chat line from _user to every joined channel; waits up to two seconds for a client to have joined, and then for each to have read it.
     public static void Say(string _user, string _message)
     {
         SpinWait.SpinUntil(() => { lock (allClients) { return allClients.Exists(_c => _c.channel != null); } }, 2000);
         string nick = _user.ToLower();
+        string said = ":said" + ++saidCount;
+        List<Client> allJoined;
         lock (allClients)
         {
-            foreach (Client client in allClients.FindAll(_c => _c.channel != null))
+            allJoined = allClients.FindAll(_c => _c.channel != null);
+            foreach (Client client in allJoined)
             {
                 string tags = client.hasTags ? "@display-name=" + _user + " " : "";
                 Send(client, tags + ":" + nick + "!" + nick + "@" + nick + ".tmi.twitch.tv PRIVMSG #" + client.channel + " :" + _message);
+                Send(client, "PING " + said);
             }
         }
+        SpinWait.SpinUntil(() => allJoined.TrueForAll(_c => _c.lastPong == "PONG " + said || !_c.socket.Connected), 2000);
     }
 
     static void Accept(TcpListener _listener)
@@ -125,6 +135,9 @@ public static class TwitchChatServer
                         break;
                     case "PING":
                         Send(_client, "PONG" + line.Substring(4));
+                        break;
+                    case "PONG":
+                        _client.lastPong = line;
                         break;
                 }
             }

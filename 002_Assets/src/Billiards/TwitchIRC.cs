@@ -1,4 +1,4 @@
-// The Twitch chat client: IRC over TCP to server:port (this machine unless set), joins the options' room once Twitch is on and passes chat messages to TwitchChat.
+// The Twitch chat client: IRC over TCP to server:port (Twitch's chat server unless set), joins the options' room once Twitch is on and passes chat messages to TwitchChat.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,7 @@ using UnityEngine;
 public class TwitchIRC : MonoBehaviour
 {
     public GameManager myGameManager;
-    public string server = "127.0.0.1";
+    public string server = "irc.chat.twitch.tv";
     public int port = 6667;
     public ChatEvent newChatMessageEvent = new ChatEvent();
     TcpClient myClient;
