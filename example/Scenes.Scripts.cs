@@ -45,12 +45,16 @@ public static partial class Scenes
         yes.eventStrings.AddRange(new[] { "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone", "emote/joro/0/gasp", "createsavepoint" });
         riddle.allEventSteps.Add(yes);
 
-        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply.
+        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply; an unknown word entered twice gets the repeat answer.
         spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "greet", allowRepeats = true, allFollowUpSpeaches = { riddle } });
         CryptmasterScript scold = Script(cm, "scold");
         scold.doesSpawnCryptMaster = true;
         scold.allEventSteps.Add(Talk("scold", "cmswear01", ""));
         spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "swear", isSwearWord = true, swearJarAdder = 1, allowRepeats = true, allFollowUpSpeaches = { scold } });
+        CryptmasterScript again = Script(cm, "repeat");
+        again.doesSpawnCryptMaster = true;
+        again.allEventSteps.Add(Talk("again", "cmrepeat01", ""));
+        cm.allRepeatScripts.Add(again);
         spells.mySwearJar = new SpellManager.SwearJar { allSwearJarLayers = { new SpellManager.SwearJarLayer { swearJarMaxVal = 999 } } };
         MenuManager menu = _gm.GetComponentInChildren<MenuManager>();
         menu.swearJarText.gameObject.layer = LayerMask.NameToLayer("UI");

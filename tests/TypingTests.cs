@@ -71,6 +71,17 @@ public class TypingTests : GameTest
     }
 
     [Fact]
+    public void TheSameUnknownWordTwiceGetsTheRepeatAnswer()
+    {
+        allLog.Clear();
+        Type("xyzzy", "<enter>", "<wait 120>", "xyzzy", "<enter>", "<wait 60>");
+        Assert.Contains("REPEAT NON RESPONSE!", allLog);
+        Assert.DoesNotContain(allLog, _l => _l.Contains("Exception"));
+        Assert.Contains("subtitle: AGAIN?", Screen());
+        Assert.Empty(myGame.allTypedSpellChars);
+    }
+
+    [Fact]
     public void WordsEnteredBeforeAreOfferedAgainAndSoAreLearnedSkills()
     {
         Type("xqz", "<enter>", "<wait 60>");
@@ -78,7 +89,7 @@ public class TypingTests : GameTest
         Type("xq", "<wait 5>");
         Assert.Equal("xqz", myGame.myTextManager.currentPrediction);
         Assert.Contains("letter: X|letter: Q|letter: Z", Screen());
-        Type("<enter>", "<wait 60>", "smite", "<enter>", "<wait 700>");
+        Type("<enter>", "<wait 120>", "smite", "<enter>", "<wait 700>");
         allLog.Clear();
         Type("sm", "<enter>", "<wait 60>");
         Assert.Contains("GRIM CASTS SMITE", allLog);
