@@ -10,12 +10,13 @@ public static partial class Scenes
     static partial void BuildCombat(GameManager _gm)
     {
         // THE ENEMY: the crypt's skeleton waits on its tile (seek range 0), fights whoever meets it and hits one member for 2 a turn;
-        // its shield blocks any skill with a W.
+        // its shield blocks any skill with a W; killed, it drops the "tab" card (one not in the starting collection) into the inventory.
         Enemy skeleton = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>().allEnemyPrefabs[0].GetComponent<Enemy>();
         skeleton.doesAttack = skeleton.canMove = skeleton.canBeAttacked = true;
         skeleton.attackDamage = 2;
         skeleton.doesHaveShield = true;
         skeleton.myEnemyShield = (EnemyShield)Child(skeleton.gameObject, "SHIELD", typeof(EnemyShield));
+        skeleton.allItemSpawners.Add(new Enemy.ItemSpawner { spawnItemName = "tab", spawnItemChance = 100f });
         skeleton.myEnemyShield.allShieldLetters.Add(new EnemyShield.ShieldLetter { myShieldChar = "w", myShieldText = (TextMeshPro)Child(skeleton.myEnemyShield.gameObject, "shieldLetter", typeof(TextMeshPro)) });
         AudioManager audio = _gm.myAudioManagerPrefab.GetComponent<AudioManager>();
         audio.allStandardBattle.Add("battle01");

@@ -69,7 +69,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void KillingTheSkeletonDropsItsLettersAndThePickedOneIsLooted()
+    public void KillingTheSkeletonDropsItsLettersAndACardAndThePickedLetterIsLooted()
     {
         WalkToTheSkeleton(2, "smite");
         Type("smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 200>");
@@ -80,6 +80,8 @@ public class CombatTests : GameTest
         Assert.True(myGame.isLooting);
         Assert.Contains("lootPromptText: BONES has Dropped...", Screen());
         Assert.Contains("letter: B|letter: O|letter: N|letter: E|letter: S", Screen());
+        Assert.Contains("collectionText: TAB Card Collected!", Screen());
+        Assert.Contains(myGame.mySaveManager.savedCardLookup, _c => _c.collectableDetectionName == "tab" && _c.hasCollected);
         int souls = myGame.myManaContainer.myCount;
         Type("<right>", "<wait 30>", "<enter>", "<wait 300>");
         Assert.False(myGame.isLooting);
