@@ -41,9 +41,13 @@ public static partial class Scenes
             member.headMesh = member.headMesh ? member.headMesh : Child(member.gameObject, "HEAD", typeof(SkinnedMeshRenderer)).gameObject;
         }
 
-        // THE LOOT: the dead enemy's letters in front of the camera, one finger to pick with, the picked letter flying to the skills, souls as orbs.
+        // THE LOOT: the dead enemy's letters in front of the camera, its prompt on the loot scroll (hidden as the scroll closes), one finger to pick with, the picked letter flying to the skills, souls as orbs.
         TextManager text = _gm.GetComponentInChildren<TextManager>();
         text.myLootScroll = (MenuScrollController)Child(text.gameObject, "LOOTSCROLL", typeof(MenuScrollController));
+        text.myLootScroll.middleObj = Child(text.myLootScroll.gameObject, "SCROLL", typeof(Transform)).gameObject;
+        text.myLootScroll.openVal = 1f;
+        _gm.lootPrompt = Child(text.myLootScroll.middleObj, "LOOTPROMPT", typeof(RectTransform)).gameObject;
+        _gm.lootPromptText = (TextMeshProUGUI)Child(_gm.lootPrompt, "lootPromptText", typeof(TextMeshProUGUI));
         text.lootTextContainer = Child(_gm.worldCamera.gameObject, "LOOTTEXT", typeof(Transform)).gameObject;
         text.lootTextContainer.transform.localPosition = new Vector3(0f, 0f, 3f);
         _gm.allFingers.Add(new GameManager.Fingers { lootWorldObj = Child(text.gameObject, "FINGER", typeof(Animator)).gameObject });

@@ -85,6 +85,7 @@ public class CombatTests : GameTest
         int souls = myGame.myManaContainer.myCount;
         Type("<right>", "<wait 30>", "<enter>", "<wait 300>");
         Assert.False(myGame.isLooting);
+        Assert.DoesNotContain("lootPromptText", Screen());
         Assert.Equal(souls + 5, myGame.myManaContainer.myCount);
         Assert.Contains(myGame.allCharacterUI.SelectMany(_c => _c.allSpellContainers[0].allSpellLetters), _l => _l.myBaseText == "o" && _l.hasRevealed);
     }
@@ -99,6 +100,7 @@ public class CombatTests : GameTest
         Assert.Contains("letter: A|letter: B|letter: C", Screen());
         Type("<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 300>");
         Assert.False(myGame.isLevelingUp);
+        Assert.DoesNotContain("lootPromptText", Screen());
         CharacterHUD mordred = myGame.allCharacterUI[3];
         Assert.Equal(("mordredp", 8), (mordred.myName.ToLower(), mordred.nameHP));
         Assert.Contains("MORDRED: D|MORDRED: P", Screen());
