@@ -95,7 +95,7 @@ public static partial class Scenes
             inventory.allIngredients.Add(new Inventory.CollectableItem { collectableDetectionName = name.ToLower(), collectableDisplayName = name, CollectablePrefabName = "ingredient01" });
         }
         inventory.ReturnInventoryScroll("ingredients").allCollectableItems.AddRange(inventory.allIngredients);
-        _gm.spellManagerPrefab.GetComponent<SpellManager>().allSpells.Add(new SpellManager.SpellStats { spellName = "heal" });
+        _gm.spellManagerPrefab.GetComponent<SpellManager>().allSpells.Add(new SpellManager.SpellStats { spellName = "heal", playerHeal = 2, healsAllPlayers = true });
         // THE CAULDRON: the lantern's script, whose one step opens the potion tab; leaving it goes on to the step that ends the script.
         CryptmasterScript brew = (CryptmasterScript)Prefab("cauldron", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         brew.doesSpawnCryptMaster = true;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -84,7 +85,7 @@ public class ItemTests : GameTest
     }
 
     [Fact]
-    public void ThePotionStepFillsAPotionByItsIngredientsAndOnlyAFilledOneIsThrown()
+    public void ThePotionStepFillsAPotionByItsIngredientsAndOnlyAFilledOneIsThrownAndHeals()
     {
         Type("heal", "<enter>", "<wait 30>");
         Assert.Contains(allLog, _l => _l.StartsWith("cannot cast potion"));
@@ -106,8 +107,14 @@ public class ItemTests : GameTest
         Assert.Contains("itemName: <color=#ffffff>H<color=#ffffff>e<color=#ffffff>a<color=#ffffff>l", GameStart.Screen());
         Type("<down>", "<wait 30>", "<enter>", "<wait 60>");
         Assert.Contains("THE CAULDRON COOLS", allLog);
+        CharacterHUD grim = myGame.allCharacterUI[0];
+        grim.RecieveDamage(2);
+        Type("<wait 120>");
+        Assert.Equal("GR", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("GRIM: ")).Select(_l => _l.Last())));
         Type("heal", "<enter>", "<wait 30>");
         Assert.Contains("casting:heal", allLog);
+        Assert.Equal(4, grim.nameHP);
+        Assert.Equal("GRIM", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("GRIM: ")).Select(_l => _l.Last())));
         Assert.Single(myGame.allPotionTraps);
         Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("collectionText: ") && _l.Contains("HEAL POTION Used"));
         Assert.False(myGame.myInventory.HasFilledPotion("heal"));
