@@ -112,7 +112,8 @@ public static partial class Scenes
         mimic.attackDamage = 1;
         cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
         CryptmasterScript spring = (CryptmasterScript)Prefab("mimic01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmmimic01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
         cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");

@@ -265,6 +265,7 @@ public class WorldSkillTests : GameTest
         Assert.Contains("closed: CHEST (CLOSED)", Screen());
         Type("open", "<enter>", "<wait 120>");
         Assert.Contains("spawning chest monster enemy type: 1", allLog);
+        Assert.Contains("subtitle: GREEDY HANDS. THE CHEST BITES BACK.", Screen());
         Assert.Equal("chestmonster01(Clone)", myGame.currentlyLoadedEnemy.name);
         Assert.Equal("mimic", myGame.currentlyLoadedEnemy.actualName);
         Assert.DoesNotContain("CHEST (CLOSED)", Screen());
