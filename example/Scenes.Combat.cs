@@ -101,7 +101,8 @@ public static partial class Scenes
         catcher.tag = "EnemyRaycatcher";
         catcher.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 20f, 8f);
 
-        // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster.
+        // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster;
+        // its name (the language file's name list) ends in an armour letter '?', which a skill's hit does not break but regrows.
         CollectionContainer chest = (CollectionContainer)Prefab("chest01", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
         chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
         chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";

@@ -259,9 +259,9 @@ public class WorldSkillTests : GameTest
     }
 
     [Fact]
-    public void OpeningTheChestSpringsAChestMonsterToFight()
+    public void OpeningTheChestSpringsAChestMonsterToFightWhoseArmourLetterRegrows()
     {
-        Type("<left>", "<wait 60>");
+        Type("smite", "<enter>", "<wait 300>", "<left>", "<wait 60>");
         Assert.Contains("closed: CHEST (CLOSED)", Screen());
         Type("open", "<enter>", "<wait 120>");
         Assert.Contains("spawning chest monster enemy type: 1", allLog);
@@ -271,5 +271,9 @@ public class WorldSkillTests : GameTest
         Assert.DoesNotContain("CHEST (CLOSED)", Screen());
         Assert.Contains("enemyName: M|enemyName: I|enemyName: M|enemyName: I|enemyName: C", Screen());
         Assert.True(myGame.myCombatManager.isHourglassActive);
+        Assert.Equal("armour", myGame.allEnemyLettersActive[5].myElement);
+        Type("smite", "<enter>", "<wait 60>");
+        Assert.Contains("cannot match element, allowing hp to regen", allLog);
+        Assert.Equal(new[] { "m", "i", "m", "i", "?" }, myGame.allEnemyLettersActive.Select(_l => _l.storedText));
     }
 }
