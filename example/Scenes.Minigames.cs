@@ -130,6 +130,7 @@ public static partial class Scenes
         }
         CryptmasterScript script = (CryptmasterScript)Prefab("rapbattle", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.currentRig = "cryptmaster01";
+        script.doesSpawnCryptMaster = true;
         script.progressSucessStep = "rapped";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
@@ -145,6 +146,7 @@ public static partial class Scenes
     {
         CryptmasterScript script = (CryptmasterScript)Prefab("tumblerlock", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.currentRig = "lock01";
+        script.doesSpawnCryptMaster = true;
         script.tumblerRef = "cryptlock";
         script.progressSucessStep = "opened";
         script.progressFailStep = "jammed";
@@ -176,6 +178,7 @@ public static partial class Scenes
     static void BuildCards(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
         CryptmasterScript script = (CryptmasterScript)Prefab("cardgame", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.doesSpawnCryptMaster = true;
         script.cardsSucessStep = "won";
         script.cardsFailStep = "lost";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
@@ -187,6 +190,12 @@ public static partial class Scenes
         {
             _mini.allMonsterCards.Add(new MiniGameManager.MonsterCards { detectionName = monster[0], baseDamage = int.Parse(monster[1]), endEffectType = monster[2] });
         }
+        // The opponent (also the rapper): the crypt's face rig, its head a text; rigs hang from the Cryptmaster's head, shown and scaled up
+        // while a script has the Cryptmaster spawned.
+        _cm.myHeadMesh = Child(_cm.gameObject, "HEADMESH", typeof(Transform)).gameObject;
+        _cm.laughingBone = Child(_cm.myHeadMesh, "LAUGHINGBONE", typeof(Transform)).gameObject;
+        FaceRig face = _cm.allFaceRigs.Find(_r => _r.rigName == "cryptmaster01");
+        CardText(face.gameObject, "cryptmasterHead", 1f).text = "THE CRYPTMASTER";
         _mini.allCardPlayers.Add(new MiniGameManager.CardPlayer { cardPlayerName = "cryptmaster", rigName = "cryptmaster01", allCardNames = { "rat", "tab", "art", "tar" }, skillChance = 100, secondLetterChance = 0 });
         _mini.tempCardStrings = new List<string> { "A", "B", "R", "T" };
         _mini.defaultCardHealth = 10;

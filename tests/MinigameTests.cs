@@ -35,6 +35,7 @@ public class MinigameTests : GameTest
         Assert.Equal(16, myMini.allHandCards.Count);
         Assert.Equal(4, myMini.allTableCards.Count);
         Assert.Contains("handCard: " + Hand()[0] + " (dim)", GameStart.Screen());
+        Assert.Contains("cryptmasterHead: THE CRYPTMASTER", GameStart.Screen());
         Assert.Equal((10, 10), (myMini.playerManaCards.myCount, myMini.enemyManaCards.myCount));
         string played = Hand().Substring(0, 2);
         Type("<enter>", "<wait 60>");
@@ -73,6 +74,8 @@ public class MinigameTests : GameTest
     {
         Type("<right>", "<wait 60>", "<up>", "<wait 300>");
         Assert.True(myMini.isTumbling);
+        Assert.Equal(4, GameStart.Screen().Count(_l => _l.StartsWith("tumbler0: ") && !_l.EndsWith("(dim)")));
+        Assert.Equal(12, GameStart.Screen().Count(_l => _l.StartsWith("tumbler") && _l.EndsWith("(dim)")));
         Type("<up>", "<wait 30>", "<right>", "<wait 30>", "<up>", "<wait 30>", "<up>", "<wait 30>", "<right>", "<wait 30>", "<down>", "<wait 30>", "<right>", "<wait 30>");
         Assert.Equal("BONA", string.Concat(myGame.myCryptMaster.ingameRig.allTumblers.Select(_t => _t.allStrings[_t.currTarg])));
         Assert.True(myMini.isTumbling);
@@ -111,6 +114,7 @@ public class MinigameTests : GameTest
     {
         Type("<left>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
         Assert.True(myMini.isRapping);
+        Assert.Contains("cryptmasterHead: THE CRYPTMASTER", GameStart.Screen());
         Until(RapAsks, 900);
         Assert.Equal("ALONE", string.Concat(GameStart.Screen().Where(_l => _l.StartsWith("letter: ")).Select(_l => _l.Substring(8))));
         Type("bone", "<enter>", "<wait 10>");
