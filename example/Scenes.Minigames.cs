@@ -33,8 +33,8 @@ public static partial class Scenes
         Script(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
-        BuildMarcoPolo(_gm, cm, mini, level);
         BuildFishing(_gm, cm, mini, level);
+        BuildMarcoPolo(_gm, cm, mini, level);
     }
 
     // FISHING: the pond 'P' (0,-2) is a room the party cannot enter, without walls, whose water is a trigger tagged "Water"; the level allows
@@ -48,7 +48,8 @@ public static partial class Scenes
         LevelNode shore = Room(_level, 0, -1, null, null, "wall", "wall");
         shore.eventStrings.Add("enablefishingrod");
         shore.eventStrings.Add("showinventory/true");
-        Room(_level, 0, -2, null, null, null, null).overrideMapName = "pond";
+        LevelNode pondNode = Room(_level, 0, -2, null, null, null, null);
+        pondNode.overrideMapName = "pond";
         MapPiece pond = (MapPiece)Prefab("pond", typeof(MapPiece)).GetComponent(typeof(MapPiece));
         pond.alwaysBlockPlayer = true;
         pond.allFishNodes.Add(Child(pond.gameObject, "fishNode", typeof(Transform)).gameObject);
@@ -78,13 +79,18 @@ public static partial class Scenes
         _mini.fishingSpeed = 0.02f;
     }
 
-    // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering the bug tile (0,0)
-    // asks whether it is there: a miss pings the polo sound (its pool's one clip), louder the nearer; a hit runs the win script.
+    // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering any room asks whether
+    // it is there: a miss pings the polo sound (its pool's one clip), louder the nearer; a hit runs the win script. Polo never hides in a lit
+    // room (a landmark on the minimap): the pond, which the party cannot enter, and the rooms whose own Cryptmaster script would block his.
     static void BuildMarcoPolo(GameManager _gm, CryptMaster _cm, MiniGameManager _mini, LevelFile _level)
     {
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
         _gm.saveManagerPrefab.GetComponent<SaveManager>().spaSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
-        _level.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 0).eventStrings.Add("marcopolo");
+        foreach (LevelNode node in _level.allLevelNodes)
+        {
+            node.eventStrings.Add("marcopolo");
+            node.doesHaveLight = node.startCryptScriptsEditorNames.Count > 0 || node.overrideMapName == "pond";
+        }
         CryptmasterScript script = (CryptmasterScript)Prefab("marcopolowin", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "found", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/POLO IS FOUND" } });
         _cm.allCryptScripts.Add(script);

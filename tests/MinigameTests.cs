@@ -178,11 +178,11 @@ public class FoodTests : GameTest
         Assert.True(myGame.myInventory.ReturnInventoryScroll("ingredients").allCollectableItems.Find(_i => _i.collectableDetectionName == "beetle").hasCollected);
     }
 
-    // The level hides Polo in a room drawn while it builds: seed 35 hides it at (0,0), seed 0 elsewhere (at (4,1)).
+    // The level hides Polo in a room drawn while it builds: seed 35 hides it at (0,0), seed 0 elsewhere (at (3,1)), where he is found next.
     [Theory]
     [InlineData(35, true)]
     [InlineData(0, false)]
-    public void MarcoPoloRunsItsScriptWhereItHidesAndPingsAMiss(int _seed, bool _found)
+    public void MarcoPoloRunsItsScriptWhereverItHidesAndPingsAMiss(int _seed, bool _found)
     {
         Random.InitState(_seed);
         StartGame();
@@ -197,6 +197,11 @@ public class FoodTests : GameTest
         Assert.Equal(_found, myGame.myMiniGameManager.hasFoundPolo);
         Assert.Equal(!_found, pinged);
         Assert.Equal(_found, allLog.Contains("POLO IS FOUND"));
+        if (_found) return;
+        Type("<right>", "<wait 60>", "<right>", "<wait 60>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+        Type("<right>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 180>");
+        Assert.True(myGame.myMiniGameManager.hasFoundPolo);
+        Assert.Contains("POLO IS FOUND", allLog);
     }
 }
 
