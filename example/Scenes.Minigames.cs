@@ -126,11 +126,12 @@ public static partial class Scenes
     }
 
     // RAP: the Cryptmaster raps one line (BONE, STONE, ...) and asks for its last word; "groan" is judged a rhyme and, confirmed
-    // with "yes" ([POOL]/yespool), wins; "bone" fails and the line is asked again. Its pools are lines of Language_ENG.txt.
+    // with "yes" ([POOL]/yespool), wins and saves the rhyme's sung clip as the rap's word; "bone" fails and the line is asked again. Its pools
+    // are lines of Language_ENG.txt.
     static void BuildRap(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
         SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
-        foreach (string clip in new[] { "cmrapstart01", "cmrapline01", "cmrapend01", "cmrapguess01", "cmrapgood01", "cmrapsure01", "cmrapfail01", "cmrapagain01" })
+        foreach (string clip in new[] { "cmrapstart01", "cmrapline01", "cmrapend01", "cmrapguess01", "cmrapgood01", "cmrapsure01", "cmrapfail01", "cmrapagain01", "cmrapgroan01" })
         {
             save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
         }
@@ -142,7 +143,7 @@ public static partial class Scenes
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
         _cm.allCryptScripts.Add(script);
         MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
-        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
+        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", finalClip = "cmrapgroan01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
         _mini.allRappers.Add(new MiniGameManager.Rapper { rapperName = "cryptmaster01_eng", rapperSaveName = "cryptrapper", startRappingClip = "cmrapstart01", confirmRhymeClipName = "cmrapsure01", nullClip = "rapRepeatPool", repeatClip = "rapRepeatPool", prefixClip = "rapRepeatPool", continueClip = "rapRepeatPool", tooLongClip = "rapFailPool", finalEndClip = "rapEndPool", CoreBPM = 0.5f, allBeats = { "battle01" }, unknownWordClipName = { "cmrapagain01" }, allRapList = { line } });
     }

@@ -129,6 +129,7 @@ public class MinigameTests : GameTest
         Assert.False(myMini.isRapping);
         Assert.Contains("THE CRYPTMASTER BOWS", allLog);
         Assert.Contains("[RAPPER]/cryptrapper", System.IO.File.ReadAllText(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
+        Assert.Contains("[RAPWORD]/cmrapgroan01", System.IO.File.ReadAllLines(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
     }
 
     [Fact]
