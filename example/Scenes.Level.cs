@@ -152,6 +152,8 @@ public static partial class Scenes
             tile.allMiniMapWalls.Add(new MiniMapTile.MiniMapWall { wallDirectionName = side, allWalls = { Child(tile.gameObject, side, typeof(Transform)).gameObject } });
         }
         _gm.GetComponentInChildren<MenuManager>().miniMapTilePrefab = tile.gameObject;
+        _gm.GetComponentInChildren<MenuManager>().minimapScaler = 1f;
+        _gm.GetComponentInChildren<MenuManager>().minimapTileScale = 1f;
         _gm.GetComponentInChildren<MenuManager>().breadCrumbPrefab = Prefab("BREADCRUMB", typeof(UnityEngine.UI.Image));
         _gm.GetComponentInChildren<MenuManager>().minimapSubRotMatch = new List<string> { "left", "right", "down", "up" };
         _gm.GetComponentInChildren<TestBot>().startLevel = level.levelName;

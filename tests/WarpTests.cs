@@ -93,6 +93,7 @@ public class WarpTests : GameTest
     {
         MenuManager menu = myGame.myMenuManager;
         Assert.Equal(myGame.myWorldManager.allActiveMapPieces.Count(_p => !_p.myNode.blockPlayerMovement), menu.allMiniMapTiles.Count);
+        Assert.Equal(menu.allMiniMapTiles.Count, menu.allMiniMapTiles.Select(_t => _t.transform.position).Distinct().Count());
         MiniMapTile start = menu.allMiniMapTiles.Single(_t => _t.xPos == 1 && _t.yPos == 0);
         Assert.Contains(start.allMiniMapWalls, _w => _w.isActive && _w.wallDirectionName.StartsWith("down"));
         Assert.Equal(start.transform.position, menu.minimapCharacterIcon.transform.position);
