@@ -69,7 +69,8 @@ public static partial class Scenes
             collectableDetectionName = "bone", collectableDisplayName = "Bone", CollectableDescription = "The Cryptmaster's reward for a riddle."
         });
 
-        // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters.
+        // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters; a wrong
+        // guess adds a riddle hint (the skull hints option): from the second one on, the name's first letter is filled in.
         CryptmasterScript guess = Script(cm, "chestguess");
         guess.doesSpawnItem = true;
         guess.itemRef = "cryptchest";
@@ -81,7 +82,9 @@ public static partial class Scenes
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "fail", typeableString = { "itemnamefail" } });
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "wrong", typeableString = { "null" } });
         guess.allEventSteps.Add(ask);
-        guess.allEventSteps.Add(Talk("wrong", "cmwrong01", "guess"));
+        CryptmasterScript.EventStep wrong = Talk("wrong", "cmwrong01", "guess");
+        wrong.eventStrings.Add("addriddlehint");
+        guess.allEventSteps.Add(wrong);
         CryptmasterScript.EventStep win = Talk("win", "cmwin01", "");
         win.eventStrings.Add("addsouls/10");
         guess.allEventSteps.Add(win);

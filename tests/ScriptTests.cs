@@ -55,6 +55,17 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void AWrongGuessAddsARiddleHintThatFillsTheNameFromItsStart()
+    {
+        OpenTheChest();
+        Type("rat", "<enter>", "<wait 260>");
+        Assert.Contains(myGame.mySaveManager.allRiddleChecks, _r => _r.riddleScriptName == "cryptchest");
+        Type("bat", "<enter>", "<wait 260>");
+        Assert.Equal(1, myGame.mySaveManager.allRiddleChecks.Single(_r => _r.riddleScriptName == "cryptchest").numberOfTimesRun);
+        Assert.Contains("itemLetter: S (dim)|itemLetter: K (dim)", Screen());
+    }
+
+    [Fact]
     public void RunningOutOfTokensGoesToTheFailStep()
     {
         OpenTheChest();
