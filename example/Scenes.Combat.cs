@@ -77,7 +77,7 @@ public static partial class Scenes
     {
         CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
         SpellManager spells = _gm.spellManagerPrefab.GetComponent<SpellManager>();
-        foreach ((int member, string skill) in new[] { (0, "zap"), (2, "trap") })
+        foreach ((int member, string skill) in new[] { (0, "zap"), (1, "summoncorgi01"), (2, "trap") })
         {
             spells.allCharacterSpells[member].allSpells.Add(skill);
             spells.allCharacterSpells[member].allEditorSpells.Add(skill);
@@ -91,7 +91,7 @@ public static partial class Scenes
         BoxCollider jaws = trap.gameObject.AddComponent<BoxCollider>();
         jaws.isTrigger = true;
         jaws.size = Vector3.one * 4f;
-        cm.allTrapObjects = new[] { trap.gameObject };
+        cm.allTrapObjects = new[] { trap.gameObject, BuildCompanion() };
 
         // The skeleton's ray catcher: the box a thrown bolt's ray and a trap hit (the skeleton at its full size, not shrunk to nothing).
         Enemy skeleton = cm.allEnemyPrefabs[0].GetComponent<Enemy>();
@@ -125,6 +125,27 @@ public static partial class Scenes
         node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
         node.startCryptScriptsEditorNames.Add(spring.name);
         node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+    }
+
+    // THE COMPANION: JOAN's third skill "corgi" (summoncorgi01) makes the corgi the party's companion, a trap laid at the party that follows
+    // it, keeps behind it in a fight, and charges the fought enemy when summoned in one, catching it. The save keeps it ([COMPANION]), and it
+    // is laid again whenever the level builds.
+    static GameObject BuildCompanion()
+    {
+        Trap corgi = (Trap)Prefab("Companion_Corgi", typeof(Trap)).GetComponent(typeof(Trap));
+        corgi.isCompanion = corgi.isTrap = corgi.doesUseDamageCaps = corgi.doesUpdate = corgi.canUpdate = corgi.doesMove = true;
+        corgi.companionName = "corgi";
+        corgi.moveSpeed = 40f;
+        corgi.rotLerpSpeed = 5f;
+        corgi.companionDelayBeforeAttack = 0.5f;
+        corgi.companionDelayAfterAttack = 3f;
+        corgi.myRigid = corgi.gameObject.AddComponent<Rigidbody>();
+        corgi.myRigid.drag = 10f;
+        BoxCollider jaws = corgi.gameObject.AddComponent<BoxCollider>();
+        jaws.isTrigger = true;
+        jaws.size = Vector3.one * 4f;
+        ((TextMeshPro)Child(corgi.gameObject, "companion", typeof(TextMeshPro))).text = "CORGI";
+        return corgi.gameObject;
     }
 
     // THE TOMB'S BOSS: a corridor east of the tomb's start leads to the lich, whose name stays hidden behind its murder word: a cast skill

@@ -204,7 +204,7 @@ public class TombEnemyTests : GameTest
 }
 
 // Skills that act in the world and the chest monster, around the crypt's tile north of the lever: it grants the party's second skill level
-// (GRIM's "zap" and GELDA's "trap" are their third skills) and its chest springs a chest monster when opened.
+// (GRIM's "zap", JOAN's "corgi" and GELDA's "trap" are their third skills) and its chest springs a chest monster when opened.
 public class WorldSkillTests : GameTest
 {
     readonly GameManager myGame;
@@ -256,6 +256,30 @@ public class WorldSkillTests : GameTest
         Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
         Assert.True(myGame.allTraps[myGame.allTraps.Count - 1].hasActivated);
         Assert.Equal(4, myGame.allEnemyLettersActive.Count);
+    }
+
+    [Fact]
+    public void TheSummonedCorgiJoinsThePartyFollowsItCatchesTheFoughtEnemyAndIsThereAtTheNextStart()
+    {
+        Type("mend", "<enter>", "<wait 300>", "cure", "<enter>", "<wait 300>", "corgi", "<enter>", "<wait 300>");
+        Assert.Contains("SPAWNING TRAP: Companion_Corgi", allLog);
+        Assert.Contains("companion: CORGI", Screen());
+        LearnAndFaceTheSkeleton();
+        Trap corgi = myGame.myCompanion;
+        Assert.InRange(Vector3.Distance(corgi.transform.position, myGame.partySubController.transform.position), 0f, 6f);
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>");
+        Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.DoesNotContain("trapping inaccurately", allLog);
+        Type("corgi", "<enter>", "<wait 120>");
+        Assert.Contains("trapping inaccurately", allLog);
+        Assert.True(myGame.myCompanion.hasActivated);
+        Assert.Contains("companion: CORGI", Screen());
+        Assert.Contains("[COMPANION]/Companion_Corgi", System.IO.File.ReadAllLines(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
+        GameStart.Boot(myData);
+        GameStart.Frames(900);
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Assert.Contains("companion: CORGI", Screen());
+        Assert.Equal("corgi", Object.FindObjectOfType<GameManager>().myCompanion.companionName);
     }
 
     [Fact]
