@@ -41,7 +41,8 @@ public static partial class Scenes
             member.headMesh = member.headMesh ? member.headMesh : Child(member.gameObject, "HEAD", typeof(SkinnedMeshRenderer)).gameObject;
         }
 
-        // THE LOOT: the dead enemy's letters in front of the camera, its prompt on the loot scroll (hidden as the scroll closes), one finger to pick with, the picked letter flying to the skills, souls as orbs.
+        // THE LOOT: the dead enemy's letters in front of the camera, its prompt on the loot scroll (hidden as the scroll closes), one finger to
+        // pick with, the picked letter flying to the skills, souls as orbs.
         TextManager text = _gm.GetComponentInChildren<TextManager>();
         text.myLootScroll = (MenuScrollController)Child(text.gameObject, "LOOTSCROLL", typeof(MenuScrollController));
         text.myLootScroll.middleObj = Child(text.myLootScroll.gameObject, "SCROLL", typeof(Transform)).gameObject;

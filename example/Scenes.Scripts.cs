@@ -45,7 +45,8 @@ public static partial class Scenes
         yes.eventStrings.AddRange(new[] { "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone", "emote/joro/0/gasp", "createsavepoint" });
         riddle.allEventSteps.Add(yes);
 
-        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply; an unknown word entered twice gets the repeat answer.
+        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply; an unknown word entered twice
+        // gets the repeat answer.
         spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "greet", allowRepeats = true, allFollowUpSpeaches = { riddle } });
         CryptmasterScript scold = Script(cm, "scold");
         scold.doesSpawnCryptMaster = true;
@@ -70,7 +71,7 @@ public static partial class Scenes
         });
 
         // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters; a wrong
-        // guess adds a riddle hint (the skull hints option): from the second one on, the name's first letter is filled in.
+        // guess adds a riddle hint (the skull hints option): from the second one on, the name's hidden letters fill in from its start.
         CryptmasterScript guess = Script(cm, "chestguess");
         guess.doesSpawnItem = true;
         guess.itemRef = "cryptchest";
