@@ -10,12 +10,13 @@ public static partial class Scenes
     static partial void BuildCombat(GameManager _gm)
     {
         // THE ENEMY: the crypt's skeleton waits on its tile (seek range 0), fights whoever meets it and hits one member for 2 a turn;
-        // its shield blocks any skill with a W.
+        // its shield blocks any skill with a W; killed, it drops the "tab" card (one not in the starting collection) into the inventory.
         Enemy skeleton = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>().allEnemyPrefabs[0].GetComponent<Enemy>();
         skeleton.doesAttack = skeleton.canMove = skeleton.canBeAttacked = true;
         skeleton.attackDamage = 2;
         skeleton.doesHaveShield = true;
         skeleton.myEnemyShield = (EnemyShield)Child(skeleton.gameObject, "SHIELD", typeof(EnemyShield));
+        skeleton.allItemSpawners.Add(new Enemy.ItemSpawner { spawnItemName = "tab", spawnItemChance = 100f });
         skeleton.myEnemyShield.allShieldLetters.Add(new EnemyShield.ShieldLetter { myShieldChar = "w", myShieldText = (TextMeshPro)Child(skeleton.myEnemyShield.gameObject, "shieldLetter", typeof(TextMeshPro)) });
         AudioManager audio = _gm.myAudioManagerPrefab.GetComponent<AudioManager>();
         audio.allStandardBattle.Add("battle01");
@@ -40,9 +41,14 @@ public static partial class Scenes
             member.headMesh = member.headMesh ? member.headMesh : Child(member.gameObject, "HEAD", typeof(SkinnedMeshRenderer)).gameObject;
         }
 
-        // THE LOOT: the dead enemy's letters in front of the camera, one finger to pick with, the picked letter flying to the skills, souls as orbs.
+        // THE LOOT: the dead enemy's letters in front of the camera, its prompt on the loot scroll (hidden as the scroll closes), one finger to
+        // pick with, the picked letter flying to the skills, souls as orbs.
         TextManager text = _gm.GetComponentInChildren<TextManager>();
         text.myLootScroll = (MenuScrollController)Child(text.gameObject, "LOOTSCROLL", typeof(MenuScrollController));
+        text.myLootScroll.middleObj = Child(text.myLootScroll.gameObject, "SCROLL", typeof(Transform)).gameObject;
+        text.myLootScroll.openVal = 1f;
+        _gm.lootPrompt = Child(text.myLootScroll.middleObj, "LOOTPROMPT", typeof(RectTransform)).gameObject;
+        _gm.lootPromptText = (TextMeshProUGUI)Child(_gm.lootPrompt, "lootPromptText", typeof(TextMeshProUGUI));
         text.lootTextContainer = Child(_gm.worldCamera.gameObject, "LOOTTEXT", typeof(Transform)).gameObject;
         text.lootTextContainer.transform.localPosition = new Vector3(0f, 0f, 3f);
         _gm.allFingers.Add(new GameManager.Fingers { lootWorldObj = Child(text.gameObject, "FINGER", typeof(Animator)).gameObject });
@@ -72,7 +78,7 @@ public static partial class Scenes
     {
         CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
         SpellManager spells = _gm.spellManagerPrefab.GetComponent<SpellManager>();
-        foreach ((int member, string skill) in new[] { (0, "zap"), (2, "trap") })
+        foreach ((int member, string skill) in new[] { (0, "zap"), (1, "summoncorgi01"), (2, "trap") })
         {
             spells.allCharacterSpells[member].allSpells.Add(skill);
             spells.allCharacterSpells[member].allEditorSpells.Add(skill);
@@ -86,7 +92,7 @@ public static partial class Scenes
         BoxCollider jaws = trap.gameObject.AddComponent<BoxCollider>();
         jaws.isTrigger = true;
         jaws.size = Vector3.one * 4f;
-        cm.allTrapObjects = new[] { trap.gameObject };
+        cm.allTrapObjects = new[] { trap.gameObject, BuildCompanion() };
 
         // The skeleton's ray catcher: the box a thrown bolt's ray and a trap hit (the skeleton at its full size, not shrunk to nothing).
         Enemy skeleton = cm.allEnemyPrefabs[0].GetComponent<Enemy>();
@@ -96,7 +102,8 @@ public static partial class Scenes
         catcher.tag = "EnemyRaycatcher";
         catcher.gameObject.AddComponent<BoxCollider>().size = new Vector3(8f, 20f, 8f);
 
-        // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster.
+        // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster;
+        // its name (the language file's name list) ends in an armour letter '?', which a skill's hit does not break but regrows.
         CollectionContainer chest = (CollectionContainer)Prefab("chest01", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
         chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
         chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
@@ -107,7 +114,8 @@ public static partial class Scenes
         mimic.attackDamage = 1;
         cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
         CryptmasterScript spring = (CryptmasterScript)Prefab("mimic01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmmimic01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
         cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");
@@ -118,6 +126,27 @@ public static partial class Scenes
         node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
         node.startCryptScriptsEditorNames.Add(spring.name);
         node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+    }
+
+    // THE COMPANION: JOAN's third skill "corgi" (summoncorgi01) makes the corgi the party's companion, a trap laid at the party that follows
+    // it, keeps behind it in a fight, and charges the fought enemy when summoned in one, catching it. The save keeps it ([COMPANION]), and it
+    // is laid again whenever the level builds.
+    static GameObject BuildCompanion()
+    {
+        Trap corgi = (Trap)Prefab("Companion_Corgi", typeof(Trap)).GetComponent(typeof(Trap));
+        corgi.isCompanion = corgi.isTrap = corgi.doesUseDamageCaps = corgi.doesUpdate = corgi.canUpdate = corgi.doesMove = true;
+        corgi.companionName = "corgi";
+        corgi.moveSpeed = 40f;
+        corgi.rotLerpSpeed = 5f;
+        corgi.companionDelayBeforeAttack = 0.5f;
+        corgi.companionDelayAfterAttack = 3f;
+        corgi.myRigid = corgi.gameObject.AddComponent<Rigidbody>();
+        corgi.myRigid.drag = 10f;
+        BoxCollider jaws = corgi.gameObject.AddComponent<BoxCollider>();
+        jaws.isTrigger = true;
+        jaws.size = Vector3.one * 4f;
+        ((TextMeshPro)Child(corgi.gameObject, "companion", typeof(TextMeshPro))).text = "CORGI";
+        return corgi.gameObject;
     }
 
     // THE TOMB'S BOSS: a corridor east of the tomb's start leads to the lich, whose name stays hidden behind its murder word: a cast skill

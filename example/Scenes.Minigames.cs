@@ -33,8 +33,8 @@ public static partial class Scenes
         Script(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
-        BuildMarcoPolo(_gm, cm, mini, level);
         BuildFishing(_gm, cm, mini, level);
+        BuildMarcoPolo(_gm, cm, mini, level);
     }
 
     // FISHING: the pond 'P' (0,-2) is a room the party cannot enter, without walls, whose water is a trigger tagged "Water"; the level allows
@@ -48,7 +48,8 @@ public static partial class Scenes
         LevelNode shore = Room(_level, 0, -1, null, null, "wall", "wall");
         shore.eventStrings.Add("enablefishingrod");
         shore.eventStrings.Add("showinventory/true");
-        Room(_level, 0, -2, null, null, null, null).overrideMapName = "pond";
+        LevelNode pondNode = Room(_level, 0, -2, null, null, null, null);
+        pondNode.overrideMapName = "pond";
         MapPiece pond = (MapPiece)Prefab("pond", typeof(MapPiece)).GetComponent(typeof(MapPiece));
         pond.alwaysBlockPlayer = true;
         pond.allFishNodes.Add(Child(pond.gameObject, "fishNode", typeof(Transform)).gameObject);
@@ -78,13 +79,18 @@ public static partial class Scenes
         _mini.fishingSpeed = 0.02f;
     }
 
-    // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering the bug tile (0,0)
-    // asks whether it is there: a miss pings the polo sound (its pool's one clip), louder the nearer; a hit runs the win script.
+    // MARCO POLO: the level hides its target in one of its rooms, drawn while it builds (a test seeds Random); entering any room asks whether
+    // it is there: a miss pings the polo sound (its pool's one clip), louder the nearer; a hit runs the win script. Polo never hides in a lit
+    // room (a landmark on the minimap): the pond, which the party cannot enter, and the rooms whose own Cryptmaster script would block his.
     static void BuildMarcoPolo(GameManager _gm, CryptMaster _cm, MiniGameManager _mini, LevelFile _level)
     {
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
         _gm.saveManagerPrefab.GetComponent<SaveManager>().spaSpeachAudio.Add(new AudioClip { name = "polopool01", length = 1f });
-        _level.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 0).eventStrings.Add("marcopolo");
+        foreach (LevelNode node in _level.allLevelNodes)
+        {
+            node.eventStrings.Add("marcopolo");
+            node.doesHaveLight = node.startCryptScriptsEditorNames.Count > 0 || node.overrideMapName == "pond";
+        }
         CryptmasterScript script = (CryptmasterScript)Prefab("marcopolowin", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "found", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/POLO IS FOUND" } });
         _cm.allCryptScripts.Add(script);
@@ -120,22 +126,24 @@ public static partial class Scenes
     }
 
     // RAP: the Cryptmaster raps one line (BONE, STONE, ...) and asks for its last word; "groan" is judged a rhyme and, confirmed
-    // with "yes" ([POOL]/yespool), wins; "bone" fails and the line is asked again. Its pools are lines of Language_ENG.txt.
+    // with "yes" ([POOL]/yespool), wins and saves the rhyme's sung clip as the rap's word; "bone" fails and the line is asked again. Its pools
+    // are lines of Language_ENG.txt.
     static void BuildRap(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
         SaveManager save = _gm.saveManagerPrefab.GetComponent<SaveManager>();
-        foreach (string clip in new[] { "cmrapstart01", "cmrapline01", "cmrapend01", "cmrapguess01", "cmrapgood01", "cmrapsure01", "cmrapfail01", "cmrapagain01" })
+        foreach (string clip in new[] { "cmrapstart01", "cmrapline01", "cmrapend01", "cmrapguess01", "cmrapgood01", "cmrapsure01", "cmrapfail01", "cmrapagain01", "cmrapgroan01" })
         {
             save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
         }
         CryptmasterScript script = (CryptmasterScript)Prefab("rapbattle", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.currentRig = "cryptmaster01";
+        script.doesSpawnCryptMaster = true;
         script.progressSucessStep = "rapped";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
         _cm.allCryptScripts.Add(script);
         MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
-        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
+        line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", finalClip = "cmrapgroan01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
         _mini.allRappers.Add(new MiniGameManager.Rapper { rapperName = "cryptmaster01_eng", rapperSaveName = "cryptrapper", startRappingClip = "cmrapstart01", confirmRhymeClipName = "cmrapsure01", nullClip = "rapRepeatPool", repeatClip = "rapRepeatPool", prefixClip = "rapRepeatPool", continueClip = "rapRepeatPool", tooLongClip = "rapFailPool", finalEndClip = "rapEndPool", CoreBPM = 0.5f, allBeats = { "battle01" }, unknownWordClipName = { "cmrapagain01" }, allRapList = { line } });
     }
@@ -145,6 +153,7 @@ public static partial class Scenes
     {
         CryptmasterScript script = (CryptmasterScript)Prefab("tumblerlock", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
         script.currentRig = "lock01";
+        script.doesSpawnCryptMaster = true;
         script.tumblerRef = "cryptlock";
         script.progressSucessStep = "opened";
         script.progressFailStep = "jammed";
@@ -176,6 +185,7 @@ public static partial class Scenes
     static void BuildCards(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
         CryptmasterScript script = (CryptmasterScript)Prefab("cardgame", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        script.doesSpawnCryptMaster = true;
         script.cardsSucessStep = "won";
         script.cardsFailStep = "lost";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
@@ -187,6 +197,12 @@ public static partial class Scenes
         {
             _mini.allMonsterCards.Add(new MiniGameManager.MonsterCards { detectionName = monster[0], baseDamage = int.Parse(monster[1]), endEffectType = monster[2] });
         }
+        // The opponent (also the rapper): the crypt's face rig, its head a text; rigs hang from the Cryptmaster's head, shown and scaled up
+        // while a script has the Cryptmaster spawned.
+        _cm.myHeadMesh = Child(_cm.gameObject, "HEADMESH", typeof(Transform)).gameObject;
+        _cm.laughingBone = Child(_cm.myHeadMesh, "LAUGHINGBONE", typeof(Transform)).gameObject;
+        FaceRig face = _cm.allFaceRigs.Find(_r => _r.rigName == "cryptmaster01");
+        CardText(face.gameObject, "cryptmasterHead", 1f).text = "THE CRYPTMASTER";
         _mini.allCardPlayers.Add(new MiniGameManager.CardPlayer { cardPlayerName = "cryptmaster", rigName = "cryptmaster01", allCardNames = { "rat", "tab", "art", "tar" }, skillChance = 100, secondLetterChance = 0 });
         _mini.tempCardStrings = new List<string> { "A", "B", "R", "T" };
         _mini.defaultCardHealth = 10;

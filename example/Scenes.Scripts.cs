@@ -45,12 +45,17 @@ public static partial class Scenes
         yes.eventStrings.AddRange(new[] { "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone", "emote/joro/0/gasp", "createsavepoint" });
         riddle.allEventSteps.Add(yes);
 
-        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply.
+        // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply; an unknown word entered twice
+        // gets the repeat answer.
         spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "greet", allowRepeats = true, allFollowUpSpeaches = { riddle } });
         CryptmasterScript scold = Script(cm, "scold");
         scold.doesSpawnCryptMaster = true;
         scold.allEventSteps.Add(Talk("scold", "cmswear01", ""));
         spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "swear", isSwearWord = true, swearJarAdder = 1, allowRepeats = true, allFollowUpSpeaches = { scold } });
+        CryptmasterScript again = Script(cm, "repeat");
+        again.doesSpawnCryptMaster = true;
+        again.allEventSteps.Add(Talk("again", "cmrepeat01", ""));
+        cm.allRepeatScripts.Add(again);
         spells.mySwearJar = new SpellManager.SwearJar { allSwearJarLayers = { new SpellManager.SwearJarLayer { swearJarMaxVal = 999 } } };
         MenuManager menu = _gm.GetComponentInChildren<MenuManager>();
         menu.swearJarText.gameObject.layer = LayerMask.NameToLayer("UI");
@@ -65,7 +70,8 @@ public static partial class Scenes
             collectableDetectionName = "bone", collectableDisplayName = "Bone", CollectableDescription = "The Cryptmaster's reward for a riddle."
         });
 
-        // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters.
+        // THE CHEST: its item-guess game runs when the chest is opened; counters are tokens, the hidden name is a row of letters; a wrong
+        // guess adds a riddle hint (the skull hints option): from the second one on, the name's hidden letters fill in from its start.
         CryptmasterScript guess = Script(cm, "chestguess");
         guess.doesSpawnItem = true;
         guess.itemRef = "cryptchest";
@@ -77,7 +83,9 @@ public static partial class Scenes
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "fail", typeableString = { "itemnamefail" } });
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "wrong", typeableString = { "null" } });
         guess.allEventSteps.Add(ask);
-        guess.allEventSteps.Add(Talk("wrong", "cmwrong01", "guess"));
+        CryptmasterScript.EventStep wrong = Talk("wrong", "cmwrong01", "guess");
+        wrong.eventStrings.Add("addriddlehint");
+        guess.allEventSteps.Add(wrong);
         CryptmasterScript.EventStep win = Talk("win", "cmwin01", "");
         win.eventStrings.Add("addsouls/10");
         guess.allEventSteps.Add(win);

@@ -69,7 +69,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void KillingTheSkeletonDropsItsLettersAndThePickedOneIsLooted()
+    public void KillingTheSkeletonDropsItsLettersAndACardAndThePickedLetterIsLooted()
     {
         WalkToTheSkeleton(2, "smite");
         Type("smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 60>", "smite", "<enter>", "<wait 200>");
@@ -80,9 +80,12 @@ public class CombatTests : GameTest
         Assert.True(myGame.isLooting);
         Assert.Contains("lootPromptText: BONES has Dropped...", Screen());
         Assert.Contains("letter: B|letter: O|letter: N|letter: E|letter: S", Screen());
+        Assert.Contains("collectionText: TAB Card Collected!", Screen());
+        Assert.Contains(myGame.mySaveManager.savedCardLookup, _c => _c.collectableDetectionName == "tab" && _c.hasCollected);
         int souls = myGame.myManaContainer.myCount;
         Type("<right>", "<wait 30>", "<enter>", "<wait 300>");
         Assert.False(myGame.isLooting);
+        Assert.DoesNotContain("lootPromptText", Screen());
         Assert.Equal(souls + 5, myGame.myManaContainer.myCount);
         Assert.Contains(myGame.allCharacterUI.SelectMany(_c => _c.allSpellContainers[0].allSpellLetters), _l => _l.myBaseText == "o" && _l.hasRevealed);
     }
@@ -97,6 +100,7 @@ public class CombatTests : GameTest
         Assert.Contains("letter: A|letter: B|letter: C", Screen());
         Type("<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 300>");
         Assert.False(myGame.isLevelingUp);
+        Assert.DoesNotContain("lootPromptText", Screen());
         CharacterHUD mordred = myGame.allCharacterUI[3];
         Assert.Equal(("mordredp", 8), (mordred.myName.ToLower(), mordred.nameHP));
         Assert.Contains("MORDRED: D|MORDRED: P", Screen());
@@ -200,7 +204,7 @@ public class TombEnemyTests : GameTest
 }
 
 // Skills that act in the world and the chest monster, around the crypt's tile north of the lever: it grants the party's second skill level
-// (GRIM's "zap" and GELDA's "trap" are their third skills) and its chest springs a chest monster when opened.
+// (GRIM's "zap", JOAN's "corgi" and GELDA's "trap" are their third skills) and its chest springs a chest monster when opened.
 public class WorldSkillTests : GameTest
 {
     readonly GameManager myGame;
@@ -255,16 +259,45 @@ public class WorldSkillTests : GameTest
     }
 
     [Fact]
-    public void OpeningTheChestSpringsAChestMonsterToFight()
+    public void TheSummonedCorgiJoinsThePartyFollowsItCatchesTheFoughtEnemyAndIsThereAtTheNextStart()
     {
-        Type("<left>", "<wait 60>");
+        Type("mend", "<enter>", "<wait 300>", "cure", "<enter>", "<wait 300>", "corgi", "<enter>", "<wait 300>");
+        Assert.Contains("SPAWNING TRAP: Companion_Corgi", allLog);
+        Assert.Contains("companion: CORGI", Screen());
+        LearnAndFaceTheSkeleton();
+        Trap corgi = myGame.myCompanion;
+        Assert.InRange(Vector3.Distance(corgi.transform.position, myGame.partySubController.transform.position), 0f, 6f);
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>");
+        Assert.Equal("skeleton(Clone)", myGame.currentlyLoadedEnemy.name);
+        Assert.DoesNotContain("trapping inaccurately", allLog);
+        Type("corgi", "<enter>", "<wait 120>");
+        Assert.Contains("trapping inaccurately", allLog);
+        Assert.True(myGame.myCompanion.hasActivated);
+        Assert.Contains("companion: CORGI", Screen());
+        Assert.Contains("[COMPANION]/Companion_Corgi", System.IO.File.ReadAllLines(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
+        GameStart.Boot(myData);
+        GameStart.Frames(900);
+        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Assert.Contains("companion: CORGI", Screen());
+        Assert.Equal("corgi", Object.FindObjectOfType<GameManager>().myCompanion.companionName);
+    }
+
+    [Fact]
+    public void OpeningTheChestSpringsAChestMonsterToFightWhoseArmourLetterRegrows()
+    {
+        Type("smite", "<enter>", "<wait 300>", "<left>", "<wait 60>");
         Assert.Contains("closed: CHEST (CLOSED)", Screen());
         Type("open", "<enter>", "<wait 120>");
         Assert.Contains("spawning chest monster enemy type: 1", allLog);
+        Assert.Contains("subtitle: GREEDY HANDS. THE CHEST BITES BACK.", Screen());
         Assert.Equal("chestmonster01(Clone)", myGame.currentlyLoadedEnemy.name);
         Assert.Equal("mimic", myGame.currentlyLoadedEnemy.actualName);
         Assert.DoesNotContain("CHEST (CLOSED)", Screen());
         Assert.Contains("enemyName: M|enemyName: I|enemyName: M|enemyName: I|enemyName: C", Screen());
         Assert.True(myGame.myCombatManager.isHourglassActive);
+        Assert.Equal("armour", myGame.allEnemyLettersActive[5].myElement);
+        Type("smite", "<enter>", "<wait 60>");
+        Assert.Contains("cannot match element, allowing hp to regen", allLog);
+        Assert.Equal(new[] { "m", "i", "m", "i", "?" }, myGame.allEnemyLettersActive.Select(_l => _l.storedText));
     }
 }
