@@ -47,6 +47,7 @@ public static partial class Scenes
         };
         myPrefabs = new GameObject("PREFABS");
         myPrefabs.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(myPrefabs);
         GameObject root = new GameObject("GAME_MANAGER");
         GameManager gm = root.AddComponent<GameManager>();
         foreach (Type t in new[] { typeof(MenuManager), typeof(TextManager), typeof(WorldManager), typeof(ControlManager), typeof(Inventory), typeof(MiniGameManager),
@@ -300,7 +301,7 @@ public static partial class Scenes
         return node;
     }
 
-    // A prefab: an asset that the game instantiates, kept under an inactive root so it never runs itself.
+    // A prefab: an asset that the game instantiates, kept under an inactive root so it never runs itself, and outliving the scene as assets do.
     static GameObject Prefab(string _name, Type _type)
     {
         return Child(myPrefabs, _name, _type).gameObject;

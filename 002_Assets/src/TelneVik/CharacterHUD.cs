@@ -727,7 +727,7 @@ public class CharacterHUD : MonoBehaviour
 		}
 		else
 		{
-			ExtendSkillLevel(false, false, allSpells[allCurrentSpellNames.Count - 1]);
+			ExtendSkillLevel(false, false, allSpells[Mathf.Max(allCurrentSpellNames.Count - 1, 0)]);
 		}
 	}
 
