@@ -110,6 +110,7 @@ public static partial class Scenes
         spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
         cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
+        crypt.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 2).upWall = null;
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");
         node.containerPrefabName = "chest01";
         node.containerDirection = 2;

@@ -35,6 +35,7 @@ public static partial class Scenes
         cm.allMapPiecePrefabs = new[] { room.gameObject };
         MapWall wall = (MapWall)Prefab("wall", typeof(MapWall)).GetComponent(typeof(MapWall));
         wall.allTopTextClones.Add((TextMeshPro)Child(wall.gameObject, "wallText", typeof(TextMeshPro)));
+        wall.blockDirection = true;
         cm.allWallPrefabs = new[] { wall.gameObject };
         Blockers door = (Blockers)Prefab("door", typeof(Blockers)).GetComponent(typeof(Blockers));
         door.isVisualDoor = true;

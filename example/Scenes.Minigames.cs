@@ -6,8 +6,8 @@ using UnityEngine;
 public static partial class Scenes
 {
     // The crypt grows east of its event tile E: '.' a passage, 'K' the card table, 'T' a tumbler lock, 'R' the rap battle (each a Cryptmaster
-    // script on entering), 'U' the climb's start and 'V' its end (tile events). Walls do not block (only missing rooms do), so the new tiles touch
-    // none of the level builder's but the event tile.
+    // script on entering), 'U' the climb's start and 'V' its end (tile events). Walls block, so of the level builder's tiles the new ones open
+    // the event tile's east side and the start's west side.
     //   "   R  "  (y = 3)
     //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
@@ -97,6 +97,7 @@ public static partial class Scenes
     static void BuildBugs(GameManager _gm, CryptMaster _cm, LevelFile _level)
     {
         _level.allowsBugs = true;
+        _level.startNode.leftWall = null;
         LevelNode bugs = Room(_level, 0, 0, null, null, "bugwall", null);
         bugs.eventStrings.Add("enablebugcatcher");
         bugs.eventStrings.Add("showinventory/true");

@@ -52,6 +52,9 @@ public class LevelTests : GameTest
         Type("<down>", "<wait 120>");
         Assert.Equal((1, 0), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Assert.Equal(1, myGame.lookDirection);
+        Type("<left>", "<wait 90>", "<up>", "<wait 120>", "<right>", "<wait 90>", "<up>", "<wait 120>");
+        Assert.Equal((0, 0), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
+        Assert.Contains("view: (0, -1) facing N", GameStart.Screen());
     }
 
     [Fact]
