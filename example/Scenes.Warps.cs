@@ -51,9 +51,10 @@ public static partial class Scenes
         inventory.allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = "warps", inventoryDisplayName = "WARPS", myMessageCounter = counter });
 
         // MACRO MAP: one map with a node per location; the names of revealed locations and the "here" arrow scale with the container.
-        foreach (string profile in new[] { "default", "warm", "cold" })
+        // The colour profiles tint the world and the UI: none, warm, cold.
+        foreach ((string profile, Color tint) in new[] { ("default", Color.white), ("warm", new Color(1f, 0.9f, 0.8f)), ("cold", new Color(0.8f, 0.9f, 1f)) })
         {
-            _gm.allColorProfiles.Add(new GameManager.ColorProfile { profileName = profile });
+            _gm.allColorProfiles.Add(new GameManager.ColorProfile { profileName = profile, uiBaseColor = tint, enviroColor = tint, activeObjectColor = tint });
         }
         MenuManager menu = _gm.GetComponentInChildren<MenuManager>();
         menu.macroContainer = new GameObject("MACROCONTAINER");

@@ -117,6 +117,7 @@ public static class GameStart
         {
             Vector3 at = view.transform.position;
             all.Add("view: (" + (Math.Round(at.x) + 0) + ", " + (Math.Round(at.z) + 0) + ") facing " + "NESW"[(int)Math.Round(view.transform.eulerAngles.y / 90f) % 4]);
+            all.Add("camera: field of view " + view.fieldOfView + (Shader.allGlobals.TryGetValue("EnviroTint", out object tint) ? ", tint " + tint : ""));
         }
         all.Add("resolution: " + UnityEngine.Screen.width + " x " + UnityEngine.Screen.height + ", buffers " + Math.Round(ScalableBufferManager.widthScaleFactor * 100f) + "%");
         foreach (Component c in UnityHost.Components)

@@ -18,7 +18,9 @@ public class OptionsTests : GameTest
         Assert.Contains("optionText: Language", GameStart.Screen());
         Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<left>", "<wait 40>", "<left>", "<wait 40>", "<up>", "<wait 40>", "<up>", "<wait 40>", "<right>", "<wait 120>");
         Assert.Contains("optionText: Speech volume", GameStart.Screen());
-        Type("<down>", "<wait 40>", "<left>", "<wait 40>", "<up>", "<wait 40>", "<right>", "<wait 120>", "<down>", "<wait 40>", "<right>", "<wait 40>", "<esc>", "<wait 60>");
+        Type("<down>", "<wait 40>", "<left>", "<wait 40>", "<up>", "<wait 40>", "<right>", "<wait 120>", "<down>", "<wait 40>", "<right>", "<wait 40>");
+        Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<down>", "<wait 40>", "<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>");
+        Type("<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>", "<esc>", "<wait 60>");
         Assert.Contains("[TURNBASED]/True/", File.ReadAllLines(Path.Combine(myData, "Language_UNI.txt")));
         Assert.Contains("[SPEECHVOLUME]/60/", File.ReadAllLines(Path.Combine(myData, "Data", "LocalSettings.txt")));
         Assert.Contains("[QUALITY]/3/", File.ReadAllLines(Path.Combine(myData, "Data", "LocalSettings.txt")));
@@ -29,6 +31,9 @@ public class OptionsTests : GameTest
         Assert.True(save.turnBased);
         Assert.Equal(60f, save.speechVolume);
         Assert.Equal(0, save.myGameManager.myMenuManager.ReturnGameOption("[TURNBASED]").currentlySelectedOption);
+        GameStart.Frames(600);
+        StartGame();
+        Assert.Contains("camera: field of view 84, tint RGBA(0.80, 0.90, 1.00, 1.00)", GameStart.Screen());
     }
 
     [Fact]
