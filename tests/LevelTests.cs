@@ -81,5 +81,10 @@ public class LevelTests : GameTest
         Assert.Contains("view: (10, -1) facing E", GameStart.Screen());
         Type("<wait 60>");
         Assert.Contains("view: (10, -1) facing N", GameStart.Screen());
+        Type("<leftalt+right*40>", "<wait 1>", "<leftalt+right*10>");
+        Assert.Contains("view: (10, -1) facing E", GameStart.Screen());
+        Assert.InRange(myGame.worldCamera.transform.localEulerAngles.x, 0f, 1f);
+        Type("<wait 60>", "<leftalt+up*40>", "<wait 1>", "<leftalt+right*10>");
+        Assert.InRange(myGame.worldCamera.transform.localEulerAngles.x, 280f, 359f);
     }
 }

@@ -81,7 +81,7 @@ public class CameraPanner : MonoBehaviour
                 myGameManager.worldCamera.transform.localRotation = Quaternion.Lerp(myGameManager.worldCamera.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 22f);
                 myGameManager.cmCamera.transform.localRotation = Quaternion.Lerp(myGameManager.cmCamera.transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 22f);
                 Cursor.lockState = CursorLockMode.None;
-                currentRotation = new Vector2(myGameManager.worldCamera.transform.localEulerAngles.x, myGameManager.worldCamera.transform.localEulerAngles.y);
+                currentRotation = new Vector2(myGameManager.worldCamera.transform.localEulerAngles.y, Mathf.Repeat(myGameManager.worldCamera.transform.localEulerAngles.x + 180, 360) - 180);
             }
             if (Quaternion.Angle(Quaternion.Euler(myGameManager.worldCamera.transform.localEulerAngles), Quaternion.Euler(backRot)) > 9f)
             {
