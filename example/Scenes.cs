@@ -58,6 +58,7 @@ public static partial class Scenes
         }
         gm.mySpellManagerEditor = (SpellManager)Child(root, "SPELLMANAGER_EDITOR", typeof(SpellManager));
         gm.myAudioManager = (AudioManager)Child(root, "AUDIOMANAGER_PLACEHOLDER", typeof(AudioManager));
+        gm.myAudioManager.isLoadingAudioManager = true;
         gm.myCryptMaster = (CryptMaster)Child(root, "CRYPTMASTER_PLACEHOLDER", typeof(CryptMaster));
         gm.saveManagerPrefab = Prefab("SAVEMANAGER", typeof(SaveManager));
         gm.spellManagerPrefab = Prefab("SPELLMANAGER", typeof(SpellManager));

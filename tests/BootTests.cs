@@ -18,6 +18,7 @@ public class BootTests : GameTest
         Assert.Contains(screen, _l => _l.StartsWith("entry: eyboard"));
         Assert.Contains(screen, _l => _l.StartsWith("entry: oypad"));
         Assert.DoesNotContain(screen, _l => _l.StartsWith("creditText: "));
+        Assert.DoesNotContain(allLog, _l => _l.Contains("Exception"));
     }
 
     [Fact]
