@@ -52,6 +52,8 @@ public class DeviceTests : GameTest
         List<string> screen = GameStart.Screen();
         Assert.Contains("vkey: Q", screen);
         Assert.Contains("vkey: M", screen);
+        Assert.Contains("vkey: OPEN", screen);
+        Assert.Contains("vkey: FAREWELL", screen);
         Type("<joy moveRight>", "<wait 30>", "<joy enterSingle>", "<wait 30>", "<joy moveUp>", "<wait 30>", "<joy enterSingle>", "<wait 30>");
         Assert.Equal("hy", Typed());
     }

@@ -19,7 +19,10 @@ public class OptionsTests : GameTest
         Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<left>", "<wait 40>", "<left>", "<wait 40>", "<up>", "<wait 40>", "<up>", "<wait 40>", "<right>", "<wait 120>");
         Assert.Contains("optionText: Speech volume", GameStart.Screen());
         Type("<down>", "<wait 40>", "<left>", "<wait 40>", "<up>", "<wait 40>", "<right>", "<wait 120>", "<down>", "<wait 40>", "<right>", "<wait 40>");
-        Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<down>", "<wait 40>", "<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>");
+        Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<right>", "<wait 40>");
+        GameOption resolution = Object.FindObjectOfType<MenuManager>().ReturnGameOption("[RESOLUTION]");
+        Assert.Equal(UnityEngine.Screen.width + "x" + UnityEngine.Screen.height, resolution.mySlider.allTranslatedOptions[resolution.currentlySelectedOption]);
+        Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>");
         Type("<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>", "<esc>", "<wait 60>");
         Assert.Contains("[TURNBASED]/True/", File.ReadAllLines(Path.Combine(myData, "Language_UNI.txt")));
         Assert.Contains("[SPEECHVOLUME]/60/", File.ReadAllLines(Path.Combine(myData, "Data", "LocalSettings.txt")));
@@ -42,6 +45,7 @@ public class OptionsTests : GameTest
         Type("<down>", "<wait 40>", "<right>", "<wait 900>", "<enter>", "<wait 60>");
         Assert.Contains("entry: pciones", GameStart.Screen());
         Assert.Contains("versionText: Versión  1.0 ", GameStart.Screen());
+        Assert.Contains("KEYNAME: CONFIRMAR|hintKey: ESC|KEYNAME: ATRÁS|hintKey: TAB|KEYNAME: MAPA", Screen());
         Type("<enter>", "<wait 90>", "<down>", "<wait 40>", "<left>", "<wait 900>");
         Assert.Contains("versionText: Version  1.0 ", GameStart.Screen());
         Assert.Contains("[LANGUAGE]/ENG/", File.ReadAllLines(Path.Combine(myData, "Language_UNI.txt")));
