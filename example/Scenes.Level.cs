@@ -137,7 +137,8 @@ public static partial class Scenes
         _gm.myCameraObj = new GameObject("CAMERA_RIG");
         _gm.worldCamera = (Camera)Child(_gm.myCameraObj, "CAMERA", typeof(Camera));
         _gm.worldCamera.tag = "MainCamera";
-        _gm.allCameraSetups.Add(new GameManager.CameraSetups { myCamera = _gm.worldCamera, baseFieldOfView = 60f, isMainRend = true });
+        // The field of view option adds 0 to 24 degrees to the base; the default option (+12) gives the camera's 60.
+        _gm.allCameraSetups.Add(new GameManager.CameraSetups { myCamera = _gm.worldCamera, baseFieldOfView = 48f, isMainRend = true });
         _gm.myCameraObj.AddComponent<CameraPanner>().isActive = true;
         _gm.GetComponentInChildren<WorldManager>().roomSpacer = 10f;
         _gm.PartyControllerObj = new GameObject("PARTY");

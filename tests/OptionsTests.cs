@@ -36,7 +36,7 @@ public class OptionsTests : GameTest
         Assert.Equal(0, save.myGameManager.myMenuManager.ReturnGameOption("[TURNBASED]").currentlySelectedOption);
         GameStart.Frames(600);
         StartGame();
-        Assert.Contains("camera: field of view 84, tint RGBA(0.80, 0.90, 1.00, 1.00)", GameStart.Screen());
+        Assert.Contains("camera: field of view 72, tint RGBA(0.80, 0.90, 1.00, 1.00)", GameStart.Screen());
     }
 
     [Fact]
