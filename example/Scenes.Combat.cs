@@ -118,6 +118,7 @@ public static partial class Scenes
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
         cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
+        crypt.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 2).upWall = null;
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");
         node.containerPrefabName = "chest01";
         node.containerDirection = 2;

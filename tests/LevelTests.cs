@@ -52,6 +52,9 @@ public class LevelTests : GameTest
         Type("<down>", "<wait 120>");
         Assert.Equal((1, 0), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
         Assert.Equal(1, myGame.lookDirection);
+        Type("<left>", "<wait 90>", "<up>", "<wait 120>", "<right>", "<wait 90>", "<up>", "<wait 120>");
+        Assert.Equal((0, 0), (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos));
+        Assert.Contains("view: (0, -1) facing N", GameStart.Screen());
     }
 
     [Fact]
@@ -78,5 +81,10 @@ public class LevelTests : GameTest
         Assert.Contains("view: (10, -1) facing E", GameStart.Screen());
         Type("<wait 60>");
         Assert.Contains("view: (10, -1) facing N", GameStart.Screen());
+        Type("<leftalt+right*40>", "<wait 1>", "<leftalt+right*10>");
+        Assert.Contains("view: (10, -1) facing E", GameStart.Screen());
+        Assert.InRange(myGame.worldCamera.transform.localEulerAngles.x, 0f, 1f);
+        Type("<wait 60>", "<leftalt+up*40>", "<wait 1>", "<leftalt+right*10>");
+        Assert.InRange(myGame.worldCamera.transform.localEulerAngles.x, 280f, 359f);
     }
 }
