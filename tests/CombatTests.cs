@@ -17,9 +17,7 @@ public class CombatTests : GameTest
     // save point and through the door to the skeleton: it fights on the tile south of it or on its own.
     void WalkToTheSkeleton(int _mode, params string[] _skills)
     {
-        Type("<enter>", "<wait 60>");
-        for (int i = 0; i < _mode; i++) Type("<right>", "<wait 40>");
-        Type("<enter>", "<wait 900>");
+        StartGame(_mode);
         foreach (string skill in _skills) Type(skill, "<enter>", "<wait 300>");
         Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<right>", "<wait 60>", "<right>", "<wait 60>");
         Type("<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "<up>", "<wait 120>");
@@ -277,7 +275,7 @@ public class WorldSkillTests : GameTest
         Assert.Contains("[COMPANION]/Companion_Corgi", System.IO.File.ReadAllLines(System.IO.Path.Combine(myData, "Language_Gameplay.txt")));
         GameStart.Boot(myData);
         GameStart.Frames(900);
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame();
         Assert.Contains("companion: CORGI", Screen());
         Assert.Equal("corgi", Object.FindObjectOfType<GameManager>().myCompanion.companionName);
     }

@@ -22,10 +22,22 @@ public abstract class GameTest : IDisposable
         Directory.Delete(myData, true);
     }
 
-    // From the main menu: chooses the keyboard and starts a real-time game in the crypt.
-    protected void StartGame()
+    // From the main menu: chooses the keyboard and starts a real-time (1) or turn-based (2) game in the crypt.
+    protected void StartGame(int _mode = 1)
     {
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        Type("<enter>", "<wait 60>");
+        for (int i = 0; i < _mode; i++) Type("<right>", "<wait 40>");
+        Type("<enter>", "<wait 900>");
+    }
+
+    // Runs frames until the game is ready, at most _frames.
+    protected static void Until(Func<bool> _ready, int _frames)
+    {
+        for (int i = 0; i < _frames && !_ready(); i += 5)
+        {
+            GameStart.Frames(5);
+        }
+        Xunit.Assert.True(_ready());
     }
 
     // What the screen shows, one text after another.

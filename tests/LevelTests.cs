@@ -13,13 +13,6 @@ public class LevelTests : GameTest
         myGame = Object.FindObjectOfType<GameManager>();
     }
 
-    void StartGame(int _mode)
-    {
-        Type("<enter>", "<wait 60>");
-        for (int i = 0; i < _mode; i++) Type("<right>", "<wait 40>");
-        Type("<enter>", "<wait 900>");
-    }
-
     [Fact]
     public void StartingBuildsTheLevelAndRunsItsStartScript()
     {

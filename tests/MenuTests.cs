@@ -50,7 +50,7 @@ public class MenuTests : GameTest
         Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 200>");
         Assert.Contains("saveText: SAVE POINT CREATED!", GameStart.Screen());
         Type("<esc>", "<wait 60>", "<right>", "<wait 30>", "<right>", "<wait 30>", "<enter>", "<wait 400>");
-        Type("<enter>", "<wait 60>", "<right>", "<wait 40>", "<right>", "<wait 40>", "<enter>", "<wait 900>");
+        StartGame(2);
         Assert.Contains("SPAWNING WITH SAVE POINT!", allLog);
         Assert.Contains("view: (1, 20) facing W", GameStart.Screen());
         Assert.True(UnityEngine.Object.FindObjectOfType<SaveManager>().turnBased);

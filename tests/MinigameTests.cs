@@ -94,15 +94,6 @@ public class MinigameTests : GameTest
         Assert.DoesNotContain("THE LOCK OPENS", allLog);
     }
 
-    // Runs frames until the game is ready, at most _frames.
-    void Until(System.Func<bool> _ready, int _frames)
-    {
-        for (int i = 0; i < _frames && !_ready(); i += 10)
-        {
-            GameStart.Frames(10);
-        }
-        Assert.True(_ready());
-    }
 
     bool RapAsks()
     {
@@ -242,13 +233,4 @@ public class FishingTests : GameTest
         Assert.Contains(game.allCollectLetters, _l => _l.myLetter == letter);
     }
 
-    // Runs frames until the game is ready, at most _frames.
-    static void Until(System.Func<bool> _ready, int _frames)
-    {
-        for (int i = 0; i < _frames && !_ready(); i += 5)
-        {
-            GameStart.Frames(5);
-        }
-        Assert.True(_ready());
-    }
 }
