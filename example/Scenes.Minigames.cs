@@ -21,16 +21,16 @@ public static partial class Scenes
         level.allLevelNodes.Find(_n => _n.xPos == 1 && _n.yPos == 1).rightWall = null;
         Room(level, 2, 1, "wall", "wall", null, null);
         Room(level, 3, 1, null, null, null, null);
-        Script(Room(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
+        TileScript(Room(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
         LevelNode cards = Room(level, 4, 1, "wall", "wall", null, "wall");
         cards.eventStrings.Add("cardcompetitionoff");
-        Script(cards, "cardgame");
+        TileScript(cards, "cardgame");
         BuildCards(_gm, cm, mini);
         BuildTumbler(cm);
         Room(level, 3, 2, null, null, "wall", null);
         Room(level, 4, 2, "wall", "wall", null, null).eventStrings.Add("startclimbing");
         Room(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
-        Script(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
+        TileScript(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
         BuildFishing(_gm, cm, mini, level);
@@ -240,7 +240,7 @@ public static partial class Scenes
     }
 
     // The tile runs the script on entering.
-    static void Script(LevelNode _node, string _script)
+    static void TileScript(LevelNode _node, string _script)
     {
         _node.startCryptScriptsEditorNames.Add(_script);
         _node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
