@@ -66,7 +66,7 @@ public static partial class Scenes
 
         // GAME OVER: the Cryptmaster's "all dead" script, whose game over event reloads at the save point.
         CryptmasterScript dead = (CryptmasterScript)Prefab("alldead01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        dead.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "dead", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE PARTY HAS FALLEN", "gameover" } });
+        dead.allEventSteps.Add(Talk("dead", "cmwake01", "", "print/THE PARTY HAS FALLEN", "gameover"));
         _gm.allDeadScripts.Add(dead);
         BuildWorldSkills(_gm);
     }
@@ -113,10 +113,9 @@ public static partial class Scenes
         mimic.doesAttack = mimic.canBeAttacked = true;
         mimic.attackDamage = 1;
         cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
-        CryptmasterScript spring = (CryptmasterScript)Prefab("mimic01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmmimic01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        CryptmasterScript spring = Script(cm, "mimic01", 0f);
+        spring.allEventSteps.Add(Talk("spring", "cmmimic01", "", "spawnmimic"));
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
-        cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         crypt.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 2).upWall = null;
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");

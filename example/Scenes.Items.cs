@@ -97,12 +97,11 @@ public static partial class Scenes
         inventory.ReturnInventoryScroll("ingredients").allCollectableItems.AddRange(inventory.allIngredients);
         _gm.spellManagerPrefab.GetComponent<SpellManager>().allSpells.Add(new SpellManager.SpellStats { spellName = "heal", playerHeal = 2, healsAllPlayers = true });
         // THE CAULDRON: the lantern's script, whose one step opens the potion tab; leaving it goes on to the step that ends the script.
-        CryptmasterScript brew = (CryptmasterScript)Prefab("cauldron", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript brew = Script(cm, "cauldron", 0f);
         brew.doesSpawnCryptMaster = true;
         brew.progressSucessStep = "done";
         brew.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "brew", showPotionCreation = true, eventStrings = { "print/THE CAULDRON BUBBLES" } });
         brew.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "done", closeOnAudioEnd = true, eventStrings = { "print/THE CAULDRON COOLS" } });
-        cm.allCryptScripts.Add(brew);
         // THE GIFTS: stepping on the event tile gives the lantern, the potion recipe and its two ingredients.
         LevelNode gifts = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt").allLevelNodes.Find(_n => _n.eventStrings.Contains("addsouls/5"));
         foreach (string item in new[] { "lantern", "heal", "hen", "lamb" })

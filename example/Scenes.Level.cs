@@ -68,14 +68,8 @@ public static partial class Scenes
             for (int x = 0; x < CRYPT[y].Length; x++)
             {
                 if (CRYPT[y][x] == ' ') continue;
-                LevelNode node = (LevelNode)Child(level.gameObject, "node" + x + "-" + (CRYPT.Length - 1 - y), typeof(LevelNode));
-                node.xPos = x;
-                node.yPos = CRYPT.Length - 1 - y;
-                node.overrideMapName = "room";
-                node.upWall = Open(x, y - 1) ? null : "wall";
-                node.downWall = Open(x, y + 1) ? null : "wall";
-                node.leftWall = Open(x - 1, y) ? null : "wall";
-                node.rightWall = Open(x + 1, y) ? null : "wall";
+                LevelNode node = Room(level, x, CRYPT.Length - 1 - y, Open(x, y - 1) ? null : "wall", Open(x, y + 1) ? null : "wall",
+                    Open(x - 1, y) ? null : "wall", Open(x + 1, y) ? null : "wall");
                 if (CRYPT[y][x] == 'S')
                 {
                     level.startNode = node;
@@ -110,13 +104,10 @@ public static partial class Scenes
                     node.activeWord = "open";
                     node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
                 }
-                level.allLevelNodes.Add(node);
             }
         }
         cm.allLoadableLevels.Add(level);
-        CryptmasterScript wake = (CryptmasterScript)Prefab("cryptstart", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        wake.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "wake", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER STIRS" } });
-        cm.allCryptScripts.Add(wake);
+        Script(cm, "cryptstart", 0f).allEventSteps.Add(Talk("wake", "cmwake01", "", "print/THE CRYPTMASTER STIRS"));
         level.myStartCryptScript = "cryptstart";
         FaceRig face = (FaceRig)Prefab("cryptmaster01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         face.rigName = "cryptmaster01";

@@ -91,9 +91,8 @@ public static partial class Scenes
             node.eventStrings.Add("marcopolo");
             node.doesHaveLight = node.startCryptScriptsEditorNames.Count > 0 || node.overrideMapName == "pond";
         }
-        CryptmasterScript script = (CryptmasterScript)Prefab("marcopolowin", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "found", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/POLO IS FOUND" } });
-        _cm.allCryptScripts.Add(script);
+        CryptmasterScript script = Script(_cm, "marcopolowin", 0f);
+        script.allEventSteps.Add(Talk("found", "cmwake01", "", "print/POLO IS FOUND"));
         _mini.marcoPoloWinScript = script;
     }
 
@@ -136,13 +135,12 @@ public static partial class Scenes
         {
             save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
         }
-        CryptmasterScript script = (CryptmasterScript)Prefab("rapbattle", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "rapbattle", 0f);
         script.currentRig = "cryptmaster01";
         script.doesSpawnCryptMaster = true;
         script.progressSucessStep = "rapped";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("rapped", "cmwake01", "", "print/THE CRYPTMASTER BOWS"));
         MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", finalClip = "cmrapgroan01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
@@ -152,16 +150,15 @@ public static partial class Scenes
     // TUMBLER: a lock (a face rig that is no character) of four tumblers with four letters each; the word and letters are the language file's [TUMBLER] line.
     static void BuildTumbler(CryptMaster _cm)
     {
-        CryptmasterScript script = (CryptmasterScript)Prefab("tumblerlock", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "tumblerlock", 0f);
         script.currentRig = "lock01";
         script.doesSpawnCryptMaster = true;
         script.tumblerRef = "cryptlock";
         script.progressSucessStep = "opened";
         script.progressFailStep = "jammed";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lock", showTumblerGame = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "opened", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK OPENS" } });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "jammed", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK HOLDS" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("opened", "cmwake01", "", "print/THE LOCK OPENS"));
+        script.allEventSteps.Add(Talk("jammed", "cmwake01", "", "print/THE LOCK HOLDS"));
         FaceRig rig = (FaceRig)Prefab("lock01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         rig.rigName = "lock01";
         rig.voiceProfile = "cryptmaster";
@@ -185,14 +182,13 @@ public static partial class Scenes
     // CARDS: four monsters spelled from four letters, one opponent (the crypt's own face rig) and the two soul counters.
     static void BuildCards(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
-        CryptmasterScript script = (CryptmasterScript)Prefab("cardgame", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "cardgame", 0f);
         script.doesSpawnCryptMaster = true;
         script.cardsSucessStep = "won";
         script.cardsFailStep = "lost";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "won", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE YOURS" } });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lost", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE MINE" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("won", "cmwake01", "", "print/THE CARDS ARE YOURS"));
+        script.allEventSteps.Add(Talk("lost", "cmwake01", "", "print/THE CARDS ARE MINE"));
         // Three more monsters after the inventory's two cards; the starting save's hand ([CARDSHAND] in Language_Gameplay) holds four, one for each place on the table.
         foreach (string[] monster in new[] { new[] { "tab", "1", "damage/2" }, new[] { "art", "1", "heal/2" }, new[] { "tar", "2", "damage/1" } })
         {

@@ -190,18 +190,19 @@ public static partial class Scenes
         _spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "farewell", allowRepeats = true, allFollowUpSpeaches = { ending } });
     }
 
-    static CryptmasterScript Script(CryptMaster _cm, string _name)
+    // A Cryptmaster script, registered with the Cryptmaster; its visuals fade and scale in at the given speed.
+    static CryptmasterScript Script(CryptMaster _cm, string _name, float _speed = 1f)
     {
         CryptmasterScript script = (CryptmasterScript)Prefab(_name, typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        script.fadeInSpeed = 1f;
-        script.scaleSpeed = 1f;
+        script.fadeInSpeed = _speed;
+        script.scaleSpeed = _speed;
         _cm.allCryptScripts.Add(script);
         return script;
     }
 
-    // A talk step: plays its clip, then goes on to the next step, or ends the script when there is none.
-    static CryptmasterScript.EventStep Talk(string _name, string _clip, string _next)
+    // A talk step: runs its events and plays its clip, then goes on to the next step, or ends the script when there is none.
+    static CryptmasterScript.EventStep Talk(string _name, string _clip, string _next, params string[] _events)
     {
-        return new CryptmasterScript.EventStep { stepName = _name, isTalking = true, clipName = _clip, nextStep = _next, advanceOnAudioEnd = _next != "", closeOnAudioEnd = _next == "" };
+        return new CryptmasterScript.EventStep { stepName = _name, isTalking = true, clipName = _clip, nextStep = _next, advanceOnAudioEnd = _next != "", closeOnAudioEnd = _next == "", eventStrings = _events.ToList() };
     }
 }

@@ -50,11 +50,10 @@ public static partial class Scenes
     static void BuildChatbot(GameManager _gm)
     {
         CryptMaster cm = _gm.myCryptmasterPrefab.GetComponent<CryptMaster>();
-        CryptmasterScript talk = (CryptmasterScript)Prefab("chatbot", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript talk = Script(cm, "chatbot", 0f);
         talk.progressFailStep = "bye";
         talk.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "listen", eventStrings = { "chatbot/true" } });
         talk.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "bye", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER STOPS LISTENING" } });
-        cm.allCryptScripts.Add(talk);
         LevelNode start = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt").startNode;
         start.hiddenWord = "chat";
         start.hiddenWordScript = talk;

@@ -23,15 +23,9 @@ public static partial class Scenes
         tomb.blocksWarping = true;
         for (int y = 0; y < TOMB.Length; y++)
         {
-            LevelNode node = (LevelNode)Child(tomb.gameObject, "node0-" + (TOMB.Length - 1 - y), typeof(LevelNode));
-            node.yPos = TOMB.Length - 1 - y;
-            node.overrideMapName = "room";
-            node.leftWall = node.rightWall = "wall";
-            node.upWall = y == 0 ? "wall" : null;
-            node.downWall = y == TOMB.Length - 1 ? "wall" : null;
+            LevelNode node = Room(tomb, 0, TOMB.Length - 1 - y, y == 0 ? "wall" : null, y == TOMB.Length - 1 ? "wall" : null, "wall", "wall");
             if (TOMB[y][0] == 'S') tomb.startNode = node;
             if (TOMB[y][0] == 'W') node.eventStrings.Add("spawnwarp/crypt");
-            tomb.allLevelNodes.Add(node);
         }
         cm.allLoadableLevels.Add(tomb);
         BuildTombBoss(_gm, tomb);
