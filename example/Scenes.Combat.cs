@@ -1,7 +1,6 @@
 // The main scene's combat parts: the skeleton's inspector values, the battle UI (hourglass, the enemy's name letters, its damage),
 // the battle music, the party members' name letters (their health), the loot pick after a kill, and the "all dead" script of a game over;
 // and the tomb's special enemies (a boss behind a murder word, a swarm, a crab that speaks in binary).
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -104,15 +103,13 @@ public static partial class Scenes
 
         // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster;
         // its name (the language file's name list) ends in an armour letter '?', which a skill's hit does not break but regrows.
-        CollectionContainer chest = (CollectionContainer)Prefab("chest01", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
-        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
-        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
-        cm.allContainers = new List<GameObject>(cm.allContainers) { chest.gameObject }.ToArray();
+        CollectionContainer chest = Chest("chest01");
+        cm.allContainers = Appended(cm.allContainers, chest.gameObject);
         Enemy mimic = (Enemy)Prefab("chestmonster01", typeof(Enemy)).GetComponent(typeof(Enemy));
         mimic.enemyName = "chestmonster01";
         mimic.doesAttack = mimic.canBeAttacked = true;
         mimic.attackDamage = 1;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, mimic.gameObject);
         CryptmasterScript spring = Script(cm, "mimic01", 0f);
         spring.allEventSteps.Add(Talk("spring", "cmmimic01", "", "spawnmimic"));
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
@@ -160,7 +157,7 @@ public static partial class Scenes
         lich.attackDamage = 1;
         lich.UsesMurderWord = true;
         lich.allMurderWords.Add("mute");
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { lich.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, lich.gameObject);
         _gm.spellLetterPrefab.GetComponent<SpellLetter>().baseScale = Vector3.one;
         _tomb.startNode.rightWall = null;
         for (int x = 1; x <= 2; x++)
@@ -182,7 +179,7 @@ public static partial class Scenes
         SwarmMesh part = (SwarmMesh)Prefab("SWARMPART", typeof(SwarmMesh)).GetComponent(typeof(SwarmMesh));
         part.myText = (TextMeshPro)Child(part.gameObject, "swarmLetter", typeof(TextMeshPro));
         swarm.mySwarmPartPrefab = part.gameObject;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { swarm.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, swarm.gameObject);
         _tomb.allLevelNodes.Find(_n => _n.xPos == 1).upWall = null;
         LevelNode nest = Room(_tomb, 1, 1, "wall", null, "wall", "wall");
         nest.enemyName = nest.enemyDisplayName = "swarm";
@@ -198,7 +195,7 @@ public static partial class Scenes
         crab.myCrabLanguage.myAudioSource = crab.myCrabLanguage.gameObject.AddComponent<AudioSource>();
         crab.myCrabLanguage.myWordPool = "crabword";
         crab.myCrabLanguage.timerDelay = 0.3f;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { crab.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, crab.gameObject);
         MiniGameManager mini = _gm.GetComponentInChildren<MiniGameManager>();
         mini.crabAPool = "crabAPool";
         mini.crabBPool = "crabBPool";

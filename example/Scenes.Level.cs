@@ -44,9 +44,7 @@ public static partial class Scenes
         ((TextMeshPro)Child(doorMesh, "doorText", typeof(TextMeshPro))).text = "DOOR";
         door.allSubDoorObjs.Add(new Blockers.SubText { doorMesh = doorMesh, disabledDoorOffset = new Vector3(0f, -100f, 0f) });
         cm.allBlockers = new[] { door.gameObject };
-        CollectionContainer chest = (CollectionContainer)Prefab("chest", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
-        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
-        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        CollectionContainer chest = Chest("chest");
         chest.allShowObjs.Add(Child(chest.gameObject, "opened", typeof(TextMeshPro)).gameObject);
         chest.allShowObjs[0].GetComponent<TextMeshPro>().text = "CHEST (OPEN)";
         chest.allShowObjs[0].SetActive(false);
@@ -119,10 +117,7 @@ public static partial class Scenes
         _gm.saveManagerPrefab.GetComponent<SaveManager>().allVoiceProfiles.Add(voice);
         _gm.GetComponentInChildren<EditManager>().myClickablePrefab = Prefab("CLICKABLE", typeof(EditorClicakble));
         face.isCharacter = true;
-        for (int i = 0; i < 15; i++)
-        {
-            face.allRigBones.Add(Child(face.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(face);
         cm.allFaceRigs.Add(face);
         _gm.allEmoteEvents.Add(new GameManager.EmoteEvent { eventName = "shiver", percentChance = 10, allEventSteps = { "print/THE PARTY SHIVERS" } });
         _gm.myCameraObj = new GameObject("CAMERA_RIG");
@@ -151,6 +146,24 @@ public static partial class Scenes
         _gm.GetComponentInChildren<MenuManager>().breadCrumbPrefab = Prefab("BREADCRUMB", typeof(UnityEngine.UI.Image));
         _gm.GetComponentInChildren<MenuManager>().minimapSubRotMatch = new List<string> { "left", "right", "down", "up" };
         _gm.GetComponentInChildren<TestBot>().startLevel = level.levelName;
+    }
+
+    // A chest: a container whose closed look hides when it opens.
+    static CollectionContainer Chest(string _name)
+    {
+        CollectionContainer chest = (CollectionContainer)Prefab(_name, typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
+        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
+        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        return chest;
+    }
+
+    // A face rig's fifteen bones.
+    static void Bones(FaceRig _rig)
+    {
+        for (int i = 0; i < 15; i++)
+        {
+            _rig.allRigBones.Add(Child(_rig.gameObject, "bone" + i, typeof(Transform)).gameObject);
+        }
     }
 
     static GameObject Node(MapPiece _room, string _name, float _x, float _z)

@@ -58,7 +58,7 @@ public static partial class Scenes
         BoxCollider water = pond.myWater.gameObject.AddComponent<BoxCollider>();
         water.size = new Vector3(10f, 20f, 10f);
         water.isTrigger = true;
-        _cm.allMapPiecePrefabs = new List<GameObject>(_cm.allMapPiecePrefabs) { pond.gameObject }.ToArray();
+        _cm.allMapPiecePrefabs = Appended(_cm.allMapPiecePrefabs, pond.gameObject);
         FishController trout = (FishController)Prefab("trout", typeof(FishController)).GetComponent(typeof(FishController));
         trout.myName = trout.myDetectionName = "trout";
         trout.myMesh = Child(trout.gameObject, "MESH", typeof(Transform)).gameObject;
@@ -113,7 +113,7 @@ public static partial class Scenes
         wall.myBugContainer = (BugCollectionContainer)Child(wall.gameObject, "BUGS", typeof(BugCollectionContainer));
         wall.myBugContainer.backingObject = wall.myBugContainer.gameObject;
         wall.myBugContainer.allWallNodes.Add(new BugCollectionContainer.WallTextNodes { nodePosition = Child(wall.myBugContainer.gameObject, "NODE", typeof(Transform)).gameObject });
-        _cm.allWallPrefabs = new List<GameObject>(_cm.allWallPrefabs) { wall.gameObject }.ToArray();
+        _cm.allWallPrefabs = Appended(_cm.allWallPrefabs, wall.gameObject);
         FoodObject beetle = (FoodObject)Prefab("beetle", typeof(FoodObject)).GetComponent(typeof(FoodObject));
         beetle.foodName = beetle.foodDetectionName = "beetle";
         beetle.myRigid = beetle.gameObject.AddComponent<Rigidbody>();
@@ -163,10 +163,7 @@ public static partial class Scenes
         rig.rigName = "lock01";
         rig.voiceProfile = "cryptmaster";
         rig.doesSupportTumbling = true;
-        for (int i = 0; i < 15; i++)
-        {
-            rig.allRigBones.Add(Child(rig.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(rig);
         for (int i = 0; i < 4; i++)
         {
             Tumbler tumbler = (Tumbler)Child(rig.gameObject, "TUMBLER" + i, typeof(Tumbler));

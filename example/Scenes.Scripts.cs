@@ -141,7 +141,7 @@ public static partial class Scenes
         boulder.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         boulder.allEventSteps.AddRange(new[] { "print/THE BOULDER HITS THE PARTY", "pushbackward" });
         container.myBoulder = boulder;
-        _cm.allContainers = _cm.allContainers.Append(container.gameObject).ToArray();
+        _cm.allContainers = Appended(_cm.allContainers, container.gameObject);
         LevelFile level = _cm.allLoadableLevels[0];
         LevelNode node = Room(level, 1, 5, "wall", "wall", "wall", "wall");
         node.containerPrefabName = "boulder";
@@ -172,10 +172,7 @@ public static partial class Scenes
         FaceRig king = (FaceRig)Prefab("hornedking01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         king.rigName = "hornedking01";
         king.voiceProfile = "cryptmaster";
-        for (int i = 0; i < 15; i++)
-        {
-            king.allRigBones.Add(Child(king.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(king);
         _cm.allFaceRigs.Add(king);
         CryptmasterScript ending = Script(_cm, "ending");
         ending.doesSpawnCryptMaster = true;

@@ -309,6 +309,12 @@ public static partial class Scenes
         return Child(myPrefabs, _name, _type).gameObject;
     }
 
+    // The array with one more at its end.
+    static GameObject[] Appended(GameObject[] _all, GameObject _one)
+    {
+        return _all.Append(_one).ToArray();
+    }
+
     static TextMeshProUGUI Text(string _name)
     {
         return new GameObject(_name).AddComponent<TextMeshProUGUI>();
