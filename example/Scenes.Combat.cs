@@ -121,8 +121,7 @@ public static partial class Scenes
         node.activeWord = "open";
         node.eventStrings.Add("upskilllevel/1");
         node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
-        node.startCryptScriptsEditorNames.Add(spring.name);
-        node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        TileScript(node, spring.name);
     }
 
     // THE COMPANION: JOAN's third skill "corgi" (summoncorgi01) makes the corgi the party's companion, a trap laid at the party that follows

@@ -91,8 +91,7 @@ public static partial class Scenes
         guess.allEventSteps.Add(win);
         guess.allEventSteps.Add(Talk("fail", "cmfail01", ""));
         LevelNode chest = cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.containerPrefabName == "chest");
-        chest.startCryptScriptsEditorNames.Add(guess.name);
-        chest.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        TileScript(chest, guess.name);
         CounterToken counter = (CounterToken)Prefab("COUNTERTOKEN", typeof(CounterToken)).GetComponent(typeof(CounterToken));
         TextMeshPro mark = (TextMeshPro)Child(counter.gameObject, "counterToken", typeof(TextMeshPro));
         mark.text = "O";
