@@ -10,6 +10,15 @@ public static partial class Scenes
     // 'D' a closed door on its north side, 'L' a tile whose events open that door and make a save point, 'C' a chest to the west (typing its active word opens it),
     // 'N' a gravekeeper (an NPC), 'M' a skeleton (an enemy), ' ' no room. Walls close every open side; the start's walls bear the
     // level's name; water drips on the event tile.
+    // Other builders add events to these tiles, rooms with their own walls, and open sides: only the sides they name open. The whole crypt:
+    //   " O    "  (y = 5)   'O' the boulder's closed room (scripts)
+    //   " M    "  (y = 4)
+    //   "X.NR  "  (y = 3)   'X' the chest monster's room, 'L' opens north to it (combat)
+    //   "LD .UV"  (y = 2)
+    //   "CE..K "  (y = 1)   'E' opens east to the minigames' rooms (x 2..5, y 0..3)
+    //   "BS T  "  (y = 0)   'B' the bug tile, the start opens west to it; south of it (open) the shore 'F' and the pond 'P'
+    //   "F     "  (y = -1)
+    //   "P     "  (y = -2)
     static readonly string[] CRYPT =
     {
         " M ",

@@ -11,7 +11,7 @@ public static partial class Scenes
     //   "   R  "  (y = 3)
     //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
-    //   "BS  T"  (y = 0)   'B' (west of the start): the bug wall and the Marco Polo question
+    //   "BS T "  (y = 0)   'B' (west of the start): the bug wall
     //   "F    "  (y = -1)  'F' (south of the bug tile, whose south side opens): the shore, with the pond 'P' south of it at (0,-2)
     static partial void BuildMinigames(GameManager _gm)
     {
@@ -232,7 +232,7 @@ public static partial class Scenes
         return text;
     }
 
-    // The tile runs the script on entering.
+    // The tile's Cryptmaster script, with its flags (a plain tile runs it on entering).
     static void TileScript(LevelNode _node, string _script)
     {
         _node.startCryptScriptsEditorNames.Add(_script);
