@@ -1,7 +1,6 @@
 // The main scene's combat parts: the skeleton's inspector values, the battle UI (hourglass, the enemy's name letters, its damage),
 // the battle music, the party members' name letters (their health), the loot pick after a kill, and the "all dead" script of a game over;
 // and the tomb's special enemies (a boss behind a murder word, a swarm, a crab that speaks in binary).
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -66,7 +65,7 @@ public static partial class Scenes
 
         // GAME OVER: the Cryptmaster's "all dead" script, whose game over event reloads at the save point.
         CryptmasterScript dead = (CryptmasterScript)Prefab("alldead01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        dead.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "dead", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE PARTY HAS FALLEN", "gameover" } });
+        dead.allEventSteps.Add(Talk("dead", "cmwake01", "", "print/THE PARTY HAS FALLEN", "gameover"));
         _gm.allDeadScripts.Add(dead);
         BuildWorldSkills(_gm);
     }
@@ -104,19 +103,16 @@ public static partial class Scenes
 
         // THE CHEST MONSTER: opening the chest ("open") runs its script, whose "spawnmimic" event makes the chest a fighting chest monster;
         // its name (the language file's name list) ends in an armour letter '?', which a skill's hit does not break but regrows.
-        CollectionContainer chest = (CollectionContainer)Prefab("chest01", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
-        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
-        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
-        cm.allContainers = new List<GameObject>(cm.allContainers) { chest.gameObject }.ToArray();
+        CollectionContainer chest = Chest("chest01");
+        cm.allContainers = Appended(cm.allContainers, chest.gameObject);
         Enemy mimic = (Enemy)Prefab("chestmonster01", typeof(Enemy)).GetComponent(typeof(Enemy));
         mimic.enemyName = "chestmonster01";
         mimic.doesAttack = mimic.canBeAttacked = true;
         mimic.attackDamage = 1;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { mimic.gameObject }.ToArray();
-        CryptmasterScript spring = (CryptmasterScript)Prefab("mimic01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        spring.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "spring", isTalking = true, clipName = "cmmimic01", closeOnAudioEnd = true, eventStrings = { "spawnmimic" } });
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, mimic.gameObject);
+        CryptmasterScript spring = Script(cm, "mimic01", 0f);
+        spring.allEventSteps.Add(Talk("spring", "cmmimic01", "", "spawnmimic"));
         _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
-        cm.allCryptScripts.Add(spring);
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         crypt.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 2).upWall = null;
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");
@@ -125,8 +121,7 @@ public static partial class Scenes
         node.activeWord = "open";
         node.eventStrings.Add("upskilllevel/1");
         node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
-        node.startCryptScriptsEditorNames.Add(spring.name);
-        node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        TileScript(node, spring.name);
     }
 
     // THE COMPANION: JOAN's third skill "corgi" (summoncorgi01) makes the corgi the party's companion, a trap laid at the party that follows
@@ -161,7 +156,7 @@ public static partial class Scenes
         lich.attackDamage = 1;
         lich.UsesMurderWord = true;
         lich.allMurderWords.Add("mute");
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { lich.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, lich.gameObject);
         _gm.spellLetterPrefab.GetComponent<SpellLetter>().baseScale = Vector3.one;
         _tomb.startNode.rightWall = null;
         for (int x = 1; x <= 2; x++)
@@ -183,7 +178,7 @@ public static partial class Scenes
         SwarmMesh part = (SwarmMesh)Prefab("SWARMPART", typeof(SwarmMesh)).GetComponent(typeof(SwarmMesh));
         part.myText = (TextMeshPro)Child(part.gameObject, "swarmLetter", typeof(TextMeshPro));
         swarm.mySwarmPartPrefab = part.gameObject;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { swarm.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, swarm.gameObject);
         _tomb.allLevelNodes.Find(_n => _n.xPos == 1).upWall = null;
         LevelNode nest = Room(_tomb, 1, 1, "wall", null, "wall", "wall");
         nest.enemyName = nest.enemyDisplayName = "swarm";
@@ -199,7 +194,7 @@ public static partial class Scenes
         crab.myCrabLanguage.myAudioSource = crab.myCrabLanguage.gameObject.AddComponent<AudioSource>();
         crab.myCrabLanguage.myWordPool = "crabword";
         crab.myCrabLanguage.timerDelay = 0.3f;
-        cm.allEnemyPrefabs = new List<GameObject>(cm.allEnemyPrefabs) { crab.gameObject }.ToArray();
+        cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, crab.gameObject);
         MiniGameManager mini = _gm.GetComponentInChildren<MiniGameManager>();
         mini.crabAPool = "crabAPool";
         mini.crabBPool = "crabBPool";

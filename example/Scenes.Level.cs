@@ -10,6 +10,15 @@ public static partial class Scenes
     // 'D' a closed door on its north side, 'L' a tile whose events open that door and make a save point, 'C' a chest to the west (typing its active word opens it),
     // 'N' a gravekeeper (an NPC), 'M' a skeleton (an enemy), ' ' no room. Walls close every open side; the start's walls bear the
     // level's name; water drips on the event tile.
+    // Other builders add events to these tiles, rooms with their own walls, and open sides: only the sides they name open. The whole crypt:
+    //   " O    "  (y = 5)   'O' the boulder's closed room (scripts)
+    //   " M    "  (y = 4)
+    //   "X.NR  "  (y = 3)   'X' the chest monster's room, 'L' opens north to it (combat)
+    //   "LD .UV"  (y = 2)
+    //   "CE..K "  (y = 1)   'E' opens east to the minigames' rooms (x 2..5, y 0..3)
+    //   "BS T  "  (y = 0)   'B' the bug tile, the start opens west to it; south of it (open) the shore 'F' and the pond 'P'
+    //   "F     "  (y = -1)
+    //   "P     "  (y = -2)
     static readonly string[] CRYPT =
     {
         " M ",
@@ -44,9 +53,7 @@ public static partial class Scenes
         ((TextMeshPro)Child(doorMesh, "doorText", typeof(TextMeshPro))).text = "DOOR";
         door.allSubDoorObjs.Add(new Blockers.SubText { doorMesh = doorMesh, disabledDoorOffset = new Vector3(0f, -100f, 0f) });
         cm.allBlockers = new[] { door.gameObject };
-        CollectionContainer chest = (CollectionContainer)Prefab("chest", typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
-        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
-        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        CollectionContainer chest = Chest("chest");
         chest.allShowObjs.Add(Child(chest.gameObject, "opened", typeof(TextMeshPro)).gameObject);
         chest.allShowObjs[0].GetComponent<TextMeshPro>().text = "CHEST (OPEN)";
         chest.allShowObjs[0].SetActive(false);
@@ -68,14 +75,8 @@ public static partial class Scenes
             for (int x = 0; x < CRYPT[y].Length; x++)
             {
                 if (CRYPT[y][x] == ' ') continue;
-                LevelNode node = (LevelNode)Child(level.gameObject, "node" + x + "-" + (CRYPT.Length - 1 - y), typeof(LevelNode));
-                node.xPos = x;
-                node.yPos = CRYPT.Length - 1 - y;
-                node.overrideMapName = "room";
-                node.upWall = Open(x, y - 1) ? null : "wall";
-                node.downWall = Open(x, y + 1) ? null : "wall";
-                node.leftWall = Open(x - 1, y) ? null : "wall";
-                node.rightWall = Open(x + 1, y) ? null : "wall";
+                LevelNode node = Room(level, x, CRYPT.Length - 1 - y, Open(x, y - 1) ? null : "wall", Open(x, y + 1) ? null : "wall",
+                    Open(x - 1, y) ? null : "wall", Open(x + 1, y) ? null : "wall");
                 if (CRYPT[y][x] == 'S')
                 {
                     level.startNode = node;
@@ -110,13 +111,10 @@ public static partial class Scenes
                     node.activeWord = "open";
                     node.allActiveWordFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
                 }
-                level.allLevelNodes.Add(node);
             }
         }
         cm.allLoadableLevels.Add(level);
-        CryptmasterScript wake = (CryptmasterScript)Prefab("cryptstart", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        wake.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "wake", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER STIRS" } });
-        cm.allCryptScripts.Add(wake);
+        Script(cm, "cryptstart", 0f).allEventSteps.Add(Talk("wake", "cmwake01", "", "print/THE CRYPTMASTER STIRS"));
         level.myStartCryptScript = "cryptstart";
         FaceRig face = (FaceRig)Prefab("cryptmaster01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         face.rigName = "cryptmaster01";
@@ -128,10 +126,7 @@ public static partial class Scenes
         _gm.saveManagerPrefab.GetComponent<SaveManager>().allVoiceProfiles.Add(voice);
         _gm.GetComponentInChildren<EditManager>().myClickablePrefab = Prefab("CLICKABLE", typeof(EditorClicakble));
         face.isCharacter = true;
-        for (int i = 0; i < 15; i++)
-        {
-            face.allRigBones.Add(Child(face.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(face);
         cm.allFaceRigs.Add(face);
         _gm.allEmoteEvents.Add(new GameManager.EmoteEvent { eventName = "shiver", percentChance = 10, allEventSteps = { "print/THE PARTY SHIVERS" } });
         _gm.myCameraObj = new GameObject("CAMERA_RIG");
@@ -160,6 +155,24 @@ public static partial class Scenes
         _gm.GetComponentInChildren<MenuManager>().breadCrumbPrefab = Prefab("BREADCRUMB", typeof(UnityEngine.UI.Image));
         _gm.GetComponentInChildren<MenuManager>().minimapSubRotMatch = new List<string> { "left", "right", "down", "up" };
         _gm.GetComponentInChildren<TestBot>().startLevel = level.levelName;
+    }
+
+    // A chest: a container whose closed look hides when it opens.
+    static CollectionContainer Chest(string _name)
+    {
+        CollectionContainer chest = (CollectionContainer)Prefab(_name, typeof(CollectionContainer)).GetComponent(typeof(CollectionContainer));
+        chest.allHideObjs.Add(Child(chest.gameObject, "closed", typeof(TextMeshPro)).gameObject);
+        chest.allHideObjs[0].GetComponent<TextMeshPro>().text = "CHEST (CLOSED)";
+        return chest;
+    }
+
+    // A face rig's fifteen bones.
+    static void Bones(FaceRig _rig)
+    {
+        for (int i = 0; i < 15; i++)
+        {
+            _rig.allRigBones.Add(Child(_rig.gameObject, "bone" + i, typeof(Transform)).gameObject);
+        }
     }
 
     static GameObject Node(MapPiece _room, string _name, float _x, float _z)

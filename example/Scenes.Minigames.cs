@@ -11,7 +11,7 @@ public static partial class Scenes
     //   "   R  "  (y = 3)
     //   "   .UV"  (y = 2)
     //   " E..K"  (y = 1)
-    //   "BS  T"  (y = 0)   'B' (west of the start): the bug wall and the Marco Polo question
+    //   "BS T "  (y = 0)   'B' (west of the start): the bug wall
     //   "F    "  (y = -1)  'F' (south of the bug tile, whose south side opens): the shore, with the pond 'P' south of it at (0,-2)
     static partial void BuildMinigames(GameManager _gm)
     {
@@ -21,16 +21,16 @@ public static partial class Scenes
         level.allLevelNodes.Find(_n => _n.xPos == 1 && _n.yPos == 1).rightWall = null;
         Room(level, 2, 1, "wall", "wall", null, null);
         Room(level, 3, 1, null, null, null, null);
-        Script(Room(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
+        TileScript(Room(level, 3, 0, null, "wall", "wall", "wall"), "tumblerlock");
         LevelNode cards = Room(level, 4, 1, "wall", "wall", null, "wall");
         cards.eventStrings.Add("cardcompetitionoff");
-        Script(cards, "cardgame");
+        TileScript(cards, "cardgame");
         BuildCards(_gm, cm, mini);
         BuildTumbler(cm);
         Room(level, 3, 2, null, null, "wall", null);
         Room(level, 4, 2, "wall", "wall", null, null).eventStrings.Add("startclimbing");
         Room(level, 5, 2, "wall", "wall", null, "wall").eventStrings.Add("endclimbing");
-        Script(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
+        TileScript(Room(level, 3, 3, "wall", null, "wall", "wall"), "rapbattle");
         BuildRap(_gm, cm, mini);
         BuildBugs(_gm, cm, level);
         BuildFishing(_gm, cm, mini, level);
@@ -58,7 +58,7 @@ public static partial class Scenes
         BoxCollider water = pond.myWater.gameObject.AddComponent<BoxCollider>();
         water.size = new Vector3(10f, 20f, 10f);
         water.isTrigger = true;
-        _cm.allMapPiecePrefabs = new List<GameObject>(_cm.allMapPiecePrefabs) { pond.gameObject }.ToArray();
+        _cm.allMapPiecePrefabs = Appended(_cm.allMapPiecePrefabs, pond.gameObject);
         FishController trout = (FishController)Prefab("trout", typeof(FishController)).GetComponent(typeof(FishController));
         trout.myName = trout.myDetectionName = "trout";
         trout.myMesh = Child(trout.gameObject, "MESH", typeof(Transform)).gameObject;
@@ -91,9 +91,8 @@ public static partial class Scenes
             node.eventStrings.Add("marcopolo");
             node.doesHaveLight = node.startCryptScriptsEditorNames.Count > 0 || node.overrideMapName == "pond";
         }
-        CryptmasterScript script = (CryptmasterScript)Prefab("marcopolowin", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "found", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/POLO IS FOUND" } });
-        _cm.allCryptScripts.Add(script);
+        CryptmasterScript script = Script(_cm, "marcopolowin", 0f);
+        script.allEventSteps.Add(Talk("found", "cmwake01", "", "print/POLO IS FOUND"));
         _mini.marcoPoloWinScript = script;
     }
 
@@ -114,7 +113,7 @@ public static partial class Scenes
         wall.myBugContainer = (BugCollectionContainer)Child(wall.gameObject, "BUGS", typeof(BugCollectionContainer));
         wall.myBugContainer.backingObject = wall.myBugContainer.gameObject;
         wall.myBugContainer.allWallNodes.Add(new BugCollectionContainer.WallTextNodes { nodePosition = Child(wall.myBugContainer.gameObject, "NODE", typeof(Transform)).gameObject });
-        _cm.allWallPrefabs = new List<GameObject>(_cm.allWallPrefabs) { wall.gameObject }.ToArray();
+        _cm.allWallPrefabs = Appended(_cm.allWallPrefabs, wall.gameObject);
         FoodObject beetle = (FoodObject)Prefab("beetle", typeof(FoodObject)).GetComponent(typeof(FoodObject));
         beetle.foodName = beetle.foodDetectionName = "beetle";
         beetle.myRigid = beetle.gameObject.AddComponent<Rigidbody>();
@@ -136,13 +135,12 @@ public static partial class Scenes
         {
             save.engSpeachAudio.Add(new AudioClip { name = clip, length = 1f });
         }
-        CryptmasterScript script = (CryptmasterScript)Prefab("rapbattle", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "rapbattle", 0f);
         script.currentRig = "cryptmaster01";
         script.doesSpawnCryptMaster = true;
         script.progressSucessStep = "rapped";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rapped", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CRYPTMASTER BOWS" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("rapped", "cmwake01", "", "print/THE CRYPTMASTER BOWS"));
         MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", finalClip = "cmrapgroan01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
@@ -152,24 +150,20 @@ public static partial class Scenes
     // TUMBLER: a lock (a face rig that is no character) of four tumblers with four letters each; the word and letters are the language file's [TUMBLER] line.
     static void BuildTumbler(CryptMaster _cm)
     {
-        CryptmasterScript script = (CryptmasterScript)Prefab("tumblerlock", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "tumblerlock", 0f);
         script.currentRig = "lock01";
         script.doesSpawnCryptMaster = true;
         script.tumblerRef = "cryptlock";
         script.progressSucessStep = "opened";
         script.progressFailStep = "jammed";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lock", showTumblerGame = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "opened", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK OPENS" } });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "jammed", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE LOCK HOLDS" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("opened", "cmwake01", "", "print/THE LOCK OPENS"));
+        script.allEventSteps.Add(Talk("jammed", "cmwake01", "", "print/THE LOCK HOLDS"));
         FaceRig rig = (FaceRig)Prefab("lock01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         rig.rigName = "lock01";
         rig.voiceProfile = "cryptmaster";
         rig.doesSupportTumbling = true;
-        for (int i = 0; i < 15; i++)
-        {
-            rig.allRigBones.Add(Child(rig.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(rig);
         for (int i = 0; i < 4; i++)
         {
             Tumbler tumbler = (Tumbler)Child(rig.gameObject, "TUMBLER" + i, typeof(Tumbler));
@@ -185,14 +179,13 @@ public static partial class Scenes
     // CARDS: four monsters spelled from four letters, one opponent (the crypt's own face rig) and the two soul counters.
     static void BuildCards(GameManager _gm, CryptMaster _cm, MiniGameManager _mini)
     {
-        CryptmasterScript script = (CryptmasterScript)Prefab("cardgame", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
+        CryptmasterScript script = Script(_cm, "cardgame", 0f);
         script.doesSpawnCryptMaster = true;
         script.cardsSucessStep = "won";
         script.cardsFailStep = "lost";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "won", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE YOURS" } });
-        script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lost", isTalking = true, clipName = "cmwake01", closeOnAudioEnd = true, eventStrings = { "print/THE CARDS ARE MINE" } });
-        _cm.allCryptScripts.Add(script);
+        script.allEventSteps.Add(Talk("won", "cmwake01", "", "print/THE CARDS ARE YOURS"));
+        script.allEventSteps.Add(Talk("lost", "cmwake01", "", "print/THE CARDS ARE MINE"));
         // Three more monsters after the inventory's two cards; the starting save's hand ([CARDSHAND] in Language_Gameplay) holds four, one for each place on the table.
         foreach (string[] monster in new[] { new[] { "tab", "1", "damage/2" }, new[] { "art", "1", "heal/2" }, new[] { "tar", "2", "damage/1" } })
         {
@@ -239,8 +232,8 @@ public static partial class Scenes
         return text;
     }
 
-    // The tile runs the script on entering.
-    static void Script(LevelNode _node, string _script)
+    // The tile's Cryptmaster script, with its flags (a plain tile runs it on entering).
+    static void TileScript(LevelNode _node, string _script)
     {
         _node.startCryptScriptsEditorNames.Add(_script);
         _node.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });

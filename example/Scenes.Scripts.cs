@@ -91,8 +91,7 @@ public static partial class Scenes
         guess.allEventSteps.Add(win);
         guess.allEventSteps.Add(Talk("fail", "cmfail01", ""));
         LevelNode chest = cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.containerPrefabName == "chest");
-        chest.startCryptScriptsEditorNames.Add(guess.name);
-        chest.allCryptScriptFlags.Add(new LevelNode.saveFlags { allFlags = { "int-null/0/none", "int-null/0/none" } });
+        TileScript(chest, guess.name);
         CounterToken counter = (CounterToken)Prefab("COUNTERTOKEN", typeof(CounterToken)).GetComponent(typeof(CounterToken));
         TextMeshPro mark = (TextMeshPro)Child(counter.gameObject, "counterToken", typeof(TextMeshPro));
         mark.text = "O";
@@ -141,7 +140,7 @@ public static partial class Scenes
         boulder.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         boulder.allEventSteps.AddRange(new[] { "print/THE BOULDER HITS THE PARTY", "pushbackward" });
         container.myBoulder = boulder;
-        _cm.allContainers = _cm.allContainers.Append(container.gameObject).ToArray();
+        _cm.allContainers = Appended(_cm.allContainers, container.gameObject);
         LevelFile level = _cm.allLoadableLevels[0];
         LevelNode node = Room(level, 1, 5, "wall", "wall", "wall", "wall");
         node.containerPrefabName = "boulder";
@@ -172,10 +171,7 @@ public static partial class Scenes
         FaceRig king = (FaceRig)Prefab("hornedking01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         king.rigName = "hornedking01";
         king.voiceProfile = "cryptmaster";
-        for (int i = 0; i < 15; i++)
-        {
-            king.allRigBones.Add(Child(king.gameObject, "bone" + i, typeof(Transform)).gameObject);
-        }
+        Bones(king);
         _cm.allFaceRigs.Add(king);
         CryptmasterScript ending = Script(_cm, "ending");
         ending.doesSpawnCryptMaster = true;
@@ -190,18 +186,19 @@ public static partial class Scenes
         _spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "farewell", allowRepeats = true, allFollowUpSpeaches = { ending } });
     }
 
-    static CryptmasterScript Script(CryptMaster _cm, string _name)
+    // A Cryptmaster script, registered with the Cryptmaster; its visuals fade and scale in at the given speed.
+    static CryptmasterScript Script(CryptMaster _cm, string _name, float _speed = 1f)
     {
         CryptmasterScript script = (CryptmasterScript)Prefab(_name, typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        script.fadeInSpeed = 1f;
-        script.scaleSpeed = 1f;
+        script.fadeInSpeed = _speed;
+        script.scaleSpeed = _speed;
         _cm.allCryptScripts.Add(script);
         return script;
     }
 
-    // A talk step: plays its clip, then goes on to the next step, or ends the script when there is none.
-    static CryptmasterScript.EventStep Talk(string _name, string _clip, string _next)
+    // A talk step: runs its events and plays its clip, then goes on to the next step, or ends the script when there is none.
+    static CryptmasterScript.EventStep Talk(string _name, string _clip, string _next, params string[] _events)
     {
-        return new CryptmasterScript.EventStep { stepName = _name, isTalking = true, clipName = _clip, nextStep = _next, advanceOnAudioEnd = _next != "", closeOnAudioEnd = _next == "" };
+        return new CryptmasterScript.EventStep { stepName = _name, isTalking = true, clipName = _clip, nextStep = _next, advanceOnAudioEnd = _next != "", closeOnAudioEnd = _next == "", eventStrings = _events.ToList() };
     }
 }
