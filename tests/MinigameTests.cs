@@ -136,7 +136,7 @@ public class MinigameTests : GameTest
     }
 }
 
-// The minigames met in the crypt's own rooms: the bug wall and Marco Polo's question on the tile west of the start, (0,0).
+// The minigames met in the crypt's own rooms: the bug wall on the tile west of the start, (0,0), and Marco Polo, asked in every room.
 public class FoodTests : GameTest
 {
     readonly GameManager myGame;
