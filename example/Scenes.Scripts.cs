@@ -145,6 +145,7 @@ public static partial class Scenes
         LevelNode node = Room(level, 1, 5, "wall", "wall", "wall", "wall");
         node.containerPrefabName = "boulder";
         node.containerDirection = 1;
+        node.blockPlayerMovement = true;
         _gm.PartyControllerObj.tag = "Player";
         _gm.PartyControllerObj.AddComponent<SphereCollider>().radius = 2f;
         CryptmasterScript rumble = Script(_cm, "rumble");
