@@ -41,9 +41,8 @@ public static partial class Scenes
         riddle.allEventSteps.Add(answer);
         riddle.allEventSteps.Add(Talk("no", "cmno01", "answer"));
         riddle.allEventSteps.Add(Talk("huh", "cmhuh01", "answer"));
-        CryptmasterScript.EventStep yes = Talk("yes", "cmyes01", "");
-        yes.eventStrings.AddRange(new[] { "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone", "emote/joro/0/gasp", "createsavepoint" });
-        riddle.allEventSteps.Add(yes);
+        riddle.allEventSteps.Add(Talk("yes", "cmyes01", "", "addsouls/3", "orbon", "addext-flag/riddlesolved/1/true/Y", "settooltipstate/riddle", "giftitem/bone",
+            "emote/joro/0/gasp", "createsavepoint"));
 
         // FREE TALK: a greeting starts the riddle; a swear word costs a soul into the swear jar and gets a reply; an unknown word entered twice
         // gets the repeat answer.
@@ -83,12 +82,8 @@ public static partial class Scenes
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "fail", typeableString = { "itemnamefail" } });
         ask.typeableStrings.Add(new CryptmasterScript.TypeOptions { warpStepName = "wrong", typeableString = { "null" } });
         guess.allEventSteps.Add(ask);
-        CryptmasterScript.EventStep wrong = Talk("wrong", "cmwrong01", "guess");
-        wrong.eventStrings.Add("addriddlehint");
-        guess.allEventSteps.Add(wrong);
-        CryptmasterScript.EventStep win = Talk("win", "cmwin01", "");
-        win.eventStrings.Add("addsouls/10");
-        guess.allEventSteps.Add(win);
+        guess.allEventSteps.Add(Talk("wrong", "cmwrong01", "guess", "addriddlehint"));
+        guess.allEventSteps.Add(Talk("win", "cmwin01", "", "addsouls/10"));
         guess.allEventSteps.Add(Talk("fail", "cmfail01", ""));
         LevelNode chest = cm.allLoadableLevels[0].allLevelNodes.Find(_n => _n.containerPrefabName == "chest");
         TileScript(chest, guess.name);
@@ -150,9 +145,7 @@ public static partial class Scenes
         _gm.PartyControllerObj.AddComponent<SphereCollider>().radius = 2f;
         CryptmasterScript rumble = Script(_cm, "rumble");
         rumble.doesSpawnCryptMaster = true;
-        CryptmasterScript.EventStep run = Talk("run", "cmrumble01", "");
-        run.eventStrings.Add("activateboulder/1/5");
-        rumble.allEventSteps.Add(run);
+        rumble.allEventSteps.Add(Talk("run", "cmrumble01", "", "activateboulder/1/5"));
         _spells.allResponses.Add(new SpellManager.CryptMasterResponses { groupName = "rumble", allowRepeats = true, allFollowUpSpeaches = { rumble } });
     }
 
