@@ -65,7 +65,7 @@ public static partial class Scenes
 
         // GAME OVER: the Cryptmaster's "all dead" script, whose game over event reloads at the save point.
         CryptmasterScript dead = (CryptmasterScript)Prefab("alldead01", typeof(CryptmasterScript)).GetComponent(typeof(CryptmasterScript));
-        dead.allEventSteps.Add(Talk("dead", "cmwake01", "", "print/THE PARTY HAS FALLEN", "gameover"));
+        dead.allEventSteps.Add(Talk("dead", "cmdead01", "", "print/THE PARTY HAS FALLEN", "gameover"));
         _gm.allDeadScripts.Add(dead);
         BuildWorldSkills(_gm);
     }

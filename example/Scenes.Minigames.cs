@@ -92,7 +92,7 @@ public static partial class Scenes
             node.doesHaveLight = node.startCryptScriptsEditorNames.Count > 0 || node.overrideMapName == "pond";
         }
         CryptmasterScript script = Script(_cm, "marcopolowin", 0f);
-        script.allEventSteps.Add(Talk("found", "cmwake01", "", "print/POLO IS FOUND"));
+        script.allEventSteps.Add(Talk("found", "cmfound01", "", "print/POLO IS FOUND"));
         _mini.marcoPoloWinScript = script;
     }
 
@@ -140,7 +140,7 @@ public static partial class Scenes
         script.doesSpawnCryptMaster = true;
         script.progressSucessStep = "rapped";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "rap", showRapBattle = true });
-        script.allEventSteps.Add(Talk("rapped", "cmwake01", "", "print/THE CRYPTMASTER BOWS"));
+        script.allEventSteps.Add(Talk("rapped", "cmrapped01", "", "print/THE CRYPTMASTER BOWS"));
         MiniGameManager.RapList line = new MiniGameManager.RapList { clipNameStart = "cmrapline01", clipNameStartFinal = "bone", clipNameEndPool = "rapEndPool", nullClipName = "cmrapagain01", rapEndGuessClip = "cmrapguess01", startRhymeWord = "bone", middleRhymeWord = "stone", endRhymeWord = "alone", rapLineLength = 1 };
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "cmrapgood01", finalClip = "cmrapgroan01", rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "groan" } } });
         line.allRhymingWords.Add(new MiniGameManager.RhymingWord { followUpClip = "rapFailPool", doesFail = true, rhymeWords = { new MiniGameManager.RhymingWordStat { rhymeWord = "bone" } } });
@@ -157,8 +157,8 @@ public static partial class Scenes
         script.progressSucessStep = "opened";
         script.progressFailStep = "jammed";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "lock", showTumblerGame = true });
-        script.allEventSteps.Add(Talk("opened", "cmwake01", "", "print/THE LOCK OPENS"));
-        script.allEventSteps.Add(Talk("jammed", "cmwake01", "", "print/THE LOCK HOLDS"));
+        script.allEventSteps.Add(Talk("opened", "cmopened01", "", "print/THE LOCK OPENS"));
+        script.allEventSteps.Add(Talk("jammed", "cmjammed01", "", "print/THE LOCK HOLDS"));
         FaceRig rig = (FaceRig)Prefab("lock01", typeof(FaceRig)).GetComponent(typeof(FaceRig));
         rig.rigName = "lock01";
         rig.voiceProfile = "cryptmaster";
@@ -184,8 +184,8 @@ public static partial class Scenes
         script.cardsSucessStep = "won";
         script.cardsFailStep = "lost";
         script.allEventSteps.Add(new CryptmasterScript.EventStep { stepName = "deal", showCardGame = true });
-        script.allEventSteps.Add(Talk("won", "cmwake01", "", "print/THE CARDS ARE YOURS"));
-        script.allEventSteps.Add(Talk("lost", "cmwake01", "", "print/THE CARDS ARE MINE"));
+        script.allEventSteps.Add(Talk("won", "cmwon01", "", "print/THE CARDS ARE YOURS"));
+        script.allEventSteps.Add(Talk("lost", "cmlost01", "", "print/THE CARDS ARE MINE"));
         // Three more monsters after the inventory's two cards; the starting save's hand ([CARDSHAND] in Language_Gameplay) holds four, one for each place on the table.
         foreach (string[] monster in new[] { new[] { "tab", "1", "damage/2" }, new[] { "art", "1", "heal/2" }, new[] { "tar", "2", "damage/1" } })
         {

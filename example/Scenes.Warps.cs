@@ -45,7 +45,8 @@ public static partial class Scenes
         inventory.allInventoryScroll.Add(new Inventory.InventoryScroll { inventoryScrollName = "warps", inventoryDisplayName = "WARPS", myMessageCounter = counter });
 
         // MACRO MAP: one map with a node per location; the names of revealed locations and the "here" arrow scale with the container.
-        // The colour profiles tint the world and the UI: none, warm, cold.
+        // The colour profiles tint the world and the UI: none, warm, cold. Colour option 1 blends a node's own profile into the map's base
+        // ("default"): the crypt keeps the base, the tomb is warm.
         foreach ((string profile, Color tint) in new[] { ("default", Color.white), ("warm", new Color(1f, 0.9f, 0.8f)), ("cold", new Color(0.8f, 0.9f, 1f)) })
         {
             _gm.allColorProfiles.Add(new GameManager.ColorProfile { profileName = profile, uiBaseColor = tint, enviroColor = tint, activeObjectColor = tint });
@@ -60,7 +61,7 @@ public static partial class Scenes
         {
             GameObject spot = MapText(macro.gameObject, "macro_" + location, location.ToUpper());
             spot.transform.localPosition = new Vector3(macro.allMacroNodes.Count, 0f, 0f);
-            macro.allMacroNodes.Add(new MacroMapContainer.MacroNodes { macroNodeObj = spot, allMapNames = { location } });
+            macro.allMacroNodes.Add(new MacroMapContainer.MacroNodes { macroNodeObj = spot, allMapNames = { location }, myColorProfile = location == "tomb" ? "warm" : "default", colorProfileBlendAmount = 1f });
             macro.allTextNodes.Add(new MacroMapContainer.TextNodes { myHideObject = spot, myText = spot.GetComponent<TextMeshPro>(), locationName = location, staticName = location.ToUpper() });
         }
         world.allMacroMaps.Add(macro.gameObject);

@@ -66,6 +66,7 @@ public class MinigameTests : GameTest
         Type("<esc>", "<wait 120>");
         Assert.False(myMini.isCarding);
         Assert.Contains("THE CARDS ARE MINE", allLog);
+        Assert.Contains("subtitle: YOU LOSE THE CARDS. THEY ARE MINE.", GameStart.Screen());
         Assert.DoesNotContain("THE CARDS ARE YOURS", allLog);
     }
 

@@ -23,7 +23,7 @@ public class OptionsTests : GameTest
         GameOption resolution = Object.FindObjectOfType<MenuManager>().ReturnGameOption("[RESOLUTION]");
         Assert.Equal(UnityEngine.Screen.width + "x" + UnityEngine.Screen.height, resolution.mySlider.allTranslatedOptions[resolution.currentlySelectedOption]);
         Type("<down>", "<wait 40>", "<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>");
-        Type("<down>", "<wait 40>", "<right>", "<wait 40>", "<right>", "<wait 40>", "<esc>", "<wait 60>");
+        Type("<down>", "<wait 40>", "<right>", "<wait 40>", "<esc>", "<wait 60>");
         Assert.Contains("[TURNBASED]/True/", File.ReadAllLines(Path.Combine(myData, "Language_UNI.txt")));
         Assert.Contains("[SPEECHVOLUME]/60/", File.ReadAllLines(Path.Combine(myData, "Data", "LocalSettings.txt")));
         Assert.Contains("[QUALITY]/3/", File.ReadAllLines(Path.Combine(myData, "Data", "LocalSettings.txt")));
@@ -36,7 +36,10 @@ public class OptionsTests : GameTest
         Assert.Equal(0, save.myGameManager.myMenuManager.ReturnGameOption("[TURNBASED]").currentlySelectedOption);
         GameStart.Frames(600);
         StartGame();
-        Assert.Contains("camera: field of view 72, tint RGBA(0.80, 0.90, 1.00, 1.00)", GameStart.Screen());
+        // Colour option 1 tints each area by its macro map node: the crypt keeps the base, the tomb (warped to from the reveal tile) is warm.
+        Assert.Contains("camera: field of view 72, tint RGBA(1.00, 1.00, 1.00, 1.00)", GameStart.Screen());
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
+        Assert.Contains("camera: field of view 72, tint RGBA(1.00, 0.90, 0.80, 1.00)", GameStart.Screen());
     }
 
     [Fact]
