@@ -112,7 +112,6 @@ public static partial class Scenes
         cm.allEnemyPrefabs = Appended(cm.allEnemyPrefabs, mimic.gameObject);
         CryptmasterScript spring = Script(cm, "mimic01", 0f);
         spring.allEventSteps.Add(Talk("spring", "cmmimic01", "", "spawnmimic"));
-        _gm.saveManagerPrefab.GetComponent<SaveManager>().engSpeachAudio.Add(new AudioClip { name = "cmmimic01", length = 1f });
         LevelFile crypt = cm.allLoadableLevels.Find(_l => _l.levelName == "crypt");
         crypt.allLevelNodes.Find(_n => _n.xPos == 0 && _n.yPos == 2).upWall = null;
         LevelNode node = Room(crypt, 0, 3, "wall", null, "wall", "wall");

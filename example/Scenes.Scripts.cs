@@ -13,7 +13,7 @@ public static partial class Scenes
 {
     // THE VOICE: the clips talk steps play (a step waits for its clip's second to end) and a party member's gasp.
     static readonly string[] CLIPS = { "cmwake01", "cmriddle01", "cmno01", "cmhuh01", "cmyes01", "cmchest01", "cmwrong01", "cmwin01", "cmfail01", "cmrepeat01", "cmswear01", "cmknown01", "cmrumble01",
-        "cmend01", "cmcity01", "cmlight01", "cmking01", "cmdead01", "cmfound01", "cmrapped01", "cmopened01", "cmjammed01", "cmwon01", "cmlost01" };
+        "cmend01", "cmcity01", "cmlight01", "cmking01", "cmdead01", "cmfound01", "cmrapped01", "cmopened01", "cmjammed01", "cmwon01", "cmlost01", "cmmimic01" };
 
     static partial void BuildScripts(GameManager _gm)
     {
