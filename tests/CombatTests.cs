@@ -141,7 +141,8 @@ public class TombEnemyTests : GameTest
         myGame = Object.FindObjectOfType<GameManager>();
         StartGame();
         Type("smite", "<enter>", "<wait 300>");
-        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
+        WalkToTheReveal();
+        Type("tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
         Type("<right>", "<wait 60>", "<up>", "<wait 120>");
     }
 

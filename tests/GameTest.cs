@@ -30,6 +30,12 @@ public abstract class GameTest : IDisposable
         Type("<enter>", "<wait 900>");
     }
 
+    // From the crypt's start to the tile whose event reveals the tomb (west of the door tile, facing west).
+    protected void WalkToTheReveal()
+    {
+        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
+    }
+
     // Runs frames until the game is ready, at most _frames.
     protected static void Until(Func<bool> _ready, int _frames)
     {

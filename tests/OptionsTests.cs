@@ -38,7 +38,8 @@ public class OptionsTests : GameTest
         StartGame();
         // Colour option 1 tints each area by its macro map node: the crypt keeps the base, the tomb (warped to from the reveal tile) is warm.
         Assert.Contains("camera: field of view 72, tint RGBA(1.00, 1.00, 1.00, 1.00)", GameStart.Screen());
-        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>", "tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
+        WalkToTheReveal();
+        Type("tomb", "<enter>", "<wait 60>", "<up>", "<wait 300>");
         Assert.Contains("camera: field of view 72, tint RGBA(1.00, 0.90, 0.80, 1.00)", GameStart.Screen());
     }
 

@@ -23,12 +23,6 @@ public class WarpTests : GameTest
         return (myGame.myCurrentMapPiece.xPos, myGame.myCurrentMapPiece.yPos, myGame.lookDirection);
     }
 
-    // From the start to the tile whose event reveals the tomb (west of the door tile, facing west).
-    void WalkToTheReveal()
-    {
-        Type("<up>", "<wait 120>", "<up>", "<wait 120>", "<left>", "<wait 60>", "<up>", "<wait 120>");
-    }
-
     [Fact]
     public void TypingARevealedLocationSpawnsAWarpThatLoadsItsLevelWhichRefusesWarping()
     {
