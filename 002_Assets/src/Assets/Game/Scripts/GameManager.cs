@@ -352,8 +352,8 @@ public partial class GameManager : MonoBehaviour
         if (_dir == 3 && _standingPiece.downPiece != null && _standingPiece.downPiece.myNode != null)
         {
             outputData = _standingPiece.downPiece;
-            potentialItemTarget = _standingPiece.rightItemNode;
-            potentialDoorTarget = _standingPiece.rightDoorNode;
+            potentialItemTarget = _standingPiece.downItemNode;
+            potentialDoorTarget = _standingPiece.downDoorNode;
         }
 
         // Check for walls to possibly block movement
