@@ -117,5 +117,8 @@ public class SaveTests : GameTest
         GameStart.Frames(900);
         Assert.NotNull(GameObject.Find("STOREFRONT_MANAGER"));
         Assert.Contains("versionText: Version  1.0 GOG", GameStart.Screen());
+        Type("<delete>", "<wait 900>");
+        Assert.Equal(new[] { "[VR]/True", "[STOREFRONT]/gog" }, File.ReadAllLines(Path.Combine(myData, "Data", "BuildSettings.txt")));
+        Assert.Contains("versionText: Version  1.0 GOG", GameStart.Screen());
     }
 }

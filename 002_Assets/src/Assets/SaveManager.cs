@@ -664,7 +664,7 @@ public partial class SaveManager : MonoBehaviour
                         {
                             break;
                         }
-                        result = false;
+                        result = true;
                         break;
                     case "platformpc":
                         if (myGameManager.myMenuManager.allPlatforms[myGameManager.myMenuManager.currentPlatform].platformName != "pc")
@@ -1128,9 +1128,17 @@ public partial class SaveManager : MonoBehaviour
     {
         if (!blockVRLoad)
         {
+            string[] _oldLines = File.Exists(Application.dataPath + "/BuildSettings.txt") ? File.ReadAllLines(Application.dataPath + "/BuildSettings.txt") : new string[0];
             using (StreamWriter sw = File.CreateText(Application.dataPath + "/BuildSettings.txt"))
             {
                 sw.WriteLine("[VR]/" + _vrTrue.ToString());
+                foreach (string _line in _oldLines)
+                {
+                    if (!_line.StartsWith("[VR]/"))
+                    {
+                        sw.WriteLine(_line);
+                    }
+                }
                 sw.Close();
             }
 
