@@ -81,7 +81,7 @@ public class CheckFlagObject : MonoBehaviour
                 }
                 else
                 {
-                    gameObject.SetActive(false);
+                    gameObject.SetActive(doesHideOnCheckSuccess);
                 }
             }
 
@@ -105,7 +105,7 @@ public class CheckFlagObject : MonoBehaviour
                 }
                 else
                 {
-                    doesHide = false;
+                    doesHide = fhc.doesHideOnCheckSuccess;
                 }
 
                 foreach (GameObject g in fhc.allHideObjs)
