@@ -649,7 +649,7 @@ public partial class GameManager : MonoBehaviour
 
                     if (failAddress)
                     {
-                        break;
+                        continue;
                     }
 
                     hasWorldInteraction = true;
