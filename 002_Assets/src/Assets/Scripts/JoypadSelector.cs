@@ -37,23 +37,23 @@ public class JoypadSelector : MonoBehaviour
         foreach (MenuBacker backer in allBackers)
         {
 
-            if (!allBackers[lastIndex].isDisabled)
+            if (!backer.isDisabled)
             {
                 lastIndex += 1;
             }
         }
-        if (currentMount > lastIndex)
+        if (currentMount >= lastIndex)
         {
-            currentMount = lastIndex;
+            currentMount = Mathf.Max(lastIndex - 1, 0);
         }
         int targIndex = 0;
         foreach (MenuBacker backer in allBackers)
         {
-            if (targIndex == currentMount)
+            if (targIndex == currentMount && !backer.isDisabled)
             {
                 backer.isActive = true;
             }
-            if (!allBackers[targIndex].isDisabled)
+            if (!backer.isDisabled)
             {
                 targIndex += 1;
             }
