@@ -78,7 +78,7 @@ public partial class SaveManager : MonoBehaviour
         { FOVLevelActual = 24.0f; }
 
         //snap options
-        if (instantSnapRotate)
+        if (_instantSnap)
         {
             instantRotateSpeed = 9999999.0f;
         }
