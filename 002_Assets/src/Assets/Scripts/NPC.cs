@@ -280,7 +280,7 @@ public class NPC : MonoBehaviour
 
                 if (!doesBlockMoveRot)
                 {
-                    transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(movePos), Time.deltaTime * 5f);
+                    transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(movePos - transform.position), Time.deltaTime * 5f);
                 }
             }
             else
