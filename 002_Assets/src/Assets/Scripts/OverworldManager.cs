@@ -262,14 +262,16 @@ public class OverworldManager : MonoBehaviour
 
                 _targChunk.allOverworldMapNodes.Add(tempNode);
                 yield return new WaitForSeconds(0.02f);
+                if (_targChunk.isActive == false) yield break;
             }
             yield return new WaitForEndOfFrame();
+            if (_targChunk.isActive == false) yield break;
         }
 
         foreach (OverworldMapNode tempNode in _targChunk.allOverworldMapNodes)
         {
             tempNode.transform.position = new Vector3(tempNode.xPos * spacer, _targChunk.HeightMapColor.a * mapHeightMapOffset + Random.Range(0, _targChunk.tileRoughness * tileRoughnessMulti), tempNode.yPos * spacer) + _targChunk.startPos;
-            tempNode.startPos = transform.position;
+            tempNode.startPos = tempNode.transform.position;
 
             tempNode.myVisualMesh.SetActive(true);
 
