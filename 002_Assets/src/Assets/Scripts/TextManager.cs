@@ -2829,6 +2829,8 @@ public class TextManager : MonoBehaviour
 						allExtraTextString.Add(lett.ToString().ToLower());
 					}
 					int countNum = _baseString.Length - _checkString.Length;
+					if (countNum < 0)
+						break;
 
 					foreach (string lett in allExtraTextString)
 					{
@@ -2867,6 +2869,8 @@ public class TextManager : MonoBehaviour
 						allExtraTextString.Add(lett.ToString().ToLower());
 					}
 					int countNum = 0;
+					if (_baseString.Length < _checkString.Length)
+						break;
 
 					foreach (string lett in allExtraTextString)
 					{
