@@ -1332,13 +1332,13 @@ public class SpellManager : MonoBehaviour
             {
                 foreach (CharacterHUD c in myGameManager.allCharacterUI)
                 {
-                    if ((c.isDead && _castingSpell.doesHealRevive) || !c.isDead)
+                    if (c != _optionalChar && ((c.isDead && _castingSpell.doesHealRevive) || !c.isDead))
                     {
                         c.Heal(_castingSpell.playerHeal);
                     }
                 }
             }
-            if (_castingSpell.healsAllPlayers)
+            else if (_castingSpell.healsAllPlayers)
             {
                 foreach (CharacterHUD c in myGameManager.allCharacterUI)
                 {
