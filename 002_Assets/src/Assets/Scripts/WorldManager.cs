@@ -1183,17 +1183,6 @@ public class WorldManager : MonoBehaviour
 			}
 		}
 
-		foreach (MapPiece m in allActiveMapPieces) {
-			if (m.isStartZone) {
-				foreach (MapWall w in m.allWalls) {
-					if (w.myCloseDoor != null) {
-						myGameManager.myAudioManager.PlayPoolAudio(w.myCloseDoor.closeAudioPool);
-						w.myCloseDoor.Close();
-					}
-				}
-			}
-		}
-
 		if (allActiveMapPieces.Count > 0) {
 			List<MapPiece> listToDetermine = new List<MapPiece>();
 			foreach(MapPiece m in allActiveMapPieces){
@@ -1213,9 +1202,21 @@ public class WorldManager : MonoBehaviour
 		myGameManager.allExitPoints.Clear();
 		while (!GetStartPoint(_useEditorReposition)) {
 			print("WAITING FOR START POINT!");
+			_useEditorReposition = false;
+			myGameManager.loadingMapAtPosition = false;
 			yield return null;
 		}
 		print("RETURNED START POINT!");
+		foreach (MapPiece m in allActiveMapPieces) {
+			if (m.isStartZone) {
+				foreach (MapWall w in m.allWalls) {
+					if (w.myCloseDoor != null) {
+						myGameManager.myAudioManager.PlayPoolAudio(w.myCloseDoor.closeAudioPool);
+						w.myCloseDoor.Close();
+					}
+				}
+			}
+		}
 		foreach (MapPiece m in allActiveMapPieces) {
 			if (m.myMapNPC != null) {
 				foreach (NPC npc in myGameManager.allNPCs) {
