@@ -784,7 +784,7 @@ public partial class GameManager : MonoBehaviour
             }
         }
 
-        if (oldMap.myNode.genericMovementTypeOverride > 0)
+        if (oldMap.myNode != null && oldMap.myNode.genericMovementTypeOverride > 0)
         {
             GetMapMoveType(nextMap, true, oldMap.myNode.genericMovementTypeOverride);
         }
@@ -948,7 +948,9 @@ public partial class GameManager : MonoBehaviour
 
                         if (myCurrentMapPiece.doesSlide && !myEditManager.isActive)
                         {
+                            UpdateToNewPosition(true);
                             ReverseMove();
+                            StartCoroutine("DelayedMoveBackward");
                         }
                         else
                         {
