@@ -22,7 +22,7 @@ public class TwitchTests : GameTest, IDisposable
         Type("<wait 900>");
         StartGame();
         Assert.Contains("WARNING: ADDING TWITCH EVENT LISTENER!", allLog);
-        Type("<chat alice: open>", "<chat Alice: open>", "<chat bob: look>", "<chat carol: Open!>", "<chat dave: crap>");
+        Type("<chat alice: open>", "<chat Alice: open>", "<chat bob: look>", "<chat carol: Open!>", "<chat dave: crap>", "<chat erin: 123>");
         List<string> screen = GameStart.Screen();
         Assert.Equal(new[] { "twitchVote: OPEN", "twitchPercent: 66.7%", "twitchVote: LOOK", "twitchPercent: 33.3%" }, screen.FindAll(_l => _l.StartsWith("twitch")));
         Type("<wait 150>");

@@ -256,6 +256,9 @@ public class TwitchChat : MonoBehaviour
 
             parseString = parsedString;
 
+            if (parseString.Length == 0)
+                return;
+
             //check existing entries for this vote
             foreach (voteText vt in allVoteData)
             {
