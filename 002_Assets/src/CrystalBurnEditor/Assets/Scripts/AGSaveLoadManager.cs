@@ -104,6 +104,11 @@ public class AGSaveLoadManager : MonoBehaviour
             //Wait Until then we move on
             yield return new WaitUntil(() => !AGPlatformManager.Instance.Persistency.IsBusy());
 
+            if (queuedOperations.Count == 0)
+            {
+                break;
+            }
+
             QueuedOperation currentOperation = queuedOperations[0];
             queuedOperations.RemoveAt(0);
 
