@@ -86,7 +86,7 @@ public class Enemy : MonoBehaviour
     [Header("SwarmParts")]
     public bool doesUseSwarm;
     public int swarmInitialAmount;
-    string swarmName;
+    string swarmName = "";
     public GameObject mySwarmPartPrefab;
     public GameObject swarmObjectMount;
     public float swarmSizeOffsetAmount;
@@ -2152,11 +2152,11 @@ public class Enemy : MonoBehaviour
 
                             if (distToPlayer < (myGameManager.myCombatManager.minStrafeRange + 1f) / 1.3f)
                             {
-                                MoveCharacter(myGameManager.PartyControllerObj.transform.right * 5f, myGameManager.PartyControllerObj.transform.right * 5f, MaxMovementSpeed*2.5f);
+                                MoveCharacter(myGameManager.PartyControllerObj.transform.position + myGameManager.PartyControllerObj.transform.right * 5f, myGameManager.PartyControllerObj.transform.position + myGameManager.PartyControllerObj.transform.right * 5f, MaxMovementSpeed*2.5f);
                             }
                             else
                             {
-                                MoveCharacter(myGameManager.PartyControllerObj.transform.right * 5f, myGameManager.PartyControllerObj.transform.right * 5f, 0);
+                                MoveCharacter(myGameManager.PartyControllerObj.transform.position + myGameManager.PartyControllerObj.transform.right * 5f, myGameManager.PartyControllerObj.transform.position + myGameManager.PartyControllerObj.transform.right * 5f, 0);
                                 currentMovementSpeed = 0;
                             }
                         }
