@@ -58,6 +58,7 @@ public class EnemyShield : MonoBehaviour
                 if (_myEnemy.myGameManager && myShield.myShieldChar == "?" && _myEnemy.myGameManager.mySpellManager)
                 {
                     // assign all non important letters as options
+                    foundLetters.Clear();
                     string allLettersString = _myEnemy.myGameManager.myTextManager.ReturnAllAtoAZNonImportant();
                     for (int i = 0; i <= allLettersString.Length - 1; i++)
                     {
@@ -84,6 +85,7 @@ public class EnemyShield : MonoBehaviour
                 if (_myEnemy.myGameManager && myShield.myShieldChar == "*" && _myEnemy.myGameManager.mySpellManager)
                 {
                     // assign all vowels as options
+                    foundLetters.Clear();
                     string allLettersString = _myEnemy.myGameManager.myTextManager.ReturnAllAtoZVowel();
                     for (int i = 0; i <= allLettersString.Length - 1; i++)
                     {
