@@ -470,7 +470,7 @@ public class EventManager : MonoBehaviour
                 break;
             case "hidecontainer":
                 bool isSoloContainer = false;
-                if (myGameManager.myCryptMaster.currentCollectionContainer && myGameManager.myCurrentMapPiece.myCollectionContainer.myMesh)
+                if (myGameManager.myCryptMaster.currentCollectionContainer && myGameManager.myCryptMaster.currentCollectionContainer.myMesh)
                 {
                     myGameManager.myCryptMaster.currentCollectionContainer.myMesh.SetActive(false);
                     isSoloContainer = true;
@@ -687,7 +687,7 @@ public class EventManager : MonoBehaviour
                 myGameManager.canTurn = true;
                 break;
             case "spawneffect":
-                if (processedEventNames.Count == 1)
+                if (words.Length < 5)
                 {
                     myGameManager.mySpellManager.SpawnEffect(myGameManager.SpellMountEffectSpawn.gameObject, words[1].ToLower(), 1f, "TextRender", Vector3.zero);
                 }
