@@ -101,7 +101,8 @@ public class ItemTests : GameTest
         Assert.Equal(new[] { "h", "e", "n" }, myGame.myInventory.targetPotion.allRevealedPotionLetters);
         Assert.Contains("itemLetter: H (dim)", GameStart.Screen());
         Assert.False(myGame.myInventory.HasFilledPotion("heal"));
-        Type("<down>", "<wait 30>", "<enter>", "<wait 30>");
+        Assert.DoesNotContain("itemName: HEN", GameStart.Screen());
+        Type("<enter>", "<wait 30>");
         Assert.True(myGame.myInventory.HasFilledPotion("heal"));
         Assert.Contains(GameStart.Screen(), _l => _l.StartsWith("collectionText: ") && _l.Contains("HEAL POTION Filled"));
         Assert.Contains("itemName: <color=#ffffff>H<color=#ffffff>e<color=#ffffff>a<color=#ffffff>l", GameStart.Screen());

@@ -1818,6 +1818,7 @@ public class Inventory : MonoBehaviour
 				if (_shopItem == s)
 				{
 					allActiveShopItems.Add(s.gameObject);
+					foundItem = true;
 				}
 			}
 
@@ -1825,6 +1826,10 @@ public class Inventory : MonoBehaviour
 			{
 				currentInventoryScroll.allShopContainers.Remove(s);
 				Destroy(s.gameObject);
+				for (int i = 0; i < currentInventoryScroll.allShopContainers.Count; i++)
+				{
+					currentInventoryScroll.allShopContainers[i].yPosition = i;
+				}
 			}
 		}
 	}
@@ -1877,7 +1882,7 @@ public class Inventory : MonoBehaviour
 		{
 			if (potionIncre.hasCollected)
 			{
-				if (potionIncre.collectableDetectionName.ToLower() == _potionName)
+				if (potionIncre.collectableDetectionName.ToLower() == _potionName.ToLower())
 				{
 					string processedName = potionIncre.collectableDisplayName;
 
