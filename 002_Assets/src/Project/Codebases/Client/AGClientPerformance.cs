@@ -490,6 +490,8 @@ public class AGClientPerformance : AGSingletonMonoBehaviour<AGClientPerformance>
 					continue;
 				}
 
+				if (effectSettings.active)
+					postProcessChanged.Add(effectSettings);
 				effectSettings.active = false;
 			}
 		}
