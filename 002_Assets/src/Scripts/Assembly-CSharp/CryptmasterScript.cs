@@ -551,15 +551,8 @@ public class CryptmasterScript : MonoBehaviour
 
                 if (i == numberOfIntroStates - 1)//-1 BECAUSE COUNTING STARTS AT 0
                 {
-                    //INTRO STATES COMPLETE, TIME TO MOVE ON TO THE NEXT QUESTION!
-                    if (numberOfQuestionStates <= 0)
-                    {
-                        nextQuestionState = "endState0";
-                    }
-                    else
-                    {
-                        nextQuestionState = "introQuestion0";
-                    }
+                    //INTRO STATES COMPLETE, NO QUESTIONS IN BACKGROUND MODE, TIME TO MOVE ON TO THE END STATE!
+                    nextQuestionState = "endState0";
                 }
                 else
                 {
