@@ -2392,7 +2392,8 @@ int count = 0;
     public void SpawnAdditionalCards(bool _doesDestroy, bool _doesSpawnMultiple) {
         //spawns more cards
         if (allHandCards[currentSelectedCard]) {
-            int _additionalCards = allHandCards[currentSelectedCard].costBonus;
+            CollectableCard curCard = allHandCards[currentSelectedCard];
+            int _additionalCards = curCard.costBonus;
             if (allHandCards.Count > 10) {
                 for (int a = 0; a < _additionalCards; a++) {
                     if (allHandCards[0]) {
@@ -2406,7 +2407,6 @@ int count = 0;
                 _additionalCards = 1;
             }
 
-            CollectableCard curCard = allHandCards[currentSelectedCard];
             if (curCard) {
                 if (curCard.isPlaceable == true) {
                     if (_doesDestroy == true) {
@@ -2660,7 +2660,7 @@ int count = 0;
                     }
 
                     for (int q = 0; q < _spawnCount; q++) {
-                        int multChosenCard = UnityEngine.Random.Range(0, myGameManager.myInventory.myCardHand.Count);
+                        int multChosenCard = UnityEngine.Random.Range(0, tempAvailableCards.Count);
                         if (multChosenCard >= tempAvailableCards.Count) {
                             ActivateCards(false, false);
                             print("WARNING: Ending cards due to card hand error!");
@@ -3021,6 +3021,14 @@ int count = 0;
         if (caughtFish == null) {
 
             allFishTargets.Clear();
+            foreach (MapPiece _mp in myGameManager.myWorldManager.allActiveMapPieces) {
+                foreach (FishController _fish in _mp.allFish) {
+                    if (_fish.isLured == true && _fish.isActive == true) {
+                        allFishTargets.Add(_fish);
+                        break;
+                    }
+                }
+            }
 
 
             foreach (FishController _fish in allFishTargets) {
@@ -3176,7 +3184,7 @@ int count = 0;
                         }
 
                         possibleCards.Sort( delegate (CollectableCard a, CollectableCard b) {
-                            return 1 - 2 * UnityEngine.Random.Range(0, 1);
+                            return a == b ? 0 : 1 - 2 * UnityEngine.Random.Range(0, 2);
                         });
 
                         foreach (CollectableCard _cart in possibleCards) {
@@ -3284,7 +3292,7 @@ int count = 0;
                 case "adddamage":
                     int collectiveCount = 0;
                     foreach (bool b in c.allMonsterNameActivations) {
-                        collectiveCount = 1;
+                        collectiveCount++;
                     }
 
                     CardDamage(_isPlayer, collectiveCount);
