@@ -156,6 +156,7 @@ public class AudioManager : MonoBehaviour
     public GameObject worldAudioNodePrefab;
     public float coverDoorFadeMultiplyer;
     private float audioMixerGroupTarg = -18.0f;
+    private Coroutine dictionaryRoutine;
 
     public float worldAudioTalkingVolume;
     public float worldAudioWorldVolume;
@@ -387,7 +388,7 @@ public class AudioManager : MonoBehaviour
                             {
                                 foreach ( AudioClip a in allWorldOrchestral )
                                 {
-                                    if ( a.name.ToLower() == myOverlayingFilename && a && allOrchestralMusic[ 4 ].clip != a )
+                                    if ( a && a.name.ToLower() == myOverlayingFilename && allOrchestralMusic[ 4 ].clip != a )
                                     {
                                         print( "setting overlay track: " + myOverlayingFilename );
 
@@ -550,7 +551,7 @@ public class AudioManager : MonoBehaviour
                             //LOOK FOR AUDIO POOL
                             foreach ( SaveManager.AudioPool x in myGameManager.mySaveManager.allAudioPools )
                             {
-                                if ( myCounter <= w.myMapPiece.myNode.allAudio.Count && x.audioName.ToLower() == w.myMapPiece.myNode.allAudio[ myCounter ].ToLower() && x.allAudio.Count > 0 )
+                                if ( myCounter < w.myMapPiece.myNode.allAudio.Count && x.audioName.ToLower() == w.myMapPiece.myNode.allAudio[ myCounter ].ToLower() && x.allAudio.Count > 0 )
                                 {
                                     audioClipPool = ParsePoolClip( x );
 
@@ -568,7 +569,7 @@ public class AudioManager : MonoBehaviour
 
                                 foreach ( AudioClip f in myGameManager.mySaveManager.allGenericAudio )
                                 {
-                                    if ( f.name.ToLower() == w.myMapPiece.myNode.allAudio[ myCounter ].ToLower() )
+                                    if ( myCounter < w.myMapPiece.myNode.allAudio.Count && f.name.ToLower() == w.myMapPiece.myNode.allAudio[ myCounter ].ToLower() )
                                     {
                                         audioClipPool = f;
 
@@ -681,7 +682,7 @@ public class AudioManager : MonoBehaviour
     {
         foreach ( AudioClip m in allBattleOrchestral )
         {
-            if ( m.name.ToLower() == _musicName.ToLower() && m != null )
+            if ( m != null && m.name.ToLower() == _musicName.ToLower() )
             {
                 currentOrchestralMusic = 2;
 
@@ -709,7 +710,7 @@ public class AudioManager : MonoBehaviour
     {
         foreach ( AudioClip m in allMenuOrchestral )
         {
-            if ( m.name.ToLower() == _musicName.ToLower() && m != null && mainMenuSource.clip != m )
+            if ( m != null && m.name.ToLower() == _musicName.ToLower() && mainMenuSource.clip != m )
             {
                 mainMenuSource.clip = m;
                 mainMenuSource.volume = GetMusicPropertyVolume( m.name );
@@ -847,7 +848,7 @@ public class AudioManager : MonoBehaviour
             }
 
             myDelay = audioClip.length + audioClipPool.length;
-            StartCoroutine( DelayedPlayDictionary( audioClip.name , audioClipPool.name , _startPos , myMiddlePoolClipEnd ) );
+            dictionaryRoutine = StartCoroutine( DelayedPlayDictionary( audioClip.name , audioClipPool.name , _startPos , myMiddlePoolClipEnd ) );
         }
 
         return myDelay;
@@ -856,6 +857,11 @@ public class AudioManager : MonoBehaviour
     public void StopOtherTalkingRoutines()
     {
         StopCoroutine( "DelayedPlayDictionary" );
+        if ( dictionaryRoutine != null )
+        {
+            StopCoroutine( dictionaryRoutine );
+            dictionaryRoutine = null;
+        }
     }
 
     IEnumerator DelayedPlayDictionary( string _audioName , string _poolClip , int _startPos , string _middlePoolClipEnd )
@@ -1001,7 +1007,7 @@ public class AudioManager : MonoBehaviour
             audioClip = ReturnGenericAudio( _audioName );
         }
 
-        if ( !audioClip )
+        if ( !audioClip || audioClip == myGameManager.mySaveManager.noClipFound )
         {
             audioClip = ReturnSpeechAudio( _audioName );
         }
