@@ -133,7 +133,7 @@ public class ManaContainer : MonoBehaviour {
     }
 
     public void Hide() {
-        StartCoroutine("DelayedReveal");
+        StartCoroutine("DelayedHide");
     }
 
     IEnumerator DelayedHide() {
