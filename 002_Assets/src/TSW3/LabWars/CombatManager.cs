@@ -834,6 +834,9 @@ public class CombatManager : MonoBehaviour {
 							totalDam.Add(charHud.allNameLetters[Mathf.Clamp(charHud.nameHP-1, 0, charHud.allNameLetters.Count-1)].storedText);
 							charHud.RecieveDamage(myGameManager.currentlyLoadedEnemy.attackDamage + myGameManager.currentlyLoadedEnemy.additionalDamage - myGameManager.currentlyLoadedEnemy.damageReduction);
 							yield return new WaitForSeconds(0.2f);
+							if(!myGameManager.currentlyLoadedEnemy){
+								break;
+							}
 						}
 					}
 				}
@@ -844,7 +847,7 @@ public class CombatManager : MonoBehaviour {
 				}
 
 				//all get new target
-				if(myGameManager.currentlyLoadedEnemy.doesAttackAll){
+				if(myGameManager.currentlyLoadedEnemy && myGameManager.currentlyLoadedEnemy.doesAttackAll){
 					GetNewEnemyTarget();
 				}
 
@@ -854,7 +857,7 @@ public class CombatManager : MonoBehaviour {
 				}
 
 				//ABSORB HP CODE HERE
-				if(totalDam.Count > 0){
+				if(totalDam.Count > 0 && myGameManager.currentlyLoadedEnemy){
 					if(myGameManager.currentlyLoadedEnemy.doesVampireHP){
 						//first cat the stuff together
 						string totalString = "";
