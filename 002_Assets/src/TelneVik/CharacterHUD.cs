@@ -491,8 +491,8 @@ public class CharacterHUD : MonoBehaviour
 	            myDefinition.storedText = letter.ToString();
 	            myDefinition.isActive = true;
 				levelUpTempName = myDefinition;
-				nameHP++;
 	        }
+			nameHP++;
 	    }
 	}
 
@@ -1453,7 +1453,7 @@ public class CharacterHUD : MonoBehaviour
 	{
 		for (var i = 0; i < allNameLetters.Count; i++)
 		{
-			if (i >= nameHP)
+			if (i >= nameHP + myTitle.Length)
 			{
 				allNameLetters[i].isActive = false;
 			}
@@ -1463,7 +1463,7 @@ public class CharacterHUD : MonoBehaviour
 				allNameLetters[i].isActive = true;
 			}
 
-			if (i == nameHP)
+			if (i == nameHP + myTitle.Length)
 			{
 				allNameLetters[i].myHitEffect.StartAnim();
 			}
