@@ -838,8 +838,8 @@ public class VirtualKeyboard : MonoBehaviour
             }
         }
 
-        firstRowX = currentLanguageKeyBoard.allRows[0].allKeyNamesRow.Count - 1;
-        secondRowX = currentLanguageKeyBoard.allRows[1].allKeyNamesRow.Count - 1;
+        firstRowX = (doesUseAZERTY ? currentLanguageKeyBoard.allRows[0].allKeyNamesAzertyRow : currentLanguageKeyBoard.allRows[0].allKeyNamesRow).Count - 1;
+        secondRowX = (doesUseAZERTY ? currentLanguageKeyBoard.allRows[1].allKeyNamesAzertyRow : currentLanguageKeyBoard.allRows[1].allKeyNamesRow).Count - 1;
 
         for (int i = 0; i < chosenKeyList.Count; i++)
         {
