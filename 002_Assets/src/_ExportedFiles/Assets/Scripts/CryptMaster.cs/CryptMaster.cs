@@ -319,6 +319,7 @@ public class LaughData {
 public List<int> neverPlayOnFirst = new List<int>();
 public List<string> allRepeatWords = new List<string>();
 public List<string> allRepeatWordsTyped = new List<string>();
+private List<Coroutine> talkingRoutines = new List<Coroutine>();
 
 [Header("Looping Variables")]
 float fastLoop;
@@ -733,7 +734,7 @@ if (newRig.optionalBackdropTexture) {
      averageTurb /= allTurbVals.Count;
      turbulence = Mathf.Clamp(averageTurb * 30f, 0f, 50f);
      if (!isAudioTalking && hasTriggeredShhh && !isBlockingShhh && turbulence < 5 && currentFaceRig && currentFaceRig.doesSupportShhh && !doesScriptBlockShhh) {
-      StartCoroutine(DelayedShhh());
+      talkingRoutines.Add(StartCoroutine(DelayedShhh()));
      }
     }
   } else {
@@ -1078,6 +1079,12 @@ myGameManager.myTextManager.UpdateAZText("", false, false, 0f);
   StopCoroutine("StartMarcoPoloDelayed");
   StopCoroutine("DelayedStartJibberish");
   StopCoroutine("DelayedShhh");
+  foreach (Coroutine routine in talkingRoutines) {
+   if (routine != null) {
+    StopCoroutine(routine);
+   }
+  }
+  talkingRoutines.Clear();
   myGameManager.myAudioManager.StopOtherTalkingRoutines();
  }
  public bool isCryptmasterRunningOrAttemptingToRun() {
@@ -1863,9 +1870,9 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
   if (thisClip != null) {
    returnTime = thisClip.length;
   } else {
-   print("CLIP NOT FOUND! : " + thisClip.name);
+   print("CLIP NOT FOUND! : " + _clipName);
   }
-  StartCoroutine(SetTalkingClipsDelayed(thisClip, _optionalPreText, _optionalPostText, _isDetectingForEnd));
+  talkingRoutines.Add(StartCoroutine(SetTalkingClipsDelayed(thisClip, _optionalPreText, _optionalPostText, _isDetectingForEnd)));
   return returnTime;
  }
  IEnumerator SetTalkingClipsDelayed(AudioClip _clip, string _optionalPreText, string _optionalPostText, bool _isDetectingForEnd) {
@@ -1874,7 +1881,9 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
    myGameManager.myAudioManager.talkingSource.Stop();
    myGameManager.myAudioManager.talkingSource.clip = currentTalkingClip;
    myGameManager.myAudioManager.talkingSource.Play();
-   myGameManager.mySubtitleManager.LoadSubtitle(_clip.name, _optionalPostText, _optionalPreText);
+   if (_clip != null) {
+    myGameManager.mySubtitleManager.LoadSubtitle(_clip.name, _optionalPostText, _optionalPreText);
+   }
    isDetectingForAudioEnd = _isDetectingForEnd;
    yield return new WaitForSeconds(talkingDelay);
    if (currentTalkingClip) {
@@ -1994,7 +2003,7 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
         }
         if (startPos <= 0) {
          AudioClip dictName =  myGameManager.myAudioManager.ReturnPoolAudio("dictionaryNullStart_"+ addString + pair.dictionaryType);
-         _dictTime = SetTalkingClips(dictName.name, "",currDict + "?"  , true,false);
+         _dictTime = dictName ? SetTalkingClips(dictName.name, "",currDict + "?"  , true,false) : 0f;
          yield return new WaitForSeconds(_dictTime  + 0.5f);
          _dictTime = SetTalkingClips(currDict, "",currDict  +  "?" , true,false);
          yield return new WaitForSeconds(_dictTime  + 0.5f);
@@ -2213,7 +2222,7 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
   ProcessScript(_repeatScript, _isFirst, false);
  }
  public void StartMarcoPolo(bool _sucess, float _volume) {
-  StartCoroutine(StartMarcoPoloDelayed(  _volume , _sucess));
+  talkingRoutines.Add(StartCoroutine(StartMarcoPoloDelayed(  _volume , _sucess)));
  }
  IEnumerator StartMarcoPoloDelayed(float _volume,  bool _sucess) {
   if (_sucess) {
@@ -2272,7 +2281,7 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
        }
        if (!isBlocked) {
         if (_typedString.ToLower() == previousRepeat) {
-        StartCoroutine(StartRepeatScript(pool.allFollowUpSpeaches[UnityEngine.Random.Range(0, pool.allFollowUpSpeaches.Count)], true, pool.allowRepeats));
+        talkingRoutines.Add(StartCoroutine(StartRepeatScript(pool.allFollowUpSpeaches[UnityEngine.Random.Range(0, pool.allFollowUpSpeaches.Count)], true, pool.allowRepeats)));
         previousRepeat = "";
         isValid = true;
         break;
@@ -2755,7 +2764,7 @@ public float SetTalkingClips(string _clipName, string _optionalPreText, string _
      }
     }
    }
-   StartCoroutine(DelayedStartJibberish(_typedString, allJibberishClips));
+   talkingRoutines.Add(StartCoroutine(DelayedStartJibberish(_typedString, allJibberishClips)));
   }
   return length;
  }
