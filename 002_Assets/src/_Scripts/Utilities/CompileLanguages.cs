@@ -107,6 +107,7 @@ public class CompileLanguages : MonoBehaviour {
             string filePath = "" + Application.persistentDataPath + "/Language_" + myGameManager.myTestBot.allLanguages[x].ToUpper() + ".txt";
             if (File.Exists(filePath))
             {
+                List<string> langWords = new List<string>();
 
                 using (StreamReader reader = File.OpenText(filePath))
                 {
@@ -121,10 +122,14 @@ public class CompileLanguages : MonoBehaviour {
 
                             if (x == 0)
                                 words.Add(val);
-                            else if (!words.Contains(val))
-                                errorWords.Add("CANNOT FIND ENTRY FROM ENG BASE IN " + myGameManager.myTestBot.allLanguages[x].ToUpper() + " : " + val);
+                            else
+                                langWords.Add(val);
                         }
                     }
+                    if (x != 0)
+                        foreach (string baseVal in words)
+                            if (!langWords.Contains(baseVal))
+                                errorWords.Add("CANNOT FIND ENTRY FROM ENG BASE IN " + myGameManager.myTestBot.allLanguages[x].ToUpper() + " : " + baseVal);
                 }
             }
         }
