@@ -13,6 +13,12 @@ public class ControllerDisconnect : MonoBehaviour
         ReInput.ControllerDisconnectedEvent += Show;
     }
 
+    private void OnDestroy()
+    {
+        ReInput.ControllerDisconnectedEvent -= Show;
+        ReInput.ControllerConnectedEvent -= Hide;
+    }
+
     public void Show(ControllerStatusChangedEventArgs args)
     {
         if (Rewired.ReInput.controllers.joystickCount == 0)
