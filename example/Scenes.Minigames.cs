@@ -103,7 +103,7 @@ public static partial class Scenes
     {
         _level.allowsBugs = true;
         _level.startNode.leftWall = null;
-        LevelNode bugs = Room(_level, 0, 0, null, null, "bugwall", null);
+        LevelNode bugs = Room(_level, 0, 0, "wall", null, "bugwall", null);
         bugs.eventStrings.Add("enablebugcatcher");
         bugs.eventStrings.Add("showinventory/true");
         bugs.eventStrings.Add("showsoulstone/true");
