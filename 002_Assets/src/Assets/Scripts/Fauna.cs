@@ -62,7 +62,7 @@ public class Fauna : MonoBehaviour
                 }
                 else
                 {
-                    this.gameObject.SetActive(false);
+                    this.gameObject.SetActive(doesHideOnCheckSuccess);
                 }
 
 
