@@ -822,7 +822,7 @@ public class CombatManager : MonoBehaviour {
 				foreach (CharacterHUD charHud in myGameManager.allCharacterUI){
 					if(!charHud.isDead){
 						if(enemyTargetPlayer != null && myGameManager.currentlyLoadedEnemy.doesAttackAll == false && charHud == enemyTargetPlayer){
-							totalDam.Add(charHud.allNameLetters[Mathf.Clamp(charHud.nameHP-1, 0, charHud.allNameLetters.Count-1)].storedText);
+							totalDam.Add(charHud.allNameLetters[Mathf.Clamp(charHud.nameHP-1+charHud.myTitle.Length, 0, charHud.allNameLetters.Count-1)].storedText);
 							charHud.RecieveDamage(myGameManager.currentlyLoadedEnemy.attackDamage + myGameManager.currentlyLoadedEnemy.additionalDamage - myGameManager.currentlyLoadedEnemy.damageReduction); //fix added damage
 							print ("hitting"+charHud.myBaseName);
 							GetNewEnemyTarget();
@@ -831,7 +831,7 @@ public class CombatManager : MonoBehaviour {
 
 						//CASE 2. ENEMIES THAT ATTACKS EVERYONE WITHIN RANGE
 						if(myGameManager.currentlyLoadedEnemy.doesAttackAll){
-							totalDam.Add(charHud.allNameLetters[Mathf.Clamp(charHud.nameHP-1, 0, charHud.allNameLetters.Count-1)].storedText);
+							totalDam.Add(charHud.allNameLetters[Mathf.Clamp(charHud.nameHP-1+charHud.myTitle.Length, 0, charHud.allNameLetters.Count-1)].storedText);
 							charHud.RecieveDamage(myGameManager.currentlyLoadedEnemy.attackDamage + myGameManager.currentlyLoadedEnemy.additionalDamage - myGameManager.currentlyLoadedEnemy.damageReduction);
 							yield return new WaitForSeconds(0.2f);
 							if(!myGameManager.currentlyLoadedEnemy){
