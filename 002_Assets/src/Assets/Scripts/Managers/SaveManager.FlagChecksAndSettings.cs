@@ -1128,8 +1128,9 @@ public partial class SaveManager : MonoBehaviour
     {
         if (!blockVRLoad)
         {
-            string[] _oldLines = File.Exists(Application.dataPath + "/BuildSettings.txt") ? File.ReadAllLines(Application.dataPath + "/BuildSettings.txt") : new string[0];
-            using (StreamWriter sw = File.CreateText(Application.dataPath + "/BuildSettings.txt"))
+            string _path = Application.dataPath + "/BuildSettings.txt";
+            string[] _oldLines = File.Exists(_path) ? File.ReadAllLines(_path) : new string[0];
+            using (StreamWriter sw = File.CreateText(_path))
             {
                 sw.WriteLine("[VR]/" + _vrTrue.ToString());
                 foreach (string _line in _oldLines)
