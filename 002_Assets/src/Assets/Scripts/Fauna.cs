@@ -89,31 +89,31 @@ public class Fauna : MonoBehaviour
                         this.gameObject.SetActive(false);
                     }
                 }
-                if (doesCheckQuality)
+            }
+            if (doesCheckQuality)
+            {
+                this.quality = myGameManager.mySaveManager.quality;
+                if (isGreaterToHide)
                 {
-                    this.quality = myGameManager.mySaveManager.quality;
-                    if (isGreaterToHide)
+                    if (myMinQuality >= quality)
                     {
-                        if (myMinQuality >= quality)
-                        {
-                            this.gameObject.SetActive(false);
-                        }
-
+                        this.gameObject.SetActive(false);
                     }
-                    else
-                    {
-                        if (myMinQuality <= quality)
-                        {
-                            this.gameObject.SetActive(false);
-                        }
-                    }
-                }
-
-                foreach (RenderObject renderObject in allRenderObjects)
-                {
-                    myGameManager.myWorldManager.ProcessRenderObject(renderObject);
 
                 }
+                else
+                {
+                    if (myMinQuality <= quality)
+                    {
+                        this.gameObject.SetActive(false);
+                    }
+                }
+            }
+
+            foreach (RenderObject renderObject in allRenderObjects)
+            {
+                myGameManager.myWorldManager.ProcessRenderObject(renderObject);
+
             }
 
             if (doesHideOnRandom)
