@@ -358,19 +358,19 @@ public partial class GameManager : MonoBehaviour
 
         // Check for walls to possibly block movement
         GetPontentialMapWall(_standingPiece, _dir);
-        if (potentialMapPiece)
+        if (outputData)
         {
             foreach (NPC n in allNPCs)
             {
-                if (n.myMapPiece != potentialMapPiece && n.myMapPiece != myCurrentMapPiece && !n.doesOverrideScriptMove)
+                if (n.myMapPiece != outputData && n.myMapPiece != myCurrentMapPiece && !n.doesOverrideScriptMove)
                 {
                     n.doesMove = false;
                 }
             }
 
-            if (potentialMapPiece.myMapNPC != null)
+            if (outputData.myMapNPC != null)
             {
-                potentialMapPiece.myMapNPC.CheckScriptMove();
+                outputData.myMapNPC.CheckScriptMove();
             }
         }
 
@@ -406,12 +406,12 @@ public partial class GameManager : MonoBehaviour
         }
 
         // Check for fishing spots
-        if (potentialMapPiece && mySaveManager.doesHaveFishingRod)
+        if (outputData && mySaveManager.doesHaveFishingRod)
         {
             if (!_standingPiece.myNode.blockVehicleZone)
             {
                 myMiniGameManager.allPotentialFish.Clear();
-                foreach (FishController f in potentialMapPiece.allFish)
+                foreach (FishController f in outputData.allFish)
                 {
                     if (!f.isCaught && !f.isFleeing && !f.hasFleeLocked)
                     {
