@@ -84,7 +84,9 @@ public partial class GameManager : MonoBehaviour
                         hasKicked = false;
                         if (myCurrentMapPiece.doesSlide && !myEditManager.isActive)
                         {
+                            UpdateToNewPosition(true);
                             MoveForward();
+                            StartCoroutine("DelayedMoveForward");
                         }
                         else
                         {
